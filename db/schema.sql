@@ -1,0 +1,1 @@
+-- Schema der PPS-Datenbank (MariaDB) mit den Grunddaten, die die Befehle brauchen.

@@ -1,0 +1,9 @@
+using System;
+
+namespace DatabaseLibrary
+{
+    public class ZephirException : Exception
+    {
+        public ZephirException(string Meldung) : base(Meldung) { }
+    }
+}

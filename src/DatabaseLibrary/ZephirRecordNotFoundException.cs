@@ -1,0 +1,7 @@
+namespace DatabaseLibrary
+{
+    public class ZephirRecordNotFoundException : ZephirException
+    {
+        public ZephirRecordNotFoundException(string Meldung) : base(Meldung) { }
+    }
+}
