@@ -10,15 +10,30 @@ namespace DatabaseLibrary
     /// </summary>
     public class DbConnection
     {
-        public static DbConnection Current { get; set; }
+        private static DbConnection current;
+        [ThreadStatic] private static DbConnection threadVerbindung;
 
+        /// <summary>Die Verbindung des Programms, in einem Thread mit eigener Verbindung (<see cref="OpenThreadConnection"/>) diese.</summary>
+        public static DbConnection Current { get => threadVerbindung ?? current; set => current = value; }
+
+        private readonly string connectionString;
         private readonly MySqlConnection verbindung;
         internal MySqlTransaction OffeneTransaktion;
 
         public DbConnection(string ConnectionString)
         {
+            connectionString = ConnectionString;
             verbindung = new MySqlConnection(ConnectionString);
             verbindung.Open();
+        }
+
+        /// <summary>Öffnet für den laufenden Thread eine eigene Verbindung, bis <see cref="CloseThreadConnection"/>.</summary>
+        public void OpenThreadConnection() => threadVerbindung = new DbConnection(connectionString);
+
+        public void CloseThreadConnection()
+        {
+            threadVerbindung?.verbindung.Dispose();
+            threadVerbindung = null;
         }
 
         private MySqlCommand Befehl(string sql, IDictionary<string, object> Parameter = null)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FormularModul;
-using FormularModul.Formularmasken;
+using static FormularModul.Formularmasken;
 using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Interfaces;
 using PPS.Ressourcen.Mitarbeiter;
@@ -24,8 +24,8 @@ namespace PPS.Fertigungsaufträge
             if (HistoryIDList.Count >= 2)
             {
                 HistoryIDList.Sort(new FertigungsauftragHistoryComparerMitAGGeneric());
-                HistoryIDList.AddRange(FEAuftrag.GetHistoryGelöschteAG());
             }
+            HistoryIDList.AddRange(FEAuftrag.GetHistoryGelöschteAG());
             DataTable HistoryData = new DataTable(FertigungsauftragDruck.HistoryBDE);
             DataColumn colHistPos = new DataColumn("Position", typeof(string));
             DataColumn colHistBez = new DataColumn("Bezeichnung", typeof(string));
@@ -142,6 +142,7 @@ namespace PPS.Fertigungsaufträge
         /// <returns>WertEinheit</returns>
 	private static WindowsControlLibrary.SpecialControls.Einheiten.WertEinheit InGrößereEinheit(WindowsControlLibrary.SpecialControls.Einheiten.WertEinheit WEEinheit)
 	{
+		if (WEEinheit == null) return null;
 		decimal runden;
 		for (runden = Math.Floor(WEEinheit.Wert); runden >= decimal.Parse("1000"); runden = WEEinheit.Wert)
 		{
@@ -193,7 +194,7 @@ namespace PPS.Fertigungsaufträge
                     if (BelegZuo != null)
                     {
                         GetKundenLieferAdresse(FEAuftrag, BelegZuo, kundenRow, colKundenLieferadresse);
-                        GetKundennummern(BelegZuo, kundenRow, colKundenBezeichnung, colKundenBestellNr, colFAK_Kundennummer, colFAK_Kundenbezeichnung, colKundenLiefertermin, colKundenBestellNr);
+                        GetKundennummern(BelegZuo, kundenRow, colKundenBezeichnung, colBelegNummer, colFAK_Kundennummer, colFAK_Kundenbezeichnung, colKundenLiefertermin, colKundenBestellNr);
                         GetKundenmengenUndDifferenz(FEAuftrag, BelegZuo, kundenRow, colKundenMenge, colKundenZusatzMenge, colKundenIstMenge, colKundenDifferenz);
                         GetLieferfristenZeitspanne(BelegZuo, kundenRow, colKundenLieferfrist);
                         KundenData.Rows.Add(kundenRow);
@@ -339,7 +340,7 @@ namespace PPS.Fertigungsaufträge
 
                     GetFertigungsauftragAllgemeineDaten(FEAuftrag, formularRow, AufID, null, FaNr, null, null, null, null, null, Lagerplatz);
                     GetFertigungsauftragNummernUndBezeichnungen(FEAuftrag, formularRow, TechnologieNr, null, null, null, null, null, null, null, null, null, Bez2);
-                    GetFertigungsauftragNummernUndBezeichnungen(FEAuftrag, formularRow, Bez1, null, null, null, null, null, null, null, null, null, null);
+                    GetFertigungsauftragNummernUndBezeichnungen(FEAuftrag, formularRow, null, Bez1, null, null, null, null, null, null, null, null, null);
                     GetFertigungsauftragpositionIDs(FEAuftrag, childAG, formularRow, null, null, FAbc, AGbc, WerkBereID);
                     GetFertigungsauftragspositionNummernUndBezeichnungen(childAG, formularRow, AgNr, PosNr, Arbeitsgang, null, null, null, null, null, null, null, null, null, null, null);
                     GetFertigungsauftragspositionMengenDaten(childAG, formularRow, Menge, MengeWE, null, null, null, null, null, null, null, null);

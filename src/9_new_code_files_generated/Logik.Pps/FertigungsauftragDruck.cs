@@ -4,32 +4,18 @@ namespace PPS.Fertigungsaufträge
     using System.Collections;
     using System.Collections.Generic;
     using System.Data;
-    using PPS.Fertigungsaufträge.Arbeitsgänge;
     using PPS.Fertigungsaufträge.ProduktionbedarfListen;
-    using Daten.Wawi.Artikel;
-    using Daten.Wawi.Materialobjekte;
     using PPS.Organisationseinheiten;
     using WindowsControlLibrary.Base;
     using WindowsControlLibrary.Benutzerverwaltung;
     using WindowsControlLibrary.Globalization;
     using WindowsControlLibrary.Interfaces;
     using FormularModul;
-    using FormularModul.Formularmasken;
-    using FormularModul.Formularmasken.BDE_PPS;
-    using WindowsControlLibrary.LoggingModel;
+    using static FormularModul.Formularmasken;
     using Daten;
-    using Daten.Wawi;
-    using Daten.Basis;
-    using Daten.Wawi.Belege;
-    using Daten.Wawi.Personal;
-    using Daten.Wawi.Lieferanten;
-    using Daten.Wawi.Kunden;
-    using Daten.Pps.Lohndaten;
-    using Tools.SqlServer;
     using WindowsControlLibrary.ZephirEinrichtung;
-    using Daten.Pps.CNC;
 
-    public abstract class FertigungsauftragDruck
+    public abstract partial class FertigungsauftragDruck
     {
         #region Aufbau des Ausdrucks
         #region AuftragDaten
@@ -470,6 +456,47 @@ namespace PPS.Fertigungsaufträge
         }
 
         /// <summary>
+        /// Erstellt die Tabelle der Werkbereiche: je Werkbereich, auf den Auftrag, Material oder Lohnpositionen verweisen, eine Zeile
+        /// (0 = kein Werkbereich, -1 = Fremdleistung).
+        /// </summary>
+        private static DataTable WerkbereicheInDataTable(Fertigungsauftrag FEAuftrag)
+        {
+            var WerkbereichTabelle = new DataTable(WerkbereichTable);
+            WerkbereichTabelle.Columns.Add(WerkbereichID, typeof(int));
+            WerkbereichTabelle.Columns.Add(WerkbereichBezeichnung, typeof(string));
+            var IDs = new SortedSet<int> { FEAuftrag.WerkbereichID };
+            foreach (FertigungsauftragPosition FAP in FEAuftrag.GetAllePositionen())
+                IDs.Add(GetDruckWerkbereichID(FAP));
+            foreach (FertigungsauftragPosition FAP in FEAuftrag.GetGesamtMaterial(true))
+                IDs.Add(GetDruckWerkbereichID(FAP));
+            if (FEAuftrag.HauptPosition != null)
+                foreach (FertigungsauftragPosition FAP in FEAuftrag.HauptPosition.UnterPositionen)
+                    IDs.Add(FAP.IstEigenfertigung ? FAP.TechPosition?.Arbeitsgang?.WerkbereichID ?? 0 : -1);
+            foreach (int ID in IDs)
+                WerkbereichTabelle.Rows.Add(ID, ID > 0 ? Werkbereich.GetWerkbereich(ID)?.Bezeichnung
+                                                    : Sprachtools.Translate(ID == 0 ? "Kein Werkbereich" : "Fremdleistung"));
+            return WerkbereichTabelle;
+        }
+
+        /// <summary>
+        /// Trägt Kunde, Lieferadresse, Verkaufsbeleg, Bestellnummer und Liefertermin der ersten Belegzuordnung in die Auftragszeile ein.
+        /// </summary>
+        private static void WaWiDaten_Ermitteln(Fertigungsauftrag FEAuftrag, IEnumerable<BelegZuordnung> Belegzuordnungen, DataColumn LiefAdrNr,
+            DataColumn LiefAdr, DataColumn LiefAdrBez, DataColumn AuftragWaWiAuftrNr, DataColumn AuftragWaWiBestellNr, DataColumn LieferDatum,
+            DataColumn AU_Bearbeiter, DataColumn Versandinfo, DataColumn Transportdienst, DataColumn Transportart, DataColumn ArtikelBez,
+            DataColumn IstFix, DataColumn KundenABC, ref DataRow Zeile)
+        {
+            if (Belegzuordnungen == null)
+                return;
+            foreach (BelegZuordnung BZuo in Belegzuordnungen)
+            {
+                GetKundenLieferAdresse(FEAuftrag, BZuo, Zeile, LiefAdr);
+                GetKundennummern(BZuo, Zeile, null, AuftragWaWiAuftrNr, LiefAdrNr, LiefAdrBez, LieferDatum, AuftragWaWiBestellNr);
+                return;
+            }
+        }
+
+        /// <summary>
         /// Erstellt aus den FertigungsauftragsPositionen Datarows aus der die Klasse die Daten zur weiteren Verrechnung ableitet.
         /// Position ist ein allgemeiner Datentyp, daher muß anhand des TYPs ein Filterung nach den gesuchten Eigenschaften stattfinden.
         /// </summary>
@@ -523,25 +550,14 @@ namespace PPS.Fertigungsaufträge
         /// <param name="DS">Übergabe des Basis- DataSets welches mit den Datatables angereichert werden soll.</param>
         /// <returns>Gibt das vorbereitete Dokument an die nächste höhere Ebene zurück.</returns>
         private static PreviewForm Drucken(DataSet DS, ModulNummer ModulID, Formularmasken.Maske MaskeID, SubMaske SubmaskeID,
-            int VarianteID, bool Quick, ArrayList DP)
+            int VarianteID, bool Quick, ArrayList DP = null)
         {
             if (DP == null) DP = new ArrayList();
             DP.Add(new FormParam("MandantKurzBez", WindowsControlLibrary.Mandanten.Mandant.Current.Firmenkurzbez));
 
-            var SRDCollection = new SubreportDataSource[]
-                                {
-                                    new SubreportDataSource(AuftragTabelle, DS.Tables[0]),
-                                    new SubreportDataSource(MaterialTabelle, DS.Tables[1]),
-                                    new SubreportDataSource(WerkbereichTable, DS.Tables[2]),
-                                    new SubreportDataSource(Kunden, DS.Tables[3]),
-                                    new SubreportDataSource(LohnPosTabelle, DS.Tables[4]),
-                                    new SubreportDataSource(PosDetailsTabelle, DS.Tables[5]),
-                                    new SubreportDataSource(HistoryBDE, DS.Tables[6]),
-                                    new SubreportDataSource(Arbeitsgang, DS.Tables[7]),
-                                    new SubreportDataSource(FLArtikelTabelle, DS.Tables[8]),
-                                    new SubreportDataSource(FLBeistellungHalbzeugTabelle, DS.Tables[9]),
-                                    new SubreportDataSource(MaterialLagerobjekteTabelle, DS.Tables[10])
-                                };
+            var SRDCollection = new SubreportDataSource[DS.Tables.Count];
+            for (int i = 0; i < DS.Tables.Count; i++)
+                SRDCollection[i] = new SubreportDataSource(DS.Tables[i].TableName, DS.Tables[i]);
             #region Druck
 
             try

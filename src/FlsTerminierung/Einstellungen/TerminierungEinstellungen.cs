@@ -1,5 +1,4 @@
 using DatabaseLibrary;
-using Daten;
 using PPS.Einrichtung;
 using PPS.Fertigungsaufträge;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;

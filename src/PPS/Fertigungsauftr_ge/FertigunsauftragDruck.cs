@@ -2,11 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Daten;
-using Daten.Mandanten;
-using PPS.Ausschuss;
-using PPS.Basics;
-using PPS.Globals;
-using PPS.PAL;
 using PPS.Planung.Arbeitsgänge;
 using PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
 using PPS.Ressourcen.Maschinen;
@@ -14,7 +9,6 @@ using PPS.Ressourcen.Werkzeug;
 using WindowsControlLibrary;
 using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Belege;
-using WindowsControlLibrary.Dialoge;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
 using WindowsControlLibrary.Misc;
@@ -147,7 +141,7 @@ namespace PPS.Fertigungsaufträge
 						WertEinheit sollArbeitsgangmenge = Fap.SollGesamtmenge;
 
 						if(Fap.SollAgDurchläufe > 0)
-							Fap.SollGesamtmenge = Fap.SollGesamtmenge / Fap.SollAgDurchläufe;
+							sollArbeitsgangmenge = Fap.SollGesamtmenge / Fap.SollAgDurchläufe;
 
 						Row[DCSollmenge] = sollArbeitsgangmenge?.ToString(MengenNKSFormat) ?? "";
 					}
@@ -224,7 +218,7 @@ namespace PPS.Fertigungsaufträge
 			if(Row == null) throw new ArgumentNullException("Methode GetFertigungsauftragspositionArtUndBarcode:\n" + "Datenzeile darf nicht leer sein.");
 			if(FAP.Typ == FapTyp.Arbeitsgang)
 			{
-				if(DCBarcode != null) Row[DCBarcode] = BarcodeEnum.PPS_Arbeitsgang.ToString() + FAP.KomponentenID.ToString();
+				if(DCBarcode != null) Row[DCBarcode] = ((int)BarcodeEnum.PPS_Arbeitsgang).ToString() + FAP.KomponentenID.ToString();
 				if(DCArt != null) Row[DCArt] = Sprachtools.Translate("AG");
 			}
 			else
@@ -367,7 +361,7 @@ namespace PPS.Fertigungsaufträge
 				{
 					if(arbeitsgang == null)
 					{
-						if(RichTextConverter.ConvertToTextIfNot(FAP.GelöschteFAPDaten.KurzText) != String.Empty)
+						if(RichTextConverter.ConvertToTextIfNot(FAP.GelöschteFAPDaten?.KurzText) != String.Empty)
 							Row[DCKurztext] = FAP.GelöschteFAPDaten.KurzText;
 					}
 					else if(arbeitsgang.BeschreibungRTF != null)

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using DatabaseLibrary;
+using Daten;
+using WindowsControlLibrary.Benutzerverwaltung;
+using WindowsControlLibrary.Mandanten;
 
 namespace PPS.Hauptprogramm
 {
@@ -14,17 +17,55 @@ namespace PPS.Hauptprogramm
         private static readonly Dictionary<string, (string Hilfe, Func<string[], int> Ausführen)> Befehle = new Dictionary<string, (string, Func<string[], int>)>
         {
             ["hilfe"] = ("Listet die Befehle", Hilfe),
+            ["terminieren"] = ("terminieren FA [--art keine|grob|kw|fls] [--auswahl]: terminiert den Fertigungsauftrag", Terminieren),
+            ["terminierung-loeschen"] = ("terminierung-loeschen FA: löscht die Terminierung des Fertigungsauftrags", TerminierungLoeschen),
+            ["plantafel"] = ("plantafel: plant den Produktivleitstand und zeigt Belegungen und Meldungen", Plantafel),
+            ["drucken"] = ("drucken ART FA [--direkt] [--fap ID] [--arbeitskraft ID] [--maschine ID]; drucken materialentnahmeschein ID", Drucken),
+            ["kapazitaet"] = ("kapazitaet RESSOURCE JJJJ-MM [--plantafel ID]: Monatsauslastung einer Ressource (RessourcenHeaderID)", Kapazitaet),
+            ["flexservice"] = ("flexservice: ein Lauf des FLEX-Dienstes (Historie, Produktivleitstand, Rückschreiben; braucht die FLEX-Lizenz)", Flexservice),
         };
 
         public static int Main(string[] args)
         {
-            // TODO (Framework-Helfer): Einstellungen, DbConnection.Current, User.Current (--benutzer), Mandant.Current, VerweisManager-Instanz
-            if (args.Length == 0 || !Befehle.TryGetValue(args[0], out var befehl))
+            var argumente = args.ToList();
+            var benutzer = ConfigurationManager.AppSettings["Benutzer"];
+            int i = argumente.IndexOf("--benutzer");
+            if (i >= 0 && i + 1 < argumente.Count)
+            {
+                benutzer = argumente[i + 1];
+                argumente.RemoveRange(i, 2);
+            }
+            if (argumente.Count == 0 || !Befehle.TryGetValue(argumente[0], out var befehl))
             {
                 Console.Error.WriteLine("Unbekannter Befehl. 'hilfe' listet die Befehle.");
                 return 1;
             }
-            return befehl.Ausführen(args.Skip(1).ToArray());
+            try
+            {
+                if (!Anmelden(benutzer))
+                {
+                    Console.Error.WriteLine($"Unbekannter Benutzer '{benutzer}'.");
+                    return 1;
+                }
+                return befehl.Ausführen(argumente.Skip(1).ToArray());
+            }
+            catch (Exception e)
+            {
+                VerweisManager.SendException(e);
+                return 1;
+            }
+        }
+
+        /// <summary>Öffnet die Datenbank (einmal) und meldet den Benutzer beim Mandanten an; false, wenn es den Benutzer nicht gibt.</summary>
+        public static bool Anmelden(string Benutzer)
+        {
+            DbConnection.Current ??= new DbConnection(ConfigurationManager.ConnectionStrings["Pps"].ConnectionString);
+            User.Current = User.GetUser(Benutzer);
+            if (User.Current == null)
+                return false;
+            Mandant.Current = new Mandant(1);
+            VerweisManager.Instanz = new Logik.Pps.VerweisManager();
+            return true;
         }
 
         private static int Hilfe(string[] args)

@@ -1,15 +1,11 @@
 using DatabaseLibrary;
-using DatabaseLibrary.Base;
 using DatabaseLibrary.Tools;
 using Daten;
 using PPS.Einrichtung;
-using PPS.Fertigungsaufträge;
 using PPS.Planung.Arbeitsgänge;
-using PPS.Planung.Common;
 using PPS.Planung.Technologien.PositionenUndCollections;
 using PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
-using PPS.Ressourcen;
 using PPS.Ressourcen.Mitarbeiter;
 using System;
 using System.Collections.Generic;
@@ -312,7 +308,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 
                         // Rüsten und Durchlauf verhalten sich gleich, sind aber u. U. auf mehrere Dimensionseinheiten verteilt.
                         // Daher das Aktualisieren in allgemeingültigen Code auslagern:
-                        if (ag.Key is Arbeitsschritt.Rüsten or Arbeitsschritt.Durchlauf)
+                        if (ag.Key == Arbeitsschritt.Rüsten || ag.Key == Arbeitsschritt.Durchlauf)
                         {
                             var sollDauer = ag.Sum(s => s.NettoMinuten!.Value);
                             var canReAgg = ag.First();

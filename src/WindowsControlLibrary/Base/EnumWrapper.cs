@@ -14,6 +14,9 @@ namespace WindowsControlLibrary.Base
         public int ID { get; }
         public string Bezeichnung { get; }
 
+        /// <summary>Das Bit dieses Werts in einer <see cref="Bitmaske"/> (Filter).</summary>
+        public Bitmaske Bit => (Bitmaske)(1L << ID);
+
         protected EnumWrapper(int ID, string Bezeichnung)
         {
             this.ID = ID;

@@ -462,8 +462,7 @@ namespace PPS.Fertigungsaufträge
                 }
                 else if (IstMengeAuftrag.Wert > decimal.Zero)
                 {
-                    auftragsDeckung = BZuo.Menge;
-                    auftragsDeckung -= IstMengeAuftrag;
+                    auftragsDeckung = IstMengeAuftrag;
                 }
                 else
                     auftragsDeckung = new WertEinheit(decimal.Zero, IstMengeAuftrag.AktEinheit);

@@ -4,7 +4,6 @@ using Daten;
 using DatabaseLibrary;
 using PPS.Fertigungsaufträge;
 using PPS.Planung.Arbeitsgänge;
-using PPS.Planung.Terminierung;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
 

@@ -2,7 +2,6 @@ using DatabaseLibrary;
 using DatabaseLibrary.Tools;
 using Daten;
 using PPS.Einrichtung;
-using PPS.Fertigungsaufträge;
 using PPS.Fertigungsaufträge.Enum;
 using PPS.Planung.Terminierung.Einplanung;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
@@ -12,10 +11,9 @@ using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Benutzerverwaltung;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
-using WindowsControlLibrary.Misc;
 using WindowsControlLibrary.SpecialControls.Einheiten;
-using Fenvito.Security;
-using Fenvito.Security.Basis;
+using Zephir.Security;
+using Zephir.Security.Basis;
 
 namespace PPS.Planung.Terminierung.FlsTerminierung
 {
@@ -103,7 +101,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								SELECT AuftragID
 								FROM laufendezeiterfassung zef
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = zef.FapAgID
-								WHERE zef.dtEnde >= {DbTools.DateTimeToDBValueApostr(historieStart)}
+								WHERE IFNULL(zef.dtEnde, {DbTools.DateTimeToDBValueApostr(now)}) >= {DbTools.DateTimeToDBValueApostr(historieStart)}
 								UNION
 								SELECT AuftragID
 								FROM arbeitsgangstatus agst
@@ -283,7 +281,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 
 												if( b.Arbeitsschritt == Arbeitsschritt.Durchlauf )
 												{
-													maxEnde = Util.Max(maxEnde, b.BruttoStart);
+													maxEnde = Util.Max(maxEnde, b.BruttoEnde);
 												}
 											}
 
@@ -413,7 +411,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 			{
 				VerweisManager.SendMessage("RefreshProduktivplantafel - PlantafelEinplanen");
 				var terminierer = new Terminierer(cache.FlsPlantafelProduktiv, true);
-				terminierer.PlantafelEinplanen();
+				terminierer.PlantafelEinplanen(false);
 
 				VerweisManager.SendMessage("RefreshProduktivplantafel - Save");
 				cache.FlsPlantafelProduktiv.Save(mitKinder: true, loadEditMode: false);
@@ -464,7 +462,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 				dbConn.nonquery($@" UPDATE fertigungsauftrag fa SET dateFaStart = NULL, dateFaEnde = NULL
 					WHERE fa.AuftragID NOT IN 
 					( 
-						SELECT FaID FROM flsauftrag AT JOIN flsplantafel pt ON pt.FlsPlantafelID = at.FlsPlantafelID WHERE ePlantafelTyp = {((EnumWrapper)PlantafelTyp.PlanungProduktiv).ID} 
+						SELECT FaID FROM flsauftrag at JOIN flsplantafel pt ON pt.FlsPlantafelID = at.FlsPlantafelID WHERE ePlantafelTyp = {((EnumWrapper)PlantafelTyp.PlanungProduktiv).ID} 
 						UNION 
 						SELECT auftragID FROM grobterminierungposition 
 						UNION 

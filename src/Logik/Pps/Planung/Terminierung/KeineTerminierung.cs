@@ -1,43 +1,6 @@
-using Daten.Mgmt.Kalender.Belegung;
-using Daten.Mgmt.Kalender.Datenquellen.Pps;
 using PPS.Fertigungsaufträge;
-using PpsDatenbank;
-using Mapi.Pps;
-using Database = Database.Database;
-using PPS.Einrichtung;
-using Daten.Pps;
-using PPS.Planung.Terminierung;
-using WindowsControlLibrary;
 using Daten;
-using MapiSupport.SmtpMail;
-using MapiSupport;
-using PPS.Planung.Technologien.Datenklassen;
-using WindowsControlLibrary.HelperClasses;
-using PPS.Planung.Technologien;
-using MapiSupport.OutlookMapi;
-using WindowsControlLibrary.Interfaces;
-using WindowsControlLibrary.SpecialControls;
-using PPS.Fertigungsaufträge.Disposition;
-using PPS.Fertigungsaufträge.Datenklassen;
 using WindowsControlLibrary.Globalization;
-using WindowsControlLibrary.SpecialControls.Dialogs;
-using PPS.Planung.Technologien.PositionenUndCollections;
-using WaWi.Artikel.Artikelstamm.Controls;
-using PPS.Planung.Technologien.Kalkulation;
-using WindowsControlLibrary.Customizing;
-using PPS.Planung.Technologien.Stammdaten;
-using CustomizingImpl;
-using OrderLibrary;
-using WaWi.Artikel.Artikelstamm;
-using PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
-using WaWi.Artikel.Artikelstamm.Datenklassen;
-using WaWi.Artikel.Artikelstamm.Folgeverarbeitung;
-using WaWi.Artikel.Lagerverwaltung;
-using WindowsControlLibrary.ControlHelper;
-using WindowsControlLibrary.Controls.Standard;
-using WindowsControlLibrary.Controls.Erweitert.Basic;
-using WindowsControlLibrary.Controls.Standard.Einheiten;
-using PPS.Planung.Terminierung;
 
 namespace PPS.Planung.Terminierung
 {

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using DatabaseLibrary;
-using Daten.Mgmt.Kalender.Belegung;
 using PPS.Betriebsmittel;
 using PPS.Planung.Terminierung;
+using PPS.Planung.Terminierung.FlsTerminierung;
+using Daten;
 using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Benutzerverwaltung;
 using WindowsControlLibrary.Belege;
@@ -90,6 +93,31 @@ namespace PPS.Ressourcen.Kapazitätsübersicht
             Datum = new DateTime(Datum.Year, Datum.Month, 1);
 
             Kapazitätswerte.Clear();
+
+            //je Schicht des Monats ein Eintrag, dazu je Belegung der Plantafel auf der Ressource in der Schicht einer mit ihrem Anteil
+            var belegungen = FlexCache.GetPlantafel(ProgressDialogNone.Instanz, FlsPlantafelID, out _).FlsFaDimension.Elemente
+                .Where(w => w.FlsAuftrag != null).SelectMany(s => s.FlsAuftrag.FlsFapAgList.Values).SelectMany(s => s.FlsBelegungList)
+                .Where(w => !w.Deleted && w.IsOffen == false && w.FlsZuordnungList.Any(z => !z.Deleted && z.RessourceReserviert?.RessourcenHeaderID == Ressource.RessourcenHeaderID)).ToList();
+            var schichten = dbConn.getDataTable($"SELECT Wochentag, Beginn, Ende FROM schicht WHERE RessourcenHeaderID = {Ressource.RessourcenHeaderID} ORDER BY Beginn").Rows.Cast<DataRow>();
+            for (DateTime tag = Datum; tag.Month == Datum.Month; tag = tag.AddDays(1))
+            {
+                var tagesSchichten = schichten.Where(w => Convert.ToInt32(w["Wochentag"]) == (int)tag.DayOfWeek).Select(s => (Beginn: tag + (TimeSpan)s["Beginn"],
+                    Ende: tag.AddDays((TimeSpan)s["Ende"] <= (TimeSpan)s["Beginn"] ? 1 : 0) + (TimeSpan)s["Ende"])).ToList();
+                int sollTagesKapa = (int)tagesSchichten.Sum(s => (s.Ende - s.Beginn).TotalMinutes);
+                foreach (var schicht in tagesSchichten)
+                {
+                    Kapazitätswerte.Add(new Kapazitätswerte { Schichtbeginn = schicht.Beginn, Schichtende = schicht.Ende, SollTagesKapa = sollTagesKapa, IstGesamtKapa = sollTagesKapa });
+                    foreach (var belegung in belegungen.Where(w => w.BruttoStart < schicht.Ende && w.BruttoEnde > schicht.Beginn))
+                        Kapazitätswerte.Add(new Kapazitätswerte
+                        {
+                            Schichtbeginn = schicht.Beginn, Schichtende = schicht.Ende, SollTagesKapa = sollTagesKapa, IstGesamtKapa = sollTagesKapa,
+                            FertigungsauftragsNr = belegung.FlsAuftrag.Parent.WrappedElement.AuftragNummer,
+                            FertigungsauftragsTyp = belegung.FlsAuftrag.Parent.FaArt,
+                            Arbeitsgangbezeichnung = belegung.Parent.FapAg.Bezeichnung,
+                            TeilTagesAuslastungsMinuten = (int)(Util.Min(belegung.BruttoEnde.Value, schicht.Ende) - Util.Max(belegung.BruttoStart.Value, schicht.Beginn)).TotalMinutes
+                        });
+                }
+            }
 
             Calendar myCal = CultureInfo.CurrentCulture.Calendar;
 

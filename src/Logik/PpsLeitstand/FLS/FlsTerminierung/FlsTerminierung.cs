@@ -1,14 +1,11 @@
 using DatabaseLibrary;
-using DatabaseLibrary.Base;
 using DatabaseLibrary.Tools;
 using Daten;
 using PPS.Fertigungsaufträge;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using WindowsControlLibrary.Base;
 using WindowsControlLibrary.BaseControls.PlantafelControl;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;

@@ -7,23 +7,19 @@ using FormularModul;
 
 using PPS.Fertigungsaufträge.Disposition.Programmgesteuert;
 using PPS.Fertigungsaufträge.Lagerverwaltung;
-using PPS.Materiallogistik;
 using PPS.Planung.Technologien.PositionenUndCollections;
 using PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
 
 using WaWi.Artikel.Artikelstamm;
-using WaWi.Artikel.Artikelstamm.Folgeverarbeitung;
 using WaWi.Artikel.Lagerverwaltung;
 using WaWi.Geschäftspartner;
 using WaWi.Pakete;
-using WaWi.Pakete.Artikelverwaltung;
 
 using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
 using WindowsControlLibrary.Misc;
 using WindowsControlLibrary.ZephirEinrichtung;
-using WindowsControlLibrary.ZephirEinrichtung.Bildschirmeinstellung;
 
 namespace PPS.Fertigungsaufträge
 {
@@ -153,7 +149,7 @@ namespace PPS.Fertigungsaufträge
                         dcMatAuftragID, dcMatArbeitsgangID, dcMatWerkbereichID);
                     GetFertigungsauftragspositionNummernUndBezeichnungen(position, neueMat,
                         dcMatNummer, dcMatPosNr, dcMatBezeichnung, dcMatBezeichnung2, dcMatZeichnr,
-                        dcMatLieferant, dcMatLagerbereichNummer, dcMatLager, dcMatLagerbereichNummer,
+                        dcMatLieferant, dcMatLagerNummer, dcMatLager, dcMatLagerbereichNummer,
                         dcMatLagerbereich, null, null, dcMatArbeitsgang, dcLOEVorhanden);
                     GetFertigungsauftragspositionArtenUndBarcode(position, neueMat, dcMatBarcode, dcMatArt, dcMatEigenFremd,
                         FLLieferant, FLLiefertermin, FLRückgabetermin);

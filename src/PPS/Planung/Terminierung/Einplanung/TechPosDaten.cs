@@ -1,5 +1,4 @@
 using PPS.Planung.Technologien.PositionenUndCollections;
-using PPS.Planung.Technologien.Zeiten;
 using System;
 using System.Linq;
 using System.Text;

@@ -4,9 +4,10 @@ using Daten;
 using PPS.Fertigungsaufträge;
 using PPS.Planung.Technologien;
 using PPS.Planung.Technologien.PositionenUndCollections;
+using MaterialZuordnung = PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
 using PPS.Planung.Terminierung.Einplanung;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
-using PPS.Planung.Terminierung.FlsTerminierung.Einplanung.Bedingungen;
+using static PPS.Planung.Terminierung.FlsTerminierung.Einplanung.Bedingungen;
 using PPS.Ressourcen;
 using System;
 using System.Collections.Generic;
@@ -595,7 +596,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 					}
 
 					// Kundenbeistellung berücksichtigen
-					if(mp.IsKundenbeistellung && nochBenötigtVKE > 0) {
+					if(auftrag.Art == FertigungsauftragArt.Kundenauftrag && mp.IsKundenbeistellung && nochBenötigtVKE > 0) {
 						KBSausAufträgen(ref nochBenötigtVKE, ref benötigtBis, mp, auftrag, false);
 					}
 
@@ -659,7 +660,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 		}
 
 		private void KBSausAufträgen(ref decimal nochBenötigtVKE, ref DateTime möglicherStart, MaterialZuordnung.MaterialPosition mp, Fertigungsauftrag auftrag, bool vorwärts) {
-			string sql = "SELECT bap.fpmenge, bap.datelieferfrist"
+			string sql = "SELECT bap.fpmenge - bap.fpabgerufenemenge AS fpmenge, bap.datelieferfrist"
 				+ " FROM einkaufbeleg e"
 				+ " JOIN bestellungartikelpositionen bap ON e.BelegID=bap.BestellungID"
 				+ " WHERE e.belegtyp = " + (-2147483646) + " AND bap.epositionstyp = " + 70 + " AND bap.Artikelid  = " + mp.Artikel.VariantenID

@@ -1,36 +1,10 @@
 using System;
 using System.Linq;
-using PPS.Einrichtung;
 using PPS.Fertigungsaufträge;
-using PPS.Planung.Terminierung.Grobterminierung;
 using WindowsControlLibrary.Globalization;
-using WindowsControlLibrary.SpecialControls;
-using Daten.SQLTools;
-using WindowsControlLibrary;
-using Daten.Mgmt.Kalender.Datenquellen.Pps;
-using Daten.Mgmt.Kalender.Belegung;
-using System.Windows.Forms;
-using Daten.Mgmt.Kalender;
 using Daten;
-using PPS.Planung.Terminierung.FlsTerminierung;
-using WindowsControlLibrary.HelperClasses;
-using WindowsControlLibrary.Controls;
-using WindowsControlLibrary.Controls.Standard.ExtendableGrid;
-using WindowsControlLibrary.Controls.Standard;
-using WindowsControlLibrary.Controls.Erweitert.Basic;
-using WindowsControlLibrary.Controls.Standard.Einheiten;
 using WindowsControlLibrary.Interfaces;
-using PPS.Fertigungsaufträge.Datenklassen;
-using System.Windows.Forms.DataVisualization.Charting;
-using PPS.Planung.Technologien.Datenklassen;
 using DatabaseLibrary;
-using BackgroundLibrary;
-using WindowsControlLibrary.Controls.Standard.MDIWindow;
-using CustomizingImpl;
-using WindowsControlLibrary.ControlHelper;
-using WindowsControlLibrary.Controls.Standard.Drop_Down_Controls;
-using WindowsControlLibrary.SpecialControls.Dialogs;
-using WindowsControlLibrary.SpecialControls.Dialogs.Projektplanung;
 
 namespace PPS.Planung.Terminierung.KwTerminierung
 {

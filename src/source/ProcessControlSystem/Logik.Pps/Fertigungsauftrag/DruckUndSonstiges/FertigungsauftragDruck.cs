@@ -7,21 +7,17 @@ using DatabaseLibrary;
 using DatabaseLibrary.Base;
 using PPS.Betriebsmittel;
 using PPS.Bestellungen;
-using PPS.Controls.ArtikelControls;
 using PPS.Fertigungsaufträge.Druckoptionen;
 using PPS.Planung.Arbeitsgänge;
 using PPS.Planung.Beschreibungstexte;
 using PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
-using PPS.Verwaltung;
 using WaWi.Artikel.Artikelstamm;
-using WaWi.Artikel.Auftragsbestand;
 using WaWi.Artikel.Lagerverwaltung;
 using WindowsControlLibrary.Benutzerverwaltung;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
 using WindowsControlLibrary.Misc;
 using WindowsControlLibrary.SpecialControls.Einheiten;
-using WindowsControlLibrary.Windows;
 using WindowsControlLibrary.ZephirEinrichtung;
 
 #endregion
@@ -357,7 +353,7 @@ namespace PPS.Fertigungsaufträge
             if (matZuordnung != null && fa.BelegZuordnungCollection.Count != 0 && !matZuordnung.IsDirektArtikel)
             {
                 Variante aktArt = matZuordnung.Artikel;
-                LagerInfo aktInfo = Lagerverwaltung.GetLagerInfo(aktArt.ID);
+                LagerInfo aktInfo = WaWi.Artikel.Lagerverwaltung.Lagerverwaltung.GetLagerInfo(aktArt.ID);
 
                 // Und für die Anzeige des Dokumentdrucks von Pps nach Wawi umrechnen
                 // Denn: Vorgemerkt ist in Wawi im PPS-Artikel
@@ -635,7 +631,7 @@ namespace PPS.Fertigungsaufträge
 
             // Insert in das Feld mit enum davor
             if (DCAuftragBarcode != null)
-                Row[DCAuftragBarcode] = BarcodeEnum.PPS_FEAuftragLohn.ToString() + FEAuftrag.ID;
+                Row[DCAuftragBarcode] = ((int)BarcodeEnum.PPS_FEAuftragLohn).ToString() + FEAuftrag.ID;
 
             // Insert in den Barcode
             if (DCBarcodeTechnologie != null)
@@ -667,12 +663,12 @@ namespace PPS.Fertigungsaufträge
             // Fertigungsauftraglangtext
             if (DCFertigungsauftragLangtext != null && (FEAuftrag.Druckoptionen & (int)FADruckOptionen.FALangtext) != 0 &&
                 FEAuftrag.LangText != null && FEAuftrag.LangText.Texte.Count > 0)
-                Row[DCFertigungsauftragLangtext] = FEAuftrag.Technologie?.LangBeschreibung?[User.Current.Sprache.BasisSprachID] ?? "";
+                Row[DCFertigungsauftragLangtext] = FEAuftrag.LangText[User.Current.Sprache.BasisSprachID].ToString();
 
             //  Technologielangtext
             if (DCTechnologieLangtext != null && (FEAuftrag.Druckoptionen & (int)FADruckOptionen.Bemerkungen) != 0 && FEAuftrag.Technologie != null &&
-                FEAuftrag.Technologie.LangBeschreibung != null && FEAuftrag.Technologie.LangBeschreibung.Texte.Count > 0 && FEAuftrag.LangText != null)
-                Row[DCTechnologieLangtext] = FEAuftrag.LangText[User.Current.Sprache.BasisSprachID].ToString();
+                FEAuftrag.Technologie.LangBeschreibung != null && FEAuftrag.Technologie.LangBeschreibung.Texte.Count > 0)
+                Row[DCTechnologieLangtext] = FEAuftrag.Technologie?.LangBeschreibung?[User.Current.Sprache.BasisSprachID] ?? "";
 
 
             //  Technologiekurztext

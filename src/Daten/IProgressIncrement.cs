@@ -1,0 +1,10 @@
+using System;
+
+namespace Daten
+{
+    public interface IProgressIncrement : IDisposable
+    {
+        /// <summary>Beginnt den nächsten Schritt.</summary>
+        void BeginIncrement(string Text);
+    }
+}

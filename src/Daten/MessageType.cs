@@ -1,0 +1,8 @@
+namespace Daten
+{
+    public enum MessageType
+    {
+        Question,
+        Error
+    }
+}

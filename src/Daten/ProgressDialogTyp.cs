@@ -1,0 +1,7 @@
+namespace Daten
+{
+    public enum ProgressDialogTyp
+    {
+        Marquee
+    }
+}

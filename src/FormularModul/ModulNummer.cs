@@ -1,0 +1,10 @@
+namespace FormularModul
+{
+    /// <summary>
+    /// Programmmodul, zu dem ein Formular gehört.
+    /// </summary>
+    public enum ModulNummer
+    {
+        PPSModul = 2
+    }
+}

@@ -1,0 +1,19 @@
+using System.Data;
+
+namespace FormularModul
+{
+    /// <summary>
+    /// Die Tabelle, aus der ein Unterbericht des Formulars seine Zeilen liest.
+    /// </summary>
+    public class SubreportDataSource
+    {
+        public string Name { get; }
+        public DataTable Tabelle { get; }
+
+        public SubreportDataSource(string Name, DataTable Tabelle)
+        {
+            this.Name = Name;
+            this.Tabelle = Tabelle;
+        }
+    }
+}

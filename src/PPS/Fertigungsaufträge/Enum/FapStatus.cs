@@ -1,0 +1,8 @@
+namespace PPS.Fertigungsaufträge.Enum
+{
+    public enum FapStatus
+    {
+        Offen,
+        Abgeschlossen
+    }
+}

@@ -1,0 +1,9 @@
+namespace PPS.Fertigungsaufträge
+{
+    /// <summary>
+    /// Dieselbe Ordnung wie FertigungsauftragPositionComparer.
+    /// </summary>
+    public class GenericFertigungsauftragPositionComparer : FertigungsauftragPositionComparer
+    {
+    }
+}

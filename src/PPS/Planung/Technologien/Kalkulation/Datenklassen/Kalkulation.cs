@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace PPS.Planung.Technologien.Kalkulation.Datenklassen
+{
+    /// <summary>
+    /// Aktuelle Kalkulation einer Technologie: ihre Grundlagen je Technologieposition.
+    /// </summary>
+    public class Kalkulation
+    {
+        public Kalkulation(int TechnologieID) => KalkulationsGrundlagen = KalkAGGrundlagen.ZuTechnologie(TechnologieID);
+
+        public List<KalkAGGrundlagen> KalkulationsGrundlagen { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PPS.Planung.Terminierung.Einplanung
+{
+    public enum Planungsrichtung
+    {
+        Vorwärts,
+        Rückwärts
+    }
+}

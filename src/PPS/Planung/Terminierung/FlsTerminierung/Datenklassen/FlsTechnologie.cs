@@ -1,0 +1,6 @@
+namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
+{
+    public class FlsTechnologie : FlsDimensionElement
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
+{
+    public enum Materialplanungstyp
+    {
+        Aus,
+        Bestellungen,
+        BestellungenBestätigt
+    }
+}

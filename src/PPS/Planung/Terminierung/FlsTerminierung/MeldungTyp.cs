@@ -1,0 +1,13 @@
+namespace PPS.Planung.Terminierung.FlsTerminierung
+{
+    public enum MeldungTyp
+    {
+        Rüstplanung,
+        OffenePlanungen,
+        Fälligkeit,
+        Fristen,
+        Planungsfehler,
+        Materialplanung,
+        Kollision
+    }
+}

@@ -1,0 +1,10 @@
+namespace PPS.Planung.Terminierung
+{
+    public enum Terminierungsart
+    {
+        Keine,
+        Grob,
+        Kw,
+        Fls
+    }
+}

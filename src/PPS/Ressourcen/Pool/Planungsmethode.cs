@@ -1,0 +1,11 @@
+namespace PPS.Ressourcen.Pool
+{
+    /// <summary>
+    /// Wie die Planung ein Mitglied eines Pools wählt.
+    /// </summary>
+    public enum Planungsmethode
+    {
+        FrühesteVerfügbarkeit = 0,
+        Billigst = 1,
+    }
+}

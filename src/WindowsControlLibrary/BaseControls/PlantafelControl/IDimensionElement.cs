@@ -1,0 +1,7 @@
+namespace WindowsControlLibrary.BaseControls.PlantafelControl
+{
+    /// <summary>Zeile einer Dimension der Plantafel (Auftrag, Ressource, Arbeitsgang, Technologie).</summary>
+    public interface IDimensionElement
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace WindowsControlLibrary.BaseControls.PlantafelControl
+{
+    public enum MeldungPriorität
+    {
+        Warnung,
+        Kritisch
+    }
+}

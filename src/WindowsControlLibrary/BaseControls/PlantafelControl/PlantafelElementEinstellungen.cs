@@ -1,0 +1,8 @@
+namespace WindowsControlLibrary.BaseControls.PlantafelControl
+{
+    /// <summary>Anzeige-Einstellungen eines Dimensionselements.</summary>
+    public class PlantafelElementEinstellungen
+    {
+        public bool Modified { get; set; }
+    }
+}
