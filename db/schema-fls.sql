@@ -80,5 +80,22 @@ CREATE TABLE flseinstellungen (
     FlsEinstellungenID INT AUTO_INCREMENT PRIMARY KEY,
     UserID INT,
     CacheAktualisieren TINYINT(1) NOT NULL DEFAULT 0,
-    CacheAktualisierenMinuten INT NOT NULL DEFAULT 15
+    CacheAktualisierenMinuten INT NOT NULL DEFAULT 15,
+    TageZurueck INT NOT NULL DEFAULT 7,
+    TageVor INT NOT NULL DEFAULT 90,
+    -- Filter der Plantafel: Bitmasken (Bit 1 << ID des Werts), -1 = alles zeigen.
+    RessourceFapTypFilterung BIGINT NOT NULL DEFAULT -1,
+    PlanungModusFilterung BIGINT NOT NULL DEFAULT -1,
+    FaArtFilterung BIGINT NOT NULL DEFAULT -1,
+    FaTypFilterung BIGINT NOT NULL DEFAULT -1,
+    FaStatusFilterung BIGINT NOT NULL DEFAULT -1
+);
+-- Die allgemeinen Einstellungen (für Benutzer ohne eigene).
+INSERT INTO flseinstellungen (UserID) VALUES (NULL);
+
+DROP TABLE IF EXISTS feiertag;
+CREATE TABLE feiertag (
+    FeiertagID INT AUTO_INCREMENT PRIMARY KEY,
+    dateDatum DATE NOT NULL,
+    Bezeichnung VARCHAR(100)
 );

@@ -80,10 +80,11 @@ namespace Pps.Tests
                 var aktiv = historie[BelegungQuelle.Aktiv.ID];
                 Assert.Equal(gestern.AddHours(11), aktiv.Start);
 
-                var ag20 = Db.getDataTable($"SELECT dtBruttoStart, dtBruttoEnde FROM flsbelegung WHERE FlsAuftragID = {auftrag} AND FapAgID = {fap[1]}").Rows[0];
-                Assert.True(Convert.ToDateTime(ag20["dtBruttoStart"]) >= aktiv.Ende);
+                // Der Produktivleitstand im FlexCache ist neu geplant: AG 20 folgt dem Rest von AG 10.
+                var ag20 = FlexCache.Get(ProgressDialogNone.Instanz).FlsPlantafelProduktiv.FlsFaDimension.GetDimensionElement(fa).FlsAuftrag.FlsFapAgList[fap[1]].FlsBelegungList.Single();
+                Assert.True(ag20.BruttoStart >= aktiv.Ende);
                 Assert.Equal(gestern.AddHours(8.5), Zeit($"SELECT dateFaStart FROM fertigungsauftrag WHERE AuftragID = {fa}"));
-                Assert.Equal(Convert.ToDateTime(ag20["dtBruttoEnde"]), Zeit($"SELECT dateFaEnde FROM fertigungsauftrag WHERE AuftragID = {fa}"));
+                Assert.Equal($"{ag20.BruttoEnde:g}", $"{Zeit($"SELECT dateFaEnde FROM fertigungsauftrag WHERE AuftragID = {fa}"):g}");
             }
             finally
             {

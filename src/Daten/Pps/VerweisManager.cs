@@ -28,7 +28,7 @@ namespace Daten.Pps
         {
             var helper = new GrobterminierungHelper(Fertigungsauftrag);
             helper.Terminieren(Fertigungsauftrag.WunschEnde.Datum);
-            var text = string.Join("\n", helper.TerminiertePositionen.Select(p => Sprachtools.Translate("TechPos {0}: {1:g} bis {2:g} ({3} Tage)", p.TechPosID, p.DateStart, p.DateEnde, p.Dauer)));
+            var text = string.Join("\n", helper.TerminiertePositionen.Select(p => Sprachtools.Translate("TechPos {0}: {1:dd.MM.yy HH:mm} bis {2:dd.MM.yy HH:mm} ({3:0.##} Tage)", p.TechPosID, p.DateStart, p.DateEnde, p.Dauer)));
             return Übernehmen(text, Sprachtools.Translate("Grobterminierung")) ? helper : null;
         }
 
@@ -39,7 +39,7 @@ namespace Daten.Pps
             helper.LadePositionen(Fertigungsauftrag.WunschEnde.Datum);
             helper.Terminieren(helper.TerminiertePositionen.ToList(), Fertigungsauftrag.WunschEnde.Datum);
             var kw = CultureInfo.CurrentCulture.Calendar;
-            var text = string.Join("\n", helper.TerminiertePositionen.Select(p => Sprachtools.Translate("TechPos {0}: KW {1} bis KW {2} ({3:d} bis {4:d})", p.TechPosID,
+            var text = string.Join("\n", helper.TerminiertePositionen.Select(p => Sprachtools.Translate("TechPos {0}: KW {1} bis KW {2} ({3:dd.MM.yy} bis {4:dd.MM.yy})", p.TechPosID,
                 kw.GetWeekOfYear(p.DateStart, CalendarWeekRule.FirstFourDayWeek, System.DayOfWeek.Monday), kw.GetWeekOfYear(p.DateEnde, CalendarWeekRule.FirstFourDayWeek, System.DayOfWeek.Monday), p.DateStart, p.DateEnde)));
             return Übernehmen(text, Sprachtools.Translate("KW-Terminierung")) ? helper : null;
         }
@@ -47,10 +47,12 @@ namespace Daten.Pps
         /// <summary>Zeigt die Einstellungen der FLS-Terminierung; false, wenn der Benutzer nicht einplanen will.</summary>
         public bool ShowEinplanungDialog(TerminierungEinstellungen Einstellungen, bool Erweitert)
         {
-            var text = Sprachtools.Translate("Fertigungsauftrag {0}\nPlanungsmodus: {1}\nWunsch-Start: {2:g}\nWunsch-Ende: {3:g}\nLiefertermin: {4:d}\nMaterialplanung: {5}\nUnteraufträge: {6}\nDisposition aktualisieren: {7}",
-                Einstellungen.FlsFa.FaVolleNummer, Einstellungen.PlanungModus, Einstellungen.WunschStart, Einstellungen.WunschEnde, Einstellungen.Liefertermin, Einstellungen.Materialplanungstyp, Einstellungen.MitUas, Einstellungen.DispositionAktualisieren);
+            var text = Sprachtools.Translate("Fertigungsauftrag {0}\nPlanungsmodus: {1}\nWunsch-Start: {2:dd.MM.yy HH:mm}\nWunsch-Ende: {3:dd.MM.yy HH:mm}\nLiefertermin: {4:dd.MM.yy}\nMaterialplanung: {5}\nUnteraufträge: {6}\nDisposition aktualisieren: {7}",
+                Einstellungen.FlsFa.FaVolleNummer, Einstellungen.PlanungModus, Einstellungen.WunschStart, Einstellungen.WunschEnde, Einstellungen.Liefertermin, Einstellungen.Materialplanungstyp, JaNein(Einstellungen.MitUas), JaNein(Einstellungen.DispositionAktualisieren));
             return Übernehmen(text, Sprachtools.Translate("Einplanung"));
         }
+
+        private static string JaNein(bool Wert) => Wert ? Sprachtools.S_Ja : Sprachtools.S_Nein;
 
         private static bool Übernehmen(string Text, string Titel) =>
             SendMessage(Text + "\n" + Sprachtools.Translate("Übernehmen?"), Titel, MessageType.Question, MessageOptions.YesNo) == MessageOption.Yes;

@@ -38,11 +38,11 @@ namespace PPS.Hauptprogramm
             var fa = FaLaden(FaID.ToString());
             var terminierung = fa.TerminierungManager.Terminierung;
             Console.WriteLine($"Terminierung: {terminierung.Art}, Status: {fa.Status.Bezeichnung}");
-            Console.WriteLine($"FA-Start: {terminierung.FaStart:g}, FA-Ende: {terminierung.FaEnde:g}");
+            Console.WriteLine($"FA-Start: {terminierung.FaStart:dd.MM.yy HH:mm}, FA-Ende: {terminierung.FaEnde:dd.MM.yy HH:mm}");
             foreach (var fapAg in fa.GetDirekteAGPositionen())
             {
                 fa.TerminierungManager.GetAgStartEnde(fapAg.TechPosID, out var von, out var bis);
-                Console.WriteLine($"AG {fapAg.PositionsNummer} (TechPos {fapAg.TechPosID}): {von:g} - {bis:g}");
+                Console.WriteLine($"AG {fapAg.PositionsNummer} (TechPos {fapAg.TechPosID}): {von:dd.MM.yy HH:mm} - {bis:dd.MM.yy HH:mm}");
             }
         }
     }

@@ -1,9 +1,6 @@
 using DatabaseLibrary;
-using DatabaseLibrary.Tools;
 using Daten;
 using PPS.Einrichtung;
-using PPS.Planung.Arbeitsgänge;
-using PPS.Planung.Technologien.PositionenUndCollections;
 using PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
 using PPS.Ressourcen.Mitarbeiter;

@@ -43,7 +43,10 @@ namespace PPS.Planung.Terminierung
         public void GetAgStartEnde(int TechPosID, out DateTime? von, out DateTime? bis)
         {
             if (agTerminierungen == null)
+            {
+                agTerminierungen = new Dictionary<int, AgTerminierung>();
                 LoadCache();
+            }
             agTerminierungen.TryGetValue(TechPosID, out var ag);
             von = ag?.AgStart;
             bis = ag?.AgEnde;

@@ -1,12 +1,10 @@
 using DatabaseLibrary;
-using DatabaseLibrary.Tools;
 using Daten;
 using PPS.Fertigungsaufträge;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WindowsControlLibrary.BaseControls.PlantafelControl;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
 

@@ -169,7 +169,7 @@ namespace PPS.Fertigungsaufträge
                         dcMatIstKBeistellung);
 
 
-                    neueMat["MA_AGBemerkung"] = (position.Typ != FapTyp.Arbeitsgang) || (position.TechPosition == null) ||
+                    neueMat["MA_AGBemerkung"] = (position.Typ == FapTyp.Arbeitsgang) && (position.TechPosition != null) &&
                                                 (position.TechPosition.BeschreibungRTF != null)
                         ? Sprachtools.Translate("Bemerkung: ") +
                           RichTextConverter.ConvertToTextIfNot(position.TechPosition?.BeschreibungRTF)

@@ -101,6 +101,13 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 
         public override string ToString() => GetBezeichnung(true);
 
+        DateTime? IDatenElement.Start => BruttoStart;
+        DateTime? IDatenElement.Ende => BruttoEnde;
+
+        public IDimensionElement GetDimensionElement(PlantafelDimension PlantafelDimension, PlantafelKontext PlantafelKontext) => Parent.GetDimensionElement(PlantafelDimension, PlantafelKontext);
+
+        public string GetBezeichnung(PlantafelKontext PlantafelKontext, bool Vollständig) => GetBezeichnung(Vollständig);
+
         /// <summary>Speichert die Belegung mit ihren Zuordnungen; Gelöschtes verlässt dabei die Liste.</summary>
         public override void Save()
         {

@@ -6,5 +6,6 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
     {
         public PlantafelElementEinstellungen Einstellungen { get; set; }
         public bool EinstellungenLoaded => Einstellungen != null;
+        public bool DimensionElementIsAusgefiltert { get; set; }
     }
 }

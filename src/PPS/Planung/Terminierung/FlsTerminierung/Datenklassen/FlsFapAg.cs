@@ -72,6 +72,11 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 
         public string GetBezeichnung() => "AG " + FlsArbeitsgang.AgNummer;
 
+        public IDimensionElement GetDimensionElement(PlantafelDimension PlantafelDimension, PlantafelKontext PlantafelKontext) =>
+            PlantafelDimension == PlantafelDimension.FlsArbeitsgang ? FlsArbeitsgang : Parent.Parent.GetDimensionElement(PlantafelDimension, PlantafelKontext);
+
+        public string GetBezeichnung(PlantafelKontext PlantafelKontext, bool Vollständig) => Vollständig ? ToString() : GetBezeichnung();
+
         public override string ToString() => Parent.Parent + " " + GetBezeichnung();
     }
 }

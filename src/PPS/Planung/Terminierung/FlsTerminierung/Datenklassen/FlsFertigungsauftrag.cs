@@ -41,6 +41,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         }
 
         public FertigungsauftragArt FaArt => WrappedElement.Art;
+        public FaTyp FaTyp => WrappedElement.IstMuster ? FaTyp.Muster : FaTyp.Serie;
         public DateTime? Liefertermin => WrappedElement.LieferFrist?.Datum;
         public int TechnologieID => WrappedElement.TechnologieID;
         public DateTime? FaStart { get; private set; }
@@ -61,6 +62,10 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
             FaStart = ags?.Min(s => s.AgStart);
             FaEnde = ags?.Max(s => s.AgEnde);
         }
+
+        public IDimensionElement GetDimensionElement(PlantafelDimension PlantafelDimension, PlantafelKontext PlantafelKontext) => PlantafelDimension == PlantafelDimension.FlsFertigungsauftrag ? this : null;
+
+        public string GetBezeichnung(PlantafelKontext PlantafelKontext, bool Vollständig) => FaVolleNummer;
 
         public override string ToString() => FaVolleNummer;
     }

@@ -6,6 +6,7 @@ using PPS.Einrichtung;
 using PPS.Planung.Terminierung.Einplanung;
 using PPS.Planung.Terminierung.Kalkulationsterminierung.Daten;
 using WindowsControlLibrary.Base;
+using WindowsControlLibrary.Interfaces;
 
 namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 {
@@ -42,6 +43,11 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         public DateTime StartDatum { get; private set; }
         public DateTime EndeDatum => GetAbschnittStartDatum(AbschnittCount);
         public int AbschnittCount { get; private set; }
+
+        /// <summary>Alle einzelnen Ressourcen (keine Pools oder Gruppen).</summary>
+        public IEnumerable<int> ElementarRessourcenHeaderIDs =>
+            DbConnection.Current.getDataTable("SELECT RessourcenHeaderID, eFapTyp FROM ressourcenheader").Rows.Cast<System.Data.DataRow>()
+                .Where(w => EnumWrapper.GetByID<FapTyp>(Convert.ToInt32(w["eFapTyp"])).IsElementarRessource).Select(s => Convert.ToInt32(s["RessourcenHeaderID"]));
 
         /// <summary>Legt die Abschnitte ab jetzt fest und lädt die Historie.</summary>
         public void Init(bool PlanungMitReservierung)

@@ -33,6 +33,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 
         public void ResetCache() => kapazitäten.Clear();
 
+        public override string ToString() => WrappedElement?.GetBezeichnung() ?? RessourcenHeaderID.ToString();
+
         /// <summary>Die Kapazität im Abschnitt, null außerhalb der Historie; jeder Abruf liefert dasselbe Objekt bis ResetCache.</summary>
         public AbschnittKapazität GetAbschnittKapazität(int AbschnittID)
         {

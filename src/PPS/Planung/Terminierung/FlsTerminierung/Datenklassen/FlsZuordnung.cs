@@ -73,6 +73,16 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 
         public override string ToString() => GetBezeichnung(true);
 
+        System.DateTime? IDatenElement.Start => Parent.BruttoStart;
+        System.DateTime? IDatenElement.Ende => Parent.BruttoEnde;
+
+        public IDimensionElement GetDimensionElement(PlantafelDimension PlantafelDimension, PlantafelKontext PlantafelKontext) =>
+            PlantafelDimension == PlantafelDimension.FlsRessourceBeauftragt ? RessourceBeauftragt
+            : PlantafelDimension == PlantafelDimension.FlsRessourceReserviert ? RessourceReserviert
+            : Parent.GetDimensionElement(PlantafelDimension, PlantafelKontext);
+
+        public string GetBezeichnung(PlantafelKontext PlantafelKontext, bool Vollständig) => GetBezeichnung(Vollständig);
+
         /// <summary>Dieselbe Ressource auf der eigenen Plantafel.</summary>
         private FlsRessource Eigene(FlsRessource FlsRessource) => FlsRessource == null ? null : FlsPlantafel.FlsRessourceDimension.GetDimensionElement(FlsRessource.RessourcenHeaderID);
 

@@ -1,8 +1,8 @@
 namespace PPS.Planung.Terminierung.FlsTerminierung
 {
     using Daten;
-    using Mgmt.Kalender;
-    using Objekte.Datenzugriff;
+    using Daten.Mgmt.Kalender;
+    using WindowsControlLibrary.Base;
     using PPS.Fertigungsaufträge;
     using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
     using PPS.Ressourcen;
@@ -11,6 +11,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
     using System.Linq;
     using WindowsControlLibrary.BaseControls.PlantafelControl;
     using Fenstermodus = WindowsControlLibrary.BaseControls.PlantafelControl.Fenstermodus;
+    using Benutzerverwaltung = WindowsControlLibrary.Benutzerverwaltung;
+    using Globalization = WindowsControlLibrary.Globalization;
+    using Interfaces = WindowsControlLibrary.Interfaces;
 
     public class FlsKontext : PlantafelKontext, IFlsKontext
     {
@@ -320,7 +323,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                     foreach (FlsFertigungsauftrag elem in FlsPlantafel.FlsFaDimension.Elemente)
                     {
                         elem.DimensionElementIsAusgefiltert =
-                            !((elem.FlsAuftrag?.Historie ?? elem.Historie?.FlsAuftrag) is FlsAuftrag auftrag)
+                            !((elem.FlsAuftrag ?? elem.Historie?.FlsAuftrag) is FlsAuftrag auftrag)
                             || (!FlsEinstellungen.PlanungModusFilterung.HasFlag((elem.FlsAuftrag?.PlanungModus ?? PlanungModus.None).Bit))
                             || (!FlsEinstellungen.FaArtFilterung.HasFlag(elem.FaArt.Bit))
                             || (!FlsEinstellungen.FaTypFilterung.HasFlag(elem.FaTyp.Bit))

@@ -1,0 +1,7 @@
+namespace WindowsControlLibrary.BaseControls.PlantafelControl
+{
+    /// <summary>Kennzeichnet den Kontext der FLS-Plantafel.</summary>
+    public interface IFlsKontext
+    {
+    }
+}
