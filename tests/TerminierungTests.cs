@@ -87,10 +87,9 @@ namespace Pps.Tests
             Assert.False(KwTerminierungPosition.IsKwTerminiert(fa, Db));
         }
 
-        [Fact]
-        public void FlsTerminierung_plant_den_Auftrag_auf_dem_Produktivleitstand()
+        /// <summary>Ein Auftrag mit einem Arbeitsgang von 120 Minuten auf einer neuen Maschine (Schicht Mo-Fr 06:00-14:00), Wunsch-Start am Montag.</summary>
+        internal static Fertigungsauftrag AuftragMitMaschine(DateTime Montag)
         {
-            var montag = heute.AddDays(7 - ((int)heute.DayOfWeek + 6) % 7);
             var header = Db.Insert("INSERT INTO ressourcenheader (eFapTyp) VALUES (4)", null);
             var maschine = Db.Insert($"INSERT INTO maschine (RessourcenHeaderID, Nummer, Bezeichnung) VALUES ({header}, 'T{header}', 'Testmaschine')", null);
             for (var tag = 1; tag <= 5; tag++)
@@ -100,8 +99,15 @@ namespace Pps.Tests
             Db.nonquery($"UPDATE arbeitsgang SET CanEigen = 1, fpTMP = 120, fpTMPWE = 12 WHERE ArbeitsgangID = {fap.KomponentenID}");
             Db.nonquery($"INSERT INTO eigenleistungressourcen (ArbeitsgangID, RessourcenHeaderID) VALUES ({fap.KomponentenID}, {header})");
             Db.nonquery($"INSERT INTO fertigungsauftragsposition (AuftragID, OberPositionID, eTyp, PositionsNummer, KomponentenID) VALUES ({fa.ID}, {fap.ID}, 4, 11, {maschine})");
-            Db.nonquery($"UPDATE fertigungsauftrag SET dateWunschStart = '{montag:yyyy-MM-dd}' WHERE AuftragID = {fa.ID}");
-            fa = new Fertigungsauftrag(fa.ID);
+            Db.nonquery($"UPDATE fertigungsauftrag SET dateWunschStart = '{Montag:yyyy-MM-dd}' WHERE AuftragID = {fa.ID}");
+            return new Fertigungsauftrag(fa.ID);
+        }
+
+        [Fact]
+        public void FlsTerminierung_plant_den_Auftrag_auf_dem_Produktivleitstand()
+        {
+            var montag = heute.AddDays(7 - ((int)heute.DayOfWeek + 6) % 7);
+            var fa = AuftragMitMaschine(montag);
 
             Assert.True(Verweise.GetTerminierung(fa, Terminierungsart.Fls).Terminieren(ProgressDialogNone.Instanz, false));
 

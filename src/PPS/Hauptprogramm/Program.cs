@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.Linq;
 using DatabaseLibrary;
 using Daten;
@@ -19,7 +20,12 @@ namespace PPS.Hauptprogramm
             ["hilfe"] = ("Listet die Befehle", Hilfe),
             ["terminieren"] = ("terminieren FA [--art keine|grob|kw|fls] [--auswahl]: terminiert den Fertigungsauftrag", Terminieren),
             ["terminierung-loeschen"] = ("terminierung-loeschen FA: löscht die Terminierung des Fertigungsauftrags", TerminierungLoeschen),
+            ["variante-erstellen"] = ("variante-erstellen [--vorlage ID]: erstellt eine Planungsvariante (fragt nach den Belegungen der Vorlage)", VarianteErstellen),
+            ["variante-planen"] = ("variante-planen ID: plant die Planungsvariante und zeigt ihre Belegungen", VariantePlanen),
+            ["plantafel-synchronisieren"] = ("plantafel-synchronisieren ID: gleicht die Plantafel mit den Fertigungsaufträgen ab", PlantafelSynchronisieren),
+            ["variante-einchecken"] = ("variante-einchecken ID: checkt die Planungsvariante als Produktivleitstand ein", VarianteEinchecken),
             ["plantafel"] = ("plantafel: plant den Produktivleitstand und zeigt Belegungen und Meldungen", Plantafel),
+            ["leitstand"] = ("leitstand [--variante ID] [--bearbeiten]: öffnet die Plantafel im Fenster (ohne --variante den Produktivleitstand)", Leitstand),
             ["drucken"] = ("drucken ART FA [--direkt] [--fap ID] [--arbeitskraft ID] [--maschine ID]; drucken materialentnahmeschein ID", Drucken),
             ["kapazitaet"] = ("kapazitaet RESSOURCE JJJJ-MM [--plantafel ID]: Monatsauslastung einer Ressource (RessourcenHeaderID)", Kapazitaet),
             ["flexservice"] = ("flexservice: ein Lauf des FLEX-Dienstes (Historie, Produktivleitstand, Rückschreiben; braucht die FLEX-Lizenz)", Flexservice),
@@ -27,6 +33,7 @@ namespace PPS.Hauptprogramm
 
         public static int Main(string[] args)
         {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var argumente = args.ToList();
             var benutzer = ConfigurationManager.AppSettings["Benutzer"];
             int i = argumente.IndexOf("--benutzer");

@@ -6,7 +6,7 @@ using WindowsControlLibrary.BaseControls.PlantafelControl;
 namespace PPS.Planung.Terminierung.FlsTerminierung
 {
     /// <summary>
-    /// Protokoll der FLS-Vorgänge: Überschriften und Meldungen; eine Meldung beginnt mit '>'.
+    /// Protokoll der FLS-Vorgänge (Überschriften und Meldungen; eine Meldung beginnt mit '>') und die Ansichten der Plantafel.
     /// </summary>
     public static class FlsTools
     {

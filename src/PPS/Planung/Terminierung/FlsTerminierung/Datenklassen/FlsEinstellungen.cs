@@ -14,6 +14,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
     /// </summary>
     public class FlsEinstellungen : Datensatz, IPlantafelEinstellungen
     {
+        private const Bitmaske Alle = (Bitmaske)(-1L);
+
         /// <summary>Nach dem Speichern; das Argument sind die gespeicherten Einstellungen.</summary>
         public static event EventHandler<FlsEinstellungen> Saved;
 
@@ -49,8 +51,6 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         public Bitmaske FaArtFilterung { get; set; } = Alle;
         public Bitmaske FaTypFilterung { get; set; } = Alle;
         public Bitmaske FaStatusFilterung { get; set; } = Alle;
-
-        private const Bitmaske Alle = (Bitmaske)(-1L);
 
         public override void Save()
         {
