@@ -88,7 +88,6 @@ ALTER TABLE poolbase CHANGE ArbeitskraftID PoolBaseID INT AUTO_INCREMENT, ADD eF
 
 -- Mitglieder eines Pools bzw. einer Arbeitskraftgruppe.
 CREATE TABLE ressourcenmitglied (
-    RessourcenmitgliedID INT AUTO_INCREMENT PRIMARY KEY,
     RessourcenHeaderID INT NOT NULL,
     MitgliedHeaderID INT NOT NULL,
     KEY (RessourcenHeaderID)
@@ -507,7 +506,6 @@ CREATE TABLE entnahmeeinlagerungzuo (
 
 -- MaxZeitEinheit: größte Zeiteinheit (einheit.EinheitID) für Zeiten als Text.
 CREATE TABLE ppseinrichtung (
-    PPSEinrichtungID INT PRIMARY KEY,
     GrobTerminierung TINYINT(1) NOT NULL,
     KwTerminierung TINYINT(1) NOT NULL,
     DispositionPerFaStart TINYINT(1) NOT NULL,
@@ -520,7 +518,7 @@ CREATE TABLE ppseinrichtung (
     DefaultMaterialplanungstyp INT NOT NULL,
     DefaultDispositionAktualisieren TINYINT(1) NOT NULL
 );
-INSERT INTO ppseinrichtung VALUES (1, 1, 1, 1, 30, 13, 1, 0, 0, 1, 0, 1);
+INSERT INTO ppseinrichtung VALUES (1, 1, 1, 30, 13, 1, 0, 0, 1, 0, 1);
 
 -- Grob- und KW-Terminierung: je Arbeitsgang (FapAgID) eines Fertigungsauftrags eine Position.
 CREATE TABLE grobterminierungposition (
@@ -609,7 +607,6 @@ CREATE TABLE flszuordnung (
 
 -- Schichten je Ressource und Wochentag (0 = Sonntag ... 6 = Samstag); endet eine Schicht nicht nach ihrem Beginn, endet sie am Folgetag.
 CREATE TABLE schicht (
-    SchichtID INT AUTO_INCREMENT PRIMARY KEY,
     RessourcenHeaderID INT NOT NULL,
     Wochentag TINYINT NOT NULL,
     Beginn TIME NOT NULL,
@@ -635,7 +632,5 @@ CREATE TABLE flseinstellungen (
 INSERT INTO flseinstellungen (UserID) VALUES (NULL);
 
 CREATE TABLE feiertag (
-    FeiertagID INT AUTO_INCREMENT PRIMARY KEY,
-    dateDatum DATE NOT NULL,
-    Bezeichnung VARCHAR(100)
+    dateDatum DATE PRIMARY KEY
 );

@@ -55,11 +55,15 @@ namespace Pps.Tests
             int werktage = Enumerable.Range(1, DateTime.DaysInMonth(montag.Year, montag.Month))
                 .Count(t => new DateTime(montag.Year, montag.Month, t).DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday));
             Assert.Equal(werktage, tage.Count);
+            Assert.Equal(tage.Select(t => t["KWdesTag"]).Distinct(), form.DataSet.Tables["dtMoWoübersicht"].Rows.Cast<DataRow>().Select(k => k["KW"]));
             Assert.All(tage, t => Assert.Equal(480, t["SollTagesKapa"]));
             Assert.Equal(180, tage.Single(t => (DateTime)t["TagDatum"] == montag)["GenutzteTagesKapa"]);
             Assert.Equal(new[] { $"KA{nummern[0]} Fräsen 0 120", $"KA{nummern[1]} Fräsen 1 60" }.OrderBy(o => o),
                 form.DataSet.Tables["dtDetailWerte"].Rows.Cast<DataRow>().Select(d => $"{d["FaNr"]} {d["ArbeitsgangBezeichnung"]} {d["Teilauslastung"]}").OrderBy(o => o));
             Assert.Null(new Ressourcenauslastung(Maschine(false), plantafel.ID).DruckMonatsauslastung(montag));
+            form.Show();
+            Assert.True(form.Visible);
+            form.Close();
         }
     }
 }

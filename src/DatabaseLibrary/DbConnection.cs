@@ -87,11 +87,7 @@ namespace DatabaseLibrary
         /// <summary>Fehler werfen immer eine Exception; der Aufruf bleibt für die bestehenden Aufrufer.</summary>
         public void EnableExceptions() { }
 
-        public DateTime GetDateTime(bool MitMillisekunden = true)
-        {
-            var jetzt = Convert.ToDateTime(getScalar(MitMillisekunden ? "SELECT NOW(3)" : "SELECT NOW()"));
-            return jetzt;
-        }
+        public DateTime GetDateTime(bool MitMillisekunden = true) => Convert.ToDateTime(getScalar(MitMillisekunden ? "SELECT NOW(3)" : "SELECT NOW()"));
 
         public DateTime GetDate() => Convert.ToDateTime(getScalar("SELECT CURDATE()"));
     }

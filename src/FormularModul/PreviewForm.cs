@@ -11,7 +11,7 @@ namespace FormularModul
     /// </summary>
     public class PreviewForm : Form
     {
-        /// <summary>Die Daten des Formulars.</summary>
+        /// <summary>Die Daten des Formulars, mit den Tabellen der Unterberichte.</summary>
         public DataSet DataSet { get; }
 
         /// <remarks>Die Bedeutung der mit „Unbenutzt“ benannten Argumente ist nicht überliefert.</remarks>
@@ -25,13 +25,13 @@ namespace FormularModul
             var parameter = "";
             foreach (FormParam p in Parameter ?? new ArrayList())
                 parameter += $"{p.Name} = {p.Wert}\r\n";
+            foreach (SubreportDataSource s in Unterberichte ?? new SubreportDataSource[0])
+                if (s.Tabelle.DataSet == null)
+                    DS.Tables.Add(s.Tabelle);
             var reiter = new TabControl { Dock = DockStyle.Fill };
             reiter.TabPages.Add(Seite("Parameter", new TextBox { Multiline = true, ReadOnly = true, Text = parameter }));
             foreach (DataTable t in DS.Tables)
                 reiter.TabPages.Add(Seite(t.TableName, t));
-            foreach (SubreportDataSource s in Unterberichte ?? new SubreportDataSource[0])
-                if (s.Tabelle.DataSet != DS)
-                    reiter.TabPages.Add(Seite(s.Name, s.Tabelle));
             Controls.Add(reiter);
         }
 
@@ -41,10 +41,8 @@ namespace FormularModul
         {
         }
 
-        private static TabPage Seite(string Titel, DataTable Tabelle)
-        {
-            return Seite(Titel, new DataGridView { DataSource = Tabelle, ReadOnly = true, AllowUserToAddRows = false });
-        }
+        private static TabPage Seite(string Titel, DataTable Tabelle) =>
+            Seite(Titel, new DataGridView { DataSource = Tabelle, ReadOnly = true, AllowUserToAddRows = false });
 
         private static TabPage Seite(string Titel, Control Inhalt)
         {

@@ -7,13 +7,8 @@ namespace FormularModul
     /// </summary>
     public class SubreportDataSource
     {
-        public string Name { get; }
         public DataTable Tabelle { get; }
 
-        public SubreportDataSource(string Name, DataTable Tabelle)
-        {
-            this.Name = Name;
-            this.Tabelle = Tabelle;
-        }
+        public SubreportDataSource(string Name, DataTable Tabelle) => this.Tabelle = Tabelle;
     }
 }

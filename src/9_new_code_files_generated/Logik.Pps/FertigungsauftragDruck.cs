@@ -486,8 +486,6 @@ namespace PPS.Fertigungsaufträge
             DataColumn AU_Bearbeiter, DataColumn Versandinfo, DataColumn Transportdienst, DataColumn Transportart, DataColumn ArtikelBez,
             DataColumn IstFix, DataColumn KundenABC, ref DataRow Zeile)
         {
-            if (Belegzuordnungen == null)
-                return;
             foreach (BelegZuordnung BZuo in Belegzuordnungen)
             {
                 GetKundenLieferAdresse(FEAuftrag, BZuo, Zeile, LiefAdr);

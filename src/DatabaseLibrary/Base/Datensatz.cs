@@ -25,8 +25,8 @@ namespace DatabaseLibrary.Base
         /// <summary>Liest die Spalten einer geladenen Zeile.</summary>
         protected abstract void Lesen(DataRow Zeile);
 
-        /// <summary>Die zu speichernden Spalten (ohne Schlüssel).</summary>
-        protected abstract void Schreiben(IDictionary<string, object> Spalten);
+        /// <summary>Die zu speichernden Spalten (ohne Schlüssel); nur Klassen, die gespeichert werden, nennen sie.</summary>
+        protected virtual void Schreiben(IDictionary<string, object> Spalten) { }
 
         protected Datensatz() { }
 

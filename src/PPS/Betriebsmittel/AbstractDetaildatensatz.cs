@@ -1,11 +1,10 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
 namespace PPS.Betriebsmittel
 {
     /// <summary>
-    /// Stammdatensatz mit Nummer und Bezeichnung (Grundlage der Ressourcen).
+    /// Stammdatensatz mit Nummer und Bezeichnung (Grundlage der Ressourcen, Werkbereiche, Lager und Packpläne).
     /// </summary>
     public abstract class AbstractDetaildatensatz : Datensatz
     {
@@ -19,12 +18,6 @@ namespace PPS.Betriebsmittel
         {
             Nummer = Wert<string>(Zeile, "Nummer");
             Bezeichnung = Wert<string>(Zeile, "Bezeichnung");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["Nummer"] = Nummer;
-            Spalten["Bezeichnung"] = Bezeichnung;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DatabaseLibrary.Base;
@@ -55,22 +54,6 @@ namespace PPS.Fertigungsaufträge
             Ausschuss = Einheitenspalte.Lesen(Zeile, "fpAusschuss");
             Nacharbeit = Einheitenspalte.Lesen(Zeile, "fpNacharbeit");
             Mehrarbeit = Einheitenspalte.Lesen(Zeile, "fpMehrarbeit");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["PositionID"] = FapID;
-            Spalten["eStatus"] = Art.ID;
-            Spalten["dateEintrag"] = (DateTime?)EingetragenAm;
-            Spalten["BDEEingabe"] = BDEEingabe;
-            Spalten["ArbeitskraftID"] = ArbeitskraftID > 0 ? ArbeitskraftID : (int?)null;
-            Spalten["MaschinenID"] = MaschinenID > 0 ? MaschinenID : (int?)null;
-            Einheitenspalte.Schreiben(Spalten, "Positionen", Wert);
-            Einheitenspalte.Schreiben(Spalten, "fpSollmenge", Sollmenge);
-            Einheitenspalte.Schreiben(Spalten, "fpIstmenge", Istmenge);
-            Einheitenspalte.Schreiben(Spalten, "fpAusschuss", Ausschuss);
-            Einheitenspalte.Schreiben(Spalten, "fpNacharbeit", Nacharbeit);
-            Einheitenspalte.Schreiben(Spalten, "fpMehrarbeit", Mehrarbeit);
         }
     }
 }

@@ -4,16 +4,11 @@ using WindowsControlLibrary.Interfaces;
 
 namespace PPS.Fertigungsaufträge
 {
-    /// <summary>
-    /// Die Statuswechsel eines Fertigungsauftrags.
-    /// </summary>
     public static class FAStatiChanger
     {
-        /// <param name="Speichern">Den Auftrag mit dem neuen Status gleich speichern.</param>
         public static void ErstelltAusgesteuert2Terminiert(Fertigungsauftrag Fa, bool Speichern) =>
             Wechseln(Fa, FertigungsauftragStatus.Terminiert, Speichern, FertigungsauftragStatus.Erstellt, FertigungsauftragStatus.Ausgesteuert);
 
-        /// <param name="Speichern">Den Auftrag mit dem neuen Status gleich speichern.</param>
         public static void Terminiert2Erstellt(Fertigungsauftrag Fa, bool Speichern) =>
             Wechseln(Fa, FertigungsauftragStatus.Erstellt, Speichern, FertigungsauftragStatus.Terminiert);
 

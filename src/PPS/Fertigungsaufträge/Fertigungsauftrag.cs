@@ -42,8 +42,6 @@ namespace PPS.Fertigungsaufträge
         public FertigungsauftragStatus Status { get; set; } = FertigungsauftragStatus.Erstellt;
         /// <summary>Übergeordneter Auftrag eines Unterauftrags (Spalte root), sonst 0.</summary>
         public int ParentFaID { get; set; }
-        /// <summary>Position des übergeordneten Auftrags, für die dieser Unterauftrag fertigt.</summary>
-        public int ParentFapID { get; set; }
         public int TechnologieID { get; set; }
         public int WerkbereichID { get; set; }
         public string Bearbeiter { get; set; }
@@ -60,6 +58,7 @@ namespace PPS.Fertigungsaufträge
         public DateTime? FaStart { get; set; }
         public DateTime? FaEnde { get; set; }
         public WertEinheit Sollmenge { get; set; }
+        /// <summary>Geladen ohne gespeicherte Zusatzmenge: 0 in der Einheit der Sollmenge.</summary>
         public WertEinheit Zusatzmenge { get; set; }
         public Beschreibungstext LangText { get; set; }
         public WertEinheit MengeGesamt => Zusatzmenge == null ? Sollmenge : new WertEinheit(Sollmenge.Wert + Zusatzmenge.Convert(Sollmenge.AktEinheit).Wert, Sollmenge.AktEinheit);
@@ -80,7 +79,7 @@ namespace PPS.Fertigungsaufträge
             }
         }
 
-        public IEnumerable<Fertigungsauftrag> UnterAufträge => unterAufträge ??= IsNew ? new List<Fertigungsauftrag>() : LadeListe<Fertigungsauftrag>($"root = {ID}");
+        public IEnumerable<Fertigungsauftrag> UnterAufträge => unterAufträge ??= LadeListe<Fertigungsauftrag>($"root = {ID}");
 
         public List<BelegZuordnung> BelegZuordnungCollection => belegZuordnungen ??= BelegZuordnung.Load(ID);
 
@@ -88,18 +87,13 @@ namespace PPS.Fertigungsaufträge
 
         public DispositionManager DispositionManager => new DispositionManager(this);
 
-        /// <summary>ID des obersten Auftrags über FaID (FaID selbst, wenn er keinen übergeordneten hat); 0, wenn es FaID nicht gibt.</summary>
+        /// <summary>ID des obersten Auftrags über FaID (FaID selbst, wenn er keinen übergeordneten hat).</summary>
         public static int LoadAbsoluteRootID(int FaID)
         {
-            while (true)
-            {
-                var root = Db.getScalar($"SELECT IFNULL(root, 0) FROM fertigungsauftrag WHERE AuftragID = {FaID}");
-                if (root == null)
-                    return 0;
-                if (Convert.ToInt32(root) == 0)
-                    return FaID;
-                FaID = Convert.ToInt32(root);
-            }
+            int root;
+            while ((root = Convert.ToInt32(Db.getScalar($"SELECT IFNULL(root, 0) FROM fertigungsauftrag WHERE AuftragID = {FaID}"))) > 0)
+                FaID = root;
+            return FaID;
         }
 
         /// <summary>Liefert über Hauptauftrag den obersten Auftrag von Start.</summary>
@@ -200,7 +194,6 @@ namespace PPS.Fertigungsaufträge
             AuftragNummer = Wert<int>(Zeile, "AuftragNummer");
             Status = EnumWrapper.GetByID<FertigungsauftragStatus>(Wert<int>(Zeile, "eStatus"));
             ParentFaID = Wert<int>(Zeile, "root");
-            ParentFapID = Wert<int>(Zeile, "ParentFAP");
             TechnologieID = Wert<int>(Zeile, "TechnologieID");
             WerkbereichID = Wert<int>(Zeile, "WerkbereichID");
             Bearbeiter = Wert<string>(Zeile, "Bearbeiter");
@@ -216,7 +209,7 @@ namespace PPS.Fertigungsaufträge
             FaStart = Wert<DateTime?>(Zeile, "dateFaStart");
             FaEnde = Wert<DateTime?>(Zeile, "dateFaEnde");
             Sollmenge = Einheitenspalte.Lesen(Zeile, "fpSollmenge");
-            Zusatzmenge = Einheitenspalte.Lesen(Zeile, "fpZusatzmenge");
+            Zusatzmenge = Einheitenspalte.Lesen(Zeile, "fpZusatzmenge") ?? Sollmenge * 0;
             LangText = new Beschreibungstext(Wert<string>(Zeile, "LangText"));
         }
 
@@ -226,7 +219,6 @@ namespace PPS.Fertigungsaufträge
             Spalten["AuftragNummer"] = AuftragNummer;
             Spalten["eStatus"] = Status.ID;
             Spalten["root"] = ParentFaID > 0 ? ParentFaID : (int?)null;
-            Spalten["ParentFAP"] = ParentFapID > 0 ? ParentFapID : (int?)null;
             Spalten["TechnologieID"] = TechnologieID;
             Spalten["WerkbereichID"] = WerkbereichID;
             Spalten["Bearbeiter"] = Bearbeiter;
@@ -248,7 +240,7 @@ namespace PPS.Fertigungsaufträge
 
         private void PositionenLaden()
         {
-            if (positionenGeladen || IsNew)
+            if (positionenGeladen)
                 return;
             positionenGeladen = true;
             var alle = LadeListe<FertigungsauftragPosition>($"AuftragID = {ID}").OrderBy(p => p.PositionsNummer).ToList();

@@ -66,7 +66,7 @@ namespace PPS.Fertigungsaufträge
         public TechnologiePosition TechPosition => TechPosID > 0 ? techPosition ??= new TechnologiePosition(TechPosID) : null;
         public Variante WaWiArtikel => Typ == FapTyp.Material && KomponentenID > 0 ? waWiArtikel ??= Variante.Load(KomponentenID) : null;
         public LagerPlatz Lagerplatz => LagerPlatzID > 0 ? lagerplatz ??= new LagerPlatz(LagerPlatzID) : null;
-        public List<Fremdleistung> Fremdleistungen => fremdleistungen ??= IsNew ? new List<Fremdleistung>() : LadeListe<Fremdleistung>($"FapID = {ID}");
+        public List<Fremdleistung> Fremdleistungen => fremdleistungen ??= LadeListe<Fremdleistung>($"FapID = {ID}");
         public Fremdleistung Fremdleistung => Fremdleistungen.FirstOrDefault();
 
         public override string ToString() => $"{PositionsNummerText} {Bezeichnung}";

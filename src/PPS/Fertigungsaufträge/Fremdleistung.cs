@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using WaWi.Belege;
@@ -15,22 +14,11 @@ namespace PPS.Fertigungsaufträge
 
         private Einkaufbeleg bestellBeleg;
 
-        public int FapID { get; set; }
         /// <summary>ID der Bestellposition (bestellungartikelpositionen).</summary>
         public int BapID { get; set; }
 
         public Einkaufbeleg BestellBeleg => bestellBeleg ??= new Einkaufbeleg(Convert.ToInt32(Db.getScalar($"SELECT BestellungID FROM bestellungartikelpositionen WHERE BestellungArtikelPositionenID = {BapID}")));
 
-        protected override void Lesen(DataRow Zeile)
-        {
-            FapID = Wert<int>(Zeile, "FapID");
-            BapID = Wert<int>(Zeile, "BapID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["FapID"] = FapID;
-            Spalten["BapID"] = BapID;
-        }
+        protected override void Lesen(DataRow Zeile) => BapID = Wert<int>(Zeile, "BapID");
     }
 }

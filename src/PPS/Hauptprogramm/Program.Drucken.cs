@@ -22,8 +22,8 @@ namespace PPS.Hauptprogramm
         private static int Drucken(string[] args)
         {
             bool direkt = args.Contains("--direkt");
-            string Option(string Name) => Array.IndexOf(args, Name) < 0 ? "0" : args[Array.IndexOf(args, Name) + 1];
-            int fap = int.Parse(Option("--fap")), arbeitskraft = int.Parse(Option("--arbeitskraft")), maschine = int.Parse(Option("--maschine"));
+            int Zahl(string Name) => int.Parse(Option(args, Name) ?? "0");
+            int fap = Zahl("--fap"), arbeitskraft = Zahl("--arbeitskraft"), maschine = Zahl("--maschine");
             if (args[0] == "materialentnahmeschein")
                 return DruckZeigen(FertigungsauftragDruck.MAEntnahmescheinDrucken(new Materialentnahmeschein(int.Parse(args[1])), direkt), direkt);
             var fa = FaLaden(args[1]);
@@ -31,8 +31,8 @@ namespace PPS.Hauptprogramm
             {
                 "bde-liste" => FertigungsauftragDruck.BDEListenDrucken(fa, direkt, fap, arbeitskraft, maschine),
                 "lohnschein" => FertigungsauftragDruck.DruckLohn(fa, direkt, fap, arbeitskraft, maschine),
-                "etiketten" => FertigungsauftragDruck.EtikettenDruck(fa, int.Parse(Option("--anzahl")),
-                    decimal.Parse(Option("--menge"), CultureInfo.InvariantCulture), direkt),
+                "etiketten" => FertigungsauftragDruck.EtikettenDruck(fa, Zahl("--anzahl"),
+                    decimal.Parse(Option(args, "--menge") ?? "0", CultureInfo.InvariantCulture), direkt),
                 "fehlersammelkarte" => FertigungsauftragDruck.FehlerSammelDruck(fa, direkt, fap, arbeitskraft, maschine),
                 "qualitaetskontrolle" => FertigungsauftragDruck.QualitaetskontrollDruck(fa, direkt, fap, arbeitskraft, maschine),
                 "produktionsschein" => FertigungsauftragDruck.ProdDLScheinDrucken(fa, direkt, fap, arbeitskraft, maschine),
@@ -40,7 +40,7 @@ namespace PPS.Hauptprogramm
                 "lohnschein-werkbereich" => FertigungsauftragDruck.LohnscheinNachWerkbereichDrucken(fa, direkt, fap, arbeitskraft, maschine),
                 "materialliste" => FertigungsauftragDruck.MAListeDrucken(fa, direkt, fap, arbeitskraft, maschine),
                 "materialliste-ua" => FertigungsauftragDruck.MAListeMItUADruck(fa, direkt, fap, arbeitskraft, maschine),
-                "packanweisung" => FertigungsauftragDruck.PackanweisungDrucken(fa, new PackplanZuordnung(int.Parse(Option("--packplan"))), direkt),
+                "packanweisung" => FertigungsauftragDruck.PackanweisungDrucken(fa, new PackplanZuordnung(Zahl("--packplan")), direkt),
                 _ => throw new ArgumentException("Unbekannte Druckart: " + args[0])
             };
             return DruckZeigen(form, direkt);
@@ -49,9 +49,8 @@ namespace PPS.Hauptprogramm
         /// <summary>kapazitaet RESSOURCE JJJJ-MM [--plantafel ID]: Monatsauslastung der Ressource (RessourcenHeaderID), ohne --plantafel auf dem Produktivleitstand.</summary>
         private static int Kapazitaet(string[] args)
         {
-            int plantafel = Array.IndexOf(args, "--plantafel");
             var auslastung = new Ressourcenauslastung(Ressource.GetByRessourcenHeaderID(int.Parse(args[0])),
-                plantafel < 0 ? FlsPlantafel.GetPlantafelID(PlantafelTyp.PlanungProduktiv) : int.Parse(args[plantafel + 1]));
+                Option(args, "--plantafel") is string plantafel ? int.Parse(plantafel) : FlsPlantafel.GetPlantafelID(PlantafelTyp.PlanungProduktiv));
             var monat = DateTime.ParseExact(args[1], "yyyy-MM", CultureInfo.InvariantCulture);
             var form = auslastung.DruckMonatsauslastung(monat);
             if (form == null)

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Windows.Forms;
 using WindowsControlLibrary.BaseControls.PlantafelControl;
@@ -11,8 +10,7 @@ namespace PPS.Hauptprogramm
         /// <summary>leitstand [--variante ID] [--bearbeiten]: öffnet die Plantafel (ohne --variante den Produktivleitstand), mit --bearbeiten im Bearbeitungsmodus.</summary>
         private static int Leitstand(string[] args)
         {
-            int variante = Array.IndexOf(args, "--variante");
-            Application.Run(new PlantafelControl(User.Current, variante < 0 ? null : int.Parse(args[variante + 1]), args.Contains("--bearbeiten")));
+            Application.Run(new PlantafelControl(User.Current, Option(args, "--variante") is string variante ? int.Parse(variante) : null, args.Contains("--bearbeiten")));
             return 0;
         }
     }

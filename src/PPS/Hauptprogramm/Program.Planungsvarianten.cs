@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Daten;
 using PPS.Planung.Terminierung.FlsTerminierung;
 
@@ -10,8 +9,7 @@ namespace PPS.Hauptprogramm
         /// <summary>variante-erstellen [--vorlage ID]: erstellt und speichert eine Planungsvariante, auf Wunsch mit den Belegungen der Vorlage.</summary>
         private static int VarianteErstellen(string[] args)
         {
-            int vorlage = Array.IndexOf(args, "--vorlage");
-            var plantafel = vorlage < 0 ? null : FlexCache.GetPlantafel(ProgressDialogNone.Instanz, int.Parse(args[vorlage + 1]), out _);
+            var plantafel = Option(args, "--vorlage") is string vorlage ? FlexCache.GetPlantafel(ProgressDialogNone.Instanz, int.Parse(vorlage), out _) : null;
             var variante = FlexCache.Get(ProgressDialogNone.Instanz).CreatePlanungsvarianteMitBenutzerabfrage(ProgressDialogNone.Instanz, plantafel, plantafel != null, true);
             if (variante == null)
                 return 1;

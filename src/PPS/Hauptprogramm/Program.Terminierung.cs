@@ -11,9 +11,9 @@ namespace PPS.Hauptprogramm
         private static int Terminieren(string[] args)
         {
             var fa = FaLaden(args[0]);
-            var art = Array.IndexOf(args, "--art");
-            var terminierung = art < 0 ? Logik.Pps.VerweisManager.Instanz.GetTerminierung(fa)
-                : Logik.Pps.VerweisManager.Instanz.GetTerminierung(fa, (Terminierungsart)Enum.Parse(typeof(Terminierungsart), args[art + 1], true));
+            var terminierung = Option(args, "--art") is string art
+                ? Logik.Pps.VerweisManager.Instanz.GetTerminierung(fa, (Terminierungsart)Enum.Parse(typeof(Terminierungsart), art, true))
+                : Logik.Pps.VerweisManager.Instanz.GetTerminierung(fa);
             var ok = terminierung.Terminieren(ProgressDialogNone.Instanz, args.Contains("--auswahl"));
             Console.WriteLine(ok ? $"{fa.VolleNummer} terminiert ({terminierung.Art})." : $"{fa.VolleNummer} nicht terminiert ({terminierung.Art}).");
             TerminierungAusgeben(fa.ID);

@@ -17,7 +17,7 @@ namespace PPS.Hauptprogramm
     {
         private static readonly Dictionary<string, (string Hilfe, Func<string[], int> Ausführen)> Befehle = new Dictionary<string, (string, Func<string[], int>)>
         {
-            ["hilfe"] = ("Listet die Befehle", Hilfe),
+            ["hilfe"] = ("hilfe: listet die Befehle", Hilfe),
             ["terminieren"] = ("terminieren FA [--art keine|grob|kw|fls] [--auswahl]: terminiert den Fertigungsauftrag", Terminieren),
             ["terminierung-loeschen"] = ("terminierung-loeschen FA: löscht die Terminierung des Fertigungsauftrags", TerminierungLoeschen),
             ["variante-erstellen"] = ("variante-erstellen [--vorlage ID]: erstellt eine Planungsvariante (fragt nach den Belegungen der Vorlage)", VarianteErstellen),
@@ -77,9 +77,12 @@ namespace PPS.Hauptprogramm
 
         private static int Hilfe(string[] args)
         {
-            foreach (var b in Befehle)
-                Console.WriteLine($"{b.Key,-30} {b.Value.Hilfe}");
+            foreach (var b in Befehle.Values)
+                Console.WriteLine(b.Hilfe);
             return 0;
         }
+
+        /// <summary>Der Wert nach der Option Name (z. B. --fap), null ohne die Option.</summary>
+        private static string Option(string[] args, string Name) => args.SkipWhile(a => a != Name).Skip(1).FirstOrDefault();
     }
 }

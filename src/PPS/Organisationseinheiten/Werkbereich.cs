@@ -13,7 +13,6 @@ namespace PPS.Organisationseinheiten
         private static readonly Dictionary<int, Werkbereich> cache = new Dictionary<int, Werkbereich>();
         private static bool cacheDataFromDB;
 
-        public Werkbereich() { }
         private Werkbereich(int ID) : base(ID) { }
 
         /// <summary>Solange gesetzt, lädt GetWerkbereich jeden Werkbereich nur einmal (z. B. während eines Drucks).</summary>

@@ -51,13 +51,6 @@ namespace PPS.Ressourcen
         /// <summary>Die Werkbereiche der Mitglieder eines Pools bzw. einer Gruppe.</summary>
         public IEnumerable<int> LoadWerkbereichIDs() => Mitglieder().Select(s => s.WerkbereichID).Where(w => w != 0).Distinct();
 
-        public override void Save()
-        {
-            if (IsNew && !Deleted)
-                RessourcenHeaderID = Db.Insert("INSERT INTO ressourcenheader (eFapTyp) VALUES (@eFapTyp)", new Dictionary<string, object> { ["eFapTyp"] = FapTyp.ID });
-            base.Save();
-        }
-
         protected override void Lesen(DataRow Zeile)
         {
             base.Lesen(Zeile);
@@ -67,17 +60,6 @@ namespace PPS.Ressourcen
             Kostenobjekt.KostenTS = Wert<decimal>(Zeile, "fpKostenTS");
             Kostenobjekt.KostenTWP = Wert<decimal>(Zeile, "fpKostenTWP");
             Kostenobjekt.KostenTMP = Wert<decimal>(Zeile, "fpKostenTMP");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            base.Schreiben(Spalten);
-            Spalten["RessourcenHeaderID"] = RessourcenHeaderID;
-            Spalten["WerkbereichID"] = WerkbereichID;
-            Spalten["fpKostenFix"] = Kostenobjekt.KostenFix;
-            Spalten["fpKostenTS"] = Kostenobjekt.KostenTS;
-            Spalten["fpKostenTWP"] = Kostenobjekt.KostenTWP;
-            Spalten["fpKostenTMP"] = Kostenobjekt.KostenTMP;
         }
     }
 }

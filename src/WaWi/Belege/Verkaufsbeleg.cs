@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using WaWi.Geschäftspartner;
@@ -12,25 +11,20 @@ namespace WaWi.Belege
     {
         protected override string Tabelle => "verkaufsbeleg";
 
-        public Verkaufsbeleg() { }
+        private Kunde kunde;
+
         public Verkaufsbeleg(int ID) : base(ID) { }
 
         /// <summary>Bestellnummer des Kunden.</summary>
         public string BelegNummer2 { get; set; }
         public int KundenID { get; set; }
 
-        public Kunde Geschäftspartner => new Kunde(KundenID);
+        public Kunde Geschäftspartner => kunde ??= new Kunde(KundenID);
 
         protected override void Lesen(DataRow Zeile)
         {
             BelegNummer2 = Wert<string>(Zeile, "BelegNummer2");
             KundenID = Wert<int>(Zeile, "KundenID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["BelegNummer2"] = BelegNummer2;
-            Spalten["KundenID"] = KundenID;
         }
     }
 }

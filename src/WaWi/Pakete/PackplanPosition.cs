@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
@@ -11,7 +10,6 @@ namespace WaWi.Pakete
     {
         protected override string Tabelle => "packplanposition";
 
-        public int PackplanID { get; set; }
         public int Nummer { get; set; }
 
         /// <summary>Sachnummer der Verpackung.</summary>
@@ -31,7 +29,6 @@ namespace WaWi.Pakete
 
         protected override void Lesen(DataRow Zeile)
         {
-            PackplanID = Wert<int>(Zeile, "PackplanID");
             Nummer = Wert<int>(Zeile, "Nummer");
             Sachnummer = Wert<string>(Zeile, "Sachnummer");
             Bezeichnung = Wert<string>(Zeile, "Bezeichnung");
@@ -40,19 +37,6 @@ namespace WaWi.Pakete
             Inhaltmenge = Wert<decimal>(Zeile, "fpInhaltmenge");
             Neuerabschnitt = Wert<bool>(Zeile, "Neuerabschnitt");
             Anweisungstext = Wert<string>(Zeile, "Anweisungstext");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["PackplanID"] = PackplanID;
-            Spalten["Nummer"] = Nummer;
-            Spalten["Sachnummer"] = Sachnummer;
-            Spalten["Bezeichnung"] = Bezeichnung;
-            Spalten["Verpackungstyp"] = Verpackungstyp;
-            Spalten["Verpackungeinheit"] = Verpackungeinheit;
-            Spalten["fpInhaltmenge"] = Inhaltmenge;
-            Spalten["Neuerabschnitt"] = Neuerabschnitt;
-            Spalten["Anweisungstext"] = Anweisungstext;
         }
     }
 }

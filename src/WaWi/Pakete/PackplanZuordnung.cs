@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using WaWi.Artikel.Artikelstamm;
@@ -12,7 +11,6 @@ namespace WaWi.Pakete
     {
         protected override string Tabelle => "packplanzuordnung";
 
-        public PackplanZuordnung() { }
         public PackplanZuordnung(int ID) : base(ID) { }
 
         public int PackplanID { get; set; }
@@ -25,12 +23,6 @@ namespace WaWi.Pakete
         {
             PackplanID = Wert<int>(Zeile, "PackplanID");
             VariantenID = Wert<int>(Zeile, "VariantenID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["PackplanID"] = PackplanID;
-            Spalten["VariantenID"] = VariantenID;
         }
     }
 }

@@ -16,7 +16,5 @@ namespace WindowsControlLibrary.Base
 
         public static implicit operator DatumWert(DateTime? Datum) => Datum.HasValue ? new DatumWert(Datum.Value) : null;
         public static implicit operator DateTime?(DatumWert Wert) => Wert?.Datum;
-
-        public override string ToString() => Datum.ToShortDateString();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DatabaseLibrary;
@@ -44,7 +43,5 @@ namespace WindowsControlLibrary.Benutzerverwaltung
             VollName = Wert<string>(Zeile, "VollName");
             Sprache = new Sprache { BasisSprachID = Wert<int>(Zeile, "SprachID") };
         }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten) { }
     }
 }

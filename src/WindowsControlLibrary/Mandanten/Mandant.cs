@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
@@ -16,7 +15,5 @@ namespace WindowsControlLibrary.Mandanten
         public Mandant(int ID) : base(ID) { }
 
         protected override void Lesen(DataRow Zeile) => Firmenkurzbez = Wert<string>(Zeile, "Firmenkurzbez");
-
-        protected override void Schreiben(IDictionary<string, object> Spalten) { }
     }
 }

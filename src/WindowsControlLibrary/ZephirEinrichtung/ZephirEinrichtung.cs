@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
@@ -26,7 +25,5 @@ namespace WindowsControlLibrary.ZephirEinrichtung
             MengenangabenNKS = Wert<int>(Zeile, "MengenangabenNKS");
             MengenAngabenNKS_PPS = Wert<int>(Zeile, "MengenAngabenNKS_PPS");
         }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten) { }
     }
 }

@@ -13,10 +13,7 @@ namespace FormularModul.CRXI_R2
 {
     public class KernelBase
     {
-        public static KernelBase CreateKernel()
-        {
-            return new KernelBase();
-        }
+        public static KernelBase CreateKernel() => new KernelBase();
 
         public void QuickPrint(Daten.IProgressDialog ProgressDialog, int FormularID, object Unbenutzt1, ArrayList Parameter, bool Unbenutzt2,
             bool Unbenutzt3, object Unbenutzt4, DataSet DS, object Unbenutzt5, string Unbenutzt6, int Unbenutzt7)

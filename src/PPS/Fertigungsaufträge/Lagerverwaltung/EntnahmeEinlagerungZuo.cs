@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using PPS.Planung;
@@ -13,7 +12,6 @@ namespace PPS.Fertigungsaufträge.Lagerverwaltung
     {
         protected override string Tabelle => "entnahmeeinlagerungzuo";
 
-        public int MaterialentnahmescheinID { get; set; }
         public int PositionID { get; set; }
         /// <summary>Die Position zu PositionID; der Druck setzt sie aus den Positionen des Auftrags.</summary>
         public FertigungsauftragPosition Auftragsposition { get; set; }
@@ -23,20 +21,10 @@ namespace PPS.Fertigungsaufträge.Lagerverwaltung
 
         protected override void Lesen(DataRow Zeile)
         {
-            MaterialentnahmescheinID = Wert<int>(Zeile, "MaterialentnahmescheinID");
             PositionID = Wert<int>(Zeile, "PositionID");
             EntnahmeVorschlagID = Wert<int>(Zeile, "EntnahmevorschlagID");
             Menge = Einheitenspalte.Lesen(Zeile, "fpMenge");
             LagerPlatzBezeichnungKomplett = Wert<string>(Zeile, "LagerPlatzBezeichnungKomplett");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["MaterialentnahmescheinID"] = MaterialentnahmescheinID;
-            Spalten["PositionID"] = PositionID;
-            Spalten["EntnahmevorschlagID"] = EntnahmeVorschlagID;
-            Einheitenspalte.Schreiben(Spalten, "fpMenge", Menge);
-            Spalten["LagerPlatzBezeichnungKomplett"] = LagerPlatzBezeichnungKomplett;
         }
     }
 }

@@ -14,16 +14,12 @@ namespace PPS.Fertigungsaufträge.Lagerverwaltung
         private Fertigungsauftrag fertigungsauftrag;
         private List<EntnahmeEinlagerungZuo> positionen;
 
-        public Materialentnahmeschein() { }
-
         public Materialentnahmeschein(int ID) : base(ID) { }
 
         public int AuftragID { get; set; }
         public Fertigungsauftrag Fertigungsauftrag => fertigungsauftrag ??= new Fertigungsauftrag(AuftragID);
-        public List<EntnahmeEinlagerungZuo> Positionen => positionen ??= IsNew ? new List<EntnahmeEinlagerungZuo>() : LadeListe<EntnahmeEinlagerungZuo>($"MaterialentnahmescheinID = {ID}");
+        public List<EntnahmeEinlagerungZuo> Positionen => positionen ??= LadeListe<EntnahmeEinlagerungZuo>($"MaterialentnahmescheinID = {ID}");
 
         protected override void Lesen(DataRow Zeile) => AuftragID = Wert<int>(Zeile, "AuftragID");
-
-        protected override void Schreiben(IDictionary<string, object> Spalten) => Spalten["AuftragID"] = AuftragID;
     }
 }

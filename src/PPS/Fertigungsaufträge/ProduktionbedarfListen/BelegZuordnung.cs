@@ -6,7 +6,6 @@ using DatabaseLibrary.Base;
 using PPS.Fertigungsaufträge.Enum;
 using PPS.Planung;
 using WaWi.Belege;
-using WaWi.Geschäftspartner;
 using WindowsControlLibrary.Base;
 using WindowsControlLibrary.SpecialControls.Einheiten;
 
@@ -20,9 +19,7 @@ namespace PPS.Fertigungsaufträge.ProduktionbedarfListen
         protected override string Tabelle => "belegzuordnung";
 
         private Verkaufsbeleg beleg;
-        private Kunde kunde;
 
-        public int AuftragID { get; set; }
         public int BelegID { get; set; }
         public BelegTyp BelegTyp { get; set; }
         public int BelegNummer { get; set; }
@@ -33,18 +30,15 @@ namespace PPS.Fertigungsaufträge.ProduktionbedarfListen
 
         public Verkaufsbeleg Beleg => beleg ??= new Verkaufsbeleg(BelegID);
         public int KundenID => Beleg.KundenID;
-        public int KundenNummer => Kunde.Nummer;
-        public string KundenBez => Kunde.FirmBez1;
-        private Kunde Kunde => kunde ??= new Kunde(KundenID);
+        public int KundenNummer => Beleg.Geschäftspartner.Nummer;
+        public string KundenBez => Beleg.Geschäftspartner.FirmBez1;
 
-        /// <summary>Die Belegzuordnungen des Fertigungsauftrags FaID.</summary>
         public static List<BelegZuordnung> Load(int FaID) => LadeListe<BelegZuordnung>($"AuftragID = {FaID}");
 
         public static IEnumerable<string> BelegNummern(int FaID) => Load(FaID).Select(z => z.BelegNummer.ToString());
 
         protected override void Lesen(DataRow Zeile)
         {
-            AuftragID = Wert<int>(Zeile, "AuftragID");
             BelegID = Wert<int>(Zeile, "BelegID");
             BelegTyp = (BelegTyp)Wert<int>(Zeile, "BelegTyp");
             BelegNummer = Wert<int>(Zeile, "BelegNummer");
@@ -52,18 +46,6 @@ namespace PPS.Fertigungsaufträge.ProduktionbedarfListen
             Liefertermin = Wert<DateTime?>(Zeile, "dtLiefertermin");
             Menge = Einheitenspalte.Lesen(Zeile, "fpMenge");
             ZusatzMenge = Einheitenspalte.Lesen(Zeile, "fpZusatzMenge");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["AuftragID"] = AuftragID;
-            Spalten["BelegID"] = BelegID;
-            Spalten["BelegTyp"] = (int)BelegTyp;
-            Spalten["BelegNummer"] = BelegNummer;
-            Spalten["KundenLieferAdresse"] = KundenLieferAdresse;
-            Spalten["dtLiefertermin"] = (DateTime?)Liefertermin;
-            Einheitenspalte.Schreiben(Spalten, "fpMenge", Menge);
-            Einheitenspalte.Schreiben(Spalten, "fpZusatzMenge", ZusatzMenge);
         }
     }
 }

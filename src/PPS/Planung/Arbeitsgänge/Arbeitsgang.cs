@@ -15,7 +15,6 @@ namespace PPS.Planung.Arbeitsgänge
 
         private Eigenleistung eigenleistung;
 
-        public Arbeitsgang() { }
         public Arbeitsgang(int KomponentenID) : base(KomponentenID) { }
 
         public int ArbeitsgangNummer { get; set; }
@@ -33,7 +32,7 @@ namespace PPS.Planung.Arbeitsgänge
 
         public Eigenleistung Eigenleistung => eigenleistung ??= new Eigenleistung(this);
         public Werkbereich Werkbereich => WerkbereichID == 0 ? null : Werkbereich.GetWerkbereich(WerkbereichID);
-        public IEnumerable<BeistellartikelObjekt> Beistellungen => BeistellartikelObjekt.ZuArbeitsgang(ID);
+        public IEnumerable<BeistellartikelObjekt> Beistellungen => LadeListe<BeistellartikelObjekt>($"ArbeitsgangID = {ID}");
 
         protected override void Lesen(DataRow Zeile)
         {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using WaWi.Artikel.Artikelstamm;
@@ -12,7 +11,6 @@ namespace PPS.Planung.Arbeitsgänge
     {
         protected override string Tabelle => "beistellartikelobjekt";
 
-        public int ArbeitsgangID { get; set; }
         public int Typ { get; set; }
         public int VariantenID { get; set; }
         public string Artikelnummer2 { get; set; }
@@ -25,11 +23,8 @@ namespace PPS.Planung.Arbeitsgänge
 
         public Variante Artikel => Variante.Load(VariantenID);
 
-        internal static List<BeistellartikelObjekt> ZuArbeitsgang(int ArbeitsgangID) => LadeListe<BeistellartikelObjekt>($"ArbeitsgangID = {ArbeitsgangID}");
-
         protected override void Lesen(DataRow Zeile)
         {
-            ArbeitsgangID = Wert<int>(Zeile, "ArbeitsgangID");
             Typ = Wert<int>(Zeile, "eTyp");
             VariantenID = Wert<int>(Zeile, "VariantenID");
             Artikelnummer2 = Wert<string>(Zeile, "Artikelnummer2");
@@ -37,18 +32,6 @@ namespace PPS.Planung.Arbeitsgänge
             Menge = Wert<decimal>(Zeile, "fpMenge");
             Einheit = Wert<string>(Zeile, "Einheit");
             MengeFix = Wert<bool>(Zeile, "MengeFix");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["ArbeitsgangID"] = ArbeitsgangID;
-            Spalten["eTyp"] = Typ;
-            Spalten["VariantenID"] = VariantenID;
-            Spalten["Artikelnummer2"] = Artikelnummer2;
-            Spalten["Bezeichnung"] = Bezeichnung;
-            Spalten["fpMenge"] = Menge;
-            Spalten["Einheit"] = Einheit;
-            Spalten["MengeFix"] = MengeFix;
         }
     }
 }

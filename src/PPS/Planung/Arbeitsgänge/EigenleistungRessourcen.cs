@@ -14,7 +14,6 @@ namespace PPS.Planung.Arbeitsgänge
 
         private Ressource ressource;
 
-        public int ArbeitsgangID { get; set; }
         public int RessourcenHeaderID { get; set; }
         public bool Bearbeiter { get; set; }
         public bool Einrichter { get; set; }
@@ -34,24 +33,12 @@ namespace PPS.Planung.Arbeitsgänge
 
         protected override void Lesen(DataRow Zeile)
         {
-            ArbeitsgangID = Wert<int>(Zeile, "ArbeitsgangID");
             RessourcenHeaderID = Wert<int>(Zeile, "RessourcenHeaderID");
             Bearbeiter = Wert<bool>(Zeile, "Bearbeiter");
             Einrichter = Wert<bool>(Zeile, "Einrichter");
             BeimTerminierenBerücksichtigen = Wert<bool>(Zeile, "BeimTerminierenBeruecksichtigen");
             AnzahlRessourcen = Wert<int>(Zeile, "AnzahlRessourcen");
             KurzText = Wert<string>(Zeile, "KurzText");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["ArbeitsgangID"] = ArbeitsgangID;
-            Spalten["RessourcenHeaderID"] = RessourcenHeaderID;
-            Spalten["Bearbeiter"] = Bearbeiter;
-            Spalten["Einrichter"] = Einrichter;
-            Spalten["BeimTerminierenBeruecksichtigen"] = BeimTerminierenBerücksichtigen;
-            Spalten["AnzahlRessourcen"] = AnzahlRessourcen;
-            Spalten["KurzText"] = KurzText;
         }
     }
 }

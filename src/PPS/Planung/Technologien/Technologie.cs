@@ -1,7 +1,7 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using PPS.Planung.Beschreibungstexte;
+using PPS.Planung.Technologien.Kalkulation.Datenklassen;
 using PPS.Planung.Technologien.PositionenUndCollections;
 using WaWi.Artikel.Artikelstamm;
 using WindowsControlLibrary.SpecialControls.Einheiten;
@@ -17,7 +17,6 @@ namespace PPS.Planung.Technologien
 
         private TechnologiepositionCollection positioncollection;
 
-        public Technologie() { }
         public Technologie(int ID) : base(ID) { }
 
         public string TechnologieNummer { get; set; }
@@ -30,7 +29,7 @@ namespace PPS.Planung.Technologien
         public Beschreibungstext KurzBeschreibung { get; set; }
 
         public Basisartikel BasisArtikel => BasisArtikelID == 0 ? null : new Basisartikel(BasisArtikelID);
-        public Kalkulation.Datenklassen.Kalkulation AktKalkulation => new Kalkulation.Datenklassen.Kalkulation(ID);
+        public Kalkulation.Datenklassen.Kalkulation AktKalkulation => new Kalkulation.Datenklassen.Kalkulation(LadeListe<KalkAGGrundlagen>($"TechnologieID = {ID}"));
 
         public TechnologiepositionCollection Positioncollection
         {
@@ -46,16 +45,6 @@ namespace PPS.Planung.Technologien
             BasisArtikelID = Wert<int>(Zeile, "BasisArtikelID");
             LangBeschreibung = new Beschreibungstext(Wert<string>(Zeile, "LangBeschreibung"));
             KurzBeschreibung = new Beschreibungstext(Wert<string>(Zeile, "KurzBeschreibung"));
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["TechnologieNummer"] = TechnologieNummer;
-            Spalten["Bezeichnung"] = Bezeichnung;
-            Einheitenspalte.Schreiben(Spalten, "fpLosgroesse", Losgröße);
-            Spalten["BasisArtikelID"] = BasisArtikelID;
-            Spalten["LangBeschreibung"] = LangBeschreibung?.ToString();
-            Spalten["KurzBeschreibung"] = KurzBeschreibung?.ToString();
         }
     }
 }

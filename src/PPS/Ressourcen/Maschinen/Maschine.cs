@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using WindowsControlLibrary.Interfaces;
@@ -20,12 +19,6 @@ namespace PPS.Ressourcen.Maschinen
         {
             base.Lesen(Zeile);
             SerienNummer = Wert<string>(Zeile, "SerienNummer");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            base.Schreiben(Spalten);
-            Spalten["SerienNummer"] = SerienNummer;
         }
     }
 }

@@ -5,7 +5,6 @@ namespace PPS.Ressourcen.Pool
     /// </summary>
     public enum Planungsmethode
     {
-        FrühesteVerfügbarkeit = 0,
         Billigst = 1,
     }
 }

@@ -19,21 +19,11 @@ namespace PPS.Ressourcen.Pool
         public Planungsmethode PlanungMethode { get; set; }
         public IEnumerable<Ressource> MemberList => Mitglieder();
 
-        public PoolBase() { }
-        public PoolBase(FapTyp FapTyp) => fapTyp = FapTyp;
-
         protected override void Lesen(DataRow Zeile)
         {
             base.Lesen(Zeile);
             fapTyp = EnumWrapper.GetByID<FapTyp>(Wert<int>(Zeile, "eFapTyp"));
             PlanungMethode = (Planungsmethode)Wert<int>(Zeile, "ePlanungMethode");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            base.Schreiben(Spalten);
-            Spalten["eFapTyp"] = FapTyp.ID;
-            Spalten["ePlanungMethode"] = (int)PlanungMethode;
         }
     }
 }

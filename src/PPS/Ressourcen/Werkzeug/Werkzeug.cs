@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using WaWi.Artikel.Lagerverwaltung;
 using WindowsControlLibrary.Interfaces;
@@ -23,13 +22,6 @@ namespace PPS.Ressourcen.Werkzeug
             base.Lesen(Zeile);
             SerienNummer = Wert<string>(Zeile, "SerienNummer");
             LagerPlatzID = Wert<int>(Zeile, "LagerPlatzID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            base.Schreiben(Spalten);
-            Spalten["SerienNummer"] = SerienNummer;
-            Spalten["LagerPlatzID"] = LagerPlatzID;
         }
     }
 }

@@ -2,9 +2,6 @@ using WindowsControlLibrary.Base;
 
 namespace WaWi.Artikel.Artikelstamm
 {
-    /// <summary>
-    /// Art eines Basisartikels.
-    /// </summary>
     public class ArtikelTyp : EnumWrapper
     {
         public static readonly ArtikelTyp Material = new ArtikelTyp(1, "Material");

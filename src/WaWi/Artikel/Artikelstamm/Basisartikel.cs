@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using WaWi.Geschäftspartner;
@@ -15,7 +14,6 @@ namespace WaWi.Artikel.Artikelstamm
     {
         protected override string Tabelle => "basisartikel";
 
-        public Basisartikel() { }
         public Basisartikel(int ID) : base(ID) { }
 
         public string Zeichnungsnummer { get; set; }
@@ -50,19 +48,6 @@ namespace WaWi.Artikel.Artikelstamm
             PPSEinheit = EinheitLesen(Wert<int>(Zeile, "PpsEinheitID"));
             VkEinheit = EinheitLesen(Wert<int>(Zeile, "VkEinheitID"));
             FaktorPpsZuVk = Wert<decimal>(Zeile, "fpFaktorPpsZuVk");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["Zeichnungsnummer"] = Zeichnungsnummer;
-            Spalten["Version"] = Version;
-            Spalten["dateVersionVon"] = (DateTime?)VersionVon;
-            Spalten["eArtikelTyp"] = ArtikelTyp?.ID;
-            Spalten["LieferantID"] = LieferantID;
-            Spalten["DefaultVariantenID"] = DefaultVariantenID;
-            Spalten["PpsEinheitID"] = PPSEinheit?.ID;
-            Spalten["VkEinheitID"] = VkEinheit?.ID;
-            Spalten["fpFaktorPpsZuVk"] = FaktorPpsZuVk;
         }
     }
 }

@@ -18,7 +18,6 @@ namespace WaWi.Artikel.Artikelstamm
         private Basisartikel basisArtikel;
         private List<LagerEinzelObjekt> lagerEinzelObjekte;
 
-        public Variante() { }
         private Variante(int ID) : base(ID) { }
 
         public static Variante Load(int ID) => new Variante(ID);
@@ -35,8 +34,8 @@ namespace WaWi.Artikel.Artikelstamm
 
         public Basisartikel BasisArtikel => basisArtikel ??= BasisArtikelID == 0 ? null : new Basisartikel(BasisArtikelID);
         public LagerPlatz DefaultLager => DefaultLagerPlatzID == 0 ? null : new LagerPlatz(DefaultLagerPlatzID);
-        public List<LagerEinzelObjekt> LagerEinzelObjekte => lagerEinzelObjekte ??= LagerEinzelObjekt.ZuVariante(ID);
-        public List<LagerVariante> LagerVarianten => LagerVariante.ZuVariante(ID);
+        public List<LagerEinzelObjekt> LagerEinzelObjekte => lagerEinzelObjekte ??= LadeListe<LagerEinzelObjekt>($"VariantenID = {ID}");
+        public List<LagerVariante> LagerVarianten => LadeListe<LagerVariante>($"VariantenID = {ID}");
 
         protected override void Lesen(DataRow Zeile)
         {
@@ -47,17 +46,6 @@ namespace WaWi.Artikel.Artikelstamm
             BasisArtikelID = Wert<int>(Zeile, "BasisArtikelID");
             GewichtEinzel = Einheitenspalte.Lesen(Zeile, "fpGewichtEinzel");
             DefaultLagerPlatzID = Wert<int>(Zeile, "DefaultLagerPlatzID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["Artikelnummer"] = Artikelnummer;
-            Spalten["Artikelnummer2"] = Artikelnummer2;
-            Spalten["Bezeichnung"] = Bezeichnung;
-            Spalten["Beschreibung"] = Beschreibung;
-            Spalten["BasisArtikelID"] = BasisArtikelID;
-            Einheitenspalte.Schreiben(Spalten, "fpGewichtEinzel", GewichtEinzel);
-            Spalten["DefaultLagerPlatzID"] = DefaultLagerPlatzID;
         }
     }
 }

@@ -1,22 +1,15 @@
-using System.Collections.Generic;
 using System.Data;
-using DatabaseLibrary.Base;
+using PPS.Betriebsmittel;
 
 namespace WaWi.Artikel.Lagerverwaltung
 {
-    /// <summary>
-    /// Lagerplatz in einem Lagerbereich.
-    /// </summary>
-    public class LagerPlatz : Datensatz
+    public class LagerPlatz : AbstractDetaildatensatz
     {
         protected override string Tabelle => "lagerplatz";
 
-        public LagerPlatz() { }
         public LagerPlatz(int ID) : base(ID) { }
 
         public int LagerBereichID { get; set; }
-        public string Nummer { get; set; }
-        public string Bezeichnung { get; set; }
 
         public LagerBereich LagerBereich => LagerBereichID == 0 ? null : new LagerBereich(LagerBereichID);
         public Lager Lager => LagerBereich?.Lager;
@@ -27,16 +20,8 @@ namespace WaWi.Artikel.Lagerverwaltung
 
         protected override void Lesen(DataRow Zeile)
         {
+            base.Lesen(Zeile);
             LagerBereichID = Wert<int>(Zeile, "LagerBereichID");
-            Nummer = Wert<string>(Zeile, "Nummer");
-            Bezeichnung = Wert<string>(Zeile, "Bezeichnung");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["LagerBereichID"] = LagerBereichID;
-            Spalten["Nummer"] = Nummer;
-            Spalten["Bezeichnung"] = Bezeichnung;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
@@ -11,23 +10,10 @@ namespace WaWi.Artikel.Lagerverwaltung
     {
         protected override string Tabelle => "lagervariante";
 
-        public int VariantenID { get; set; }
         public int LagerBereichID { get; set; }
 
         public LagerBereich LagerBereich => new LagerBereich(LagerBereichID);
 
-        internal static List<LagerVariante> ZuVariante(int VariantenID) => LadeListe<LagerVariante>($"VariantenID = {VariantenID}");
-
-        protected override void Lesen(DataRow Zeile)
-        {
-            VariantenID = Wert<int>(Zeile, "VariantenID");
-            LagerBereichID = Wert<int>(Zeile, "LagerBereichID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["VariantenID"] = VariantenID;
-            Spalten["LagerBereichID"] = LagerBereichID;
-        }
+        protected override void Lesen(DataRow Zeile) => LagerBereichID = Wert<int>(Zeile, "LagerBereichID");
     }
 }

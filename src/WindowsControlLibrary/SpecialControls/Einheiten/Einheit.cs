@@ -25,8 +25,6 @@ namespace WindowsControlLibrary.SpecialControls.Einheiten
             Faktor = Wert<decimal>(Zeile, "fpFaktor");
         }
 
-        protected override void Schreiben(IDictionary<string, object> Spalten) { }
-
         public override string ToString() => Bezeichnung;
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
@@ -11,14 +10,10 @@ namespace PPS.Fertigungsaufträge.Disposition.Programmgesteuert
     {
         protected override string Tabelle => "entnahmevorschlag";
 
-        public Entnahmevorschlag() { }
-
         public Entnahmevorschlag(int ID) : base(ID) { }
 
         public int VarID { get; set; }
 
         protected override void Lesen(DataRow Zeile) => VarID = Wert<int>(Zeile, "VarID");
-
-        protected override void Schreiben(IDictionary<string, object> Spalten) => Spalten["VarID"] = VarID;
     }
 }

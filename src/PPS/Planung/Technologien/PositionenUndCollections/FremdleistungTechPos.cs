@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 
@@ -22,14 +21,6 @@ namespace PPS.Planung.Technologien.PositionenUndCollections
             ArtikelNummer = Wert<string>(Zeile, "ArtikelNummer");
             ArtikelBezeichnung = Wert<string>(Zeile, "ArtikelBezeichnung");
             ArtikelBezeichnung2 = Wert<string>(Zeile, "ArtikelBezeichnung2");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["TechPosID"] = TechPosID;
-            Spalten["ArtikelNummer"] = ArtikelNummer;
-            Spalten["ArtikelBezeichnung"] = ArtikelBezeichnung;
-            Spalten["ArtikelBezeichnung2"] = ArtikelBezeichnung2;
         }
     }
 }

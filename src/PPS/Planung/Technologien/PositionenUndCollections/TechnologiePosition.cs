@@ -56,17 +56,7 @@ namespace PPS.Planung.Technologien.PositionenUndCollections
             ArbeitsgangID = Wert<int>(Zeile, "ArbeitsgangID");
             BeschreibungRTF = Wert<string>(Zeile, "BeschreibungRTF");
             Langtext = Wert<string>(Zeile, "Langtext");
-            BearbeitungsMenge = Einheitenspalte.Lesen(Zeile, "fpBearbeitungsMenge");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["TechnologieID"] = TechnologieID;
-            Spalten["PosID"] = PosID;
-            Spalten["ArbeitsgangID"] = ArbeitsgangID;
-            Spalten["BeschreibungRTF"] = BeschreibungRTF;
-            Spalten["Langtext"] = Langtext;
-            Einheitenspalte.Schreiben(Spalten, "fpBearbeitungsMenge", BearbeitungsMenge);
+            BearbeitungsMenge = Einheitenspalte.Lesen(Zeile, "fpBearbeitungsMenge") ?? new WertEinheit();
         }
     }
 }

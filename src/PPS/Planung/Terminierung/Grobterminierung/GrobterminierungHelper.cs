@@ -18,24 +18,17 @@ namespace PPS.Planung.Terminierung.Grobterminierung
             fertigungsauftrag = Fertigungsauftrag;
         }
 
-        public List<GrobterminierungPosition> TerminiertePositionen { get; } = new List<GrobterminierungPosition>();
+        public List<GrobterminierungPosition> TerminiertePositionen { get; private set; }
 
-        /// <summary>Legt die Positionen an (vorhandene bleiben mit ihrer Dauer, neue erhalten die Durchschnittsdauer des Arbeitsgangs) und terminiert sie rückwärts.</summary>
+        /// <summary>Terminiert die Positionen rückwärts (vorhandene mit ihrer Dauer, neue mit der Durchschnittsdauer des Arbeitsgangs).</summary>
         public void Terminieren(DateTime WunschEnde)
         {
-            var vorhandene = GrobterminierungPosition.LadePositionen(fertigungsauftrag.ID).ToDictionary(p => p.FapAgID);
-            TerminiertePositionen.Clear();
-            foreach (var fapAg in fertigungsauftrag.GetDirekteAGPositionen())
-            {
-                if (!vorhandene.TryGetValue(fapAg.ID, out var position))
-                    position = new GrobterminierungPosition { AuftragID = fertigungsauftrag.ID, FapAgID = fapAg.ID, TechPosID = fapAg.TechPosID, Dauer = new Arbeitsgang(fapAg.KomponentenID).DurchschnittDauer };
-                position.FapAg = fapAg;
-                TerminiertePositionen.Add(position);
-            }
-
+            TerminiertePositionen = GrobterminierungPosition.Positionen(fertigungsauftrag);
             var ende = WunschEnde;
             foreach (var position in Enumerable.Reverse(TerminiertePositionen))
             {
+                if (position.IsNew)
+                    position.Dauer = new Arbeitsgang(position.FapAg.KomponentenID).DurchschnittDauer;
                 var start = ende.AddDays((double)-position.Dauer);
                 if (position.DateStart != start || position.DateEnde != ende)
                 {

@@ -18,16 +18,14 @@ namespace PPS.Planung.Terminierung.KwTerminierung
             fertigungsauftrag = Fertigungsauftrag;
         }
 
-        public List<KwTerminierungPosition> TerminiertePositionen { get; private set; } = new List<KwTerminierungPosition>();
+        public List<KwTerminierungPosition> TerminiertePositionen { get; private set; }
 
         /// <summary>Lädt je Arbeitsgang die vorhandene Position oder legt sie an; eine neue belegt die Wochen der Durchschnittsdauer (Tage), mindestens eine.</summary>
         public void LadePositionen(DateTime WunschEnde)
         {
-            var vorhandene = KwTerminierungPosition.LadePositionen(fertigungsauftrag.ID).ToDictionary(p => p.FapAgID);
-            TerminiertePositionen = fertigungsauftrag.GetDirekteAGPositionen()
-                .Select(fapAg => vorhandene.TryGetValue(fapAg.ID, out var position) ? position
-                    : new KwTerminierungPosition { AuftragID = fertigungsauftrag.ID, FapAgID = fapAg.ID, TechPosID = fapAg.TechPosID, Wochen = Math.Max(1, (int)Math.Ceiling(new Arbeitsgang(fapAg.KomponentenID).DurchschnittDauer / 7)) })
-                .ToList();
+            TerminiertePositionen = KwTerminierungPosition.Positionen(fertigungsauftrag);
+            foreach (var position in TerminiertePositionen.Where(w => w.IsNew))
+                position.Wochen = Math.Max(1, (int)Math.Ceiling(new Arbeitsgang(position.FapAg.KomponentenID).DurchschnittDauer / 7));
         }
 
         /// <summary>Terminiert die Positionen in ihrer Reihenfolge rückwärts; die letzte endet am Wunsch-Ende.</summary>

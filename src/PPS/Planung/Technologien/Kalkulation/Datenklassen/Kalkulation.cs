@@ -7,7 +7,7 @@ namespace PPS.Planung.Technologien.Kalkulation.Datenklassen
     /// </summary>
     public class Kalkulation
     {
-        public Kalkulation(int TechnologieID) => KalkulationsGrundlagen = KalkAGGrundlagen.ZuTechnologie(TechnologieID);
+        public Kalkulation(List<KalkAGGrundlagen> Grundlagen) => KalkulationsGrundlagen = Grundlagen;
 
         public List<KalkAGGrundlagen> KalkulationsGrundlagen { get; }
     }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 
 namespace PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung
@@ -24,13 +23,6 @@ namespace PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung
             base.Lesen(Zeile);
             TechnologieID = Wert<int>(Zeile, "TechnologieID");
             CanEigenleistung = Wert<bool>(Zeile, "CanEigenleistung");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            base.Schreiben(Spalten);
-            Spalten["TechnologieID"] = TechnologieID;
-            Spalten["CanEigenleistung"] = CanEigenleistung;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using DatabaseLibrary.Base;
 using WaWi.Artikel.Lagerverwaltung;
@@ -28,14 +27,6 @@ namespace PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung
             Bezeichnung = Wert<string>(Zeile, "Bezeichnung");
             Bemerkung = Wert<string>(Zeile, "Bemerkung");
             LagerBereichID = Wert<int>(Zeile, "LagerBereichID");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            Spalten["TechPosID"] = TechPosID;
-            Spalten["Bezeichnung"] = Bezeichnung;
-            Spalten["Bemerkung"] = Bemerkung;
-            Spalten["LagerBereichID"] = LagerBereichID;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using WaWi.Artikel.Artikelstamm;
 using WindowsControlLibrary.SpecialControls.Einheiten;
@@ -35,16 +34,6 @@ namespace PPS.Planung.Technologien.PositionenUndCollections.MaterialZuordnung
             MengeFix = Einheitenspalte.Lesen(Zeile, "fpMengeFix");
             IsDirektArtikel = Wert<bool>(Zeile, "IsDirektArtikel");
             IsKundenbeistellung = Wert<bool>(Zeile, "IsKundenbeistellung");
-        }
-
-        protected override void Schreiben(IDictionary<string, object> Spalten)
-        {
-            base.Schreiben(Spalten);
-            Spalten["VariantenID"] = VariantenID;
-            Einheitenspalte.Schreiben(Spalten, "fpMengeVar", MengeVar);
-            Einheitenspalte.Schreiben(Spalten, "fpMengeFix", MengeFix);
-            Spalten["IsDirektArtikel"] = IsDirektArtikel;
-            Spalten["IsKundenbeistellung"] = IsKundenbeistellung;
         }
     }
 }

@@ -7,7 +7,6 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
     {
         public static readonly FlsPriorität Normal = new FlsPriorität(0, "Normal");
         public static readonly FlsPriorität Hoch = new FlsPriorität(1, "Hoch");
-        public static readonly FlsPriorität SehrHoch = new FlsPriorität(2, "Sehr hoch");
 
         private FlsPriorität(int ID, string Bezeichnung) : base(ID, Bezeichnung) { }
 

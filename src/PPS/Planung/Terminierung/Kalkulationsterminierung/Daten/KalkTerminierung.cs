@@ -8,7 +8,7 @@ namespace PPS.Planung.Terminierung.Kalkulationsterminierung.Daten
 {
     /// <summary>
     /// Dauern aus den Kalkulationsgrundlagen der Arbeitsgänge (Tabelle kalkaggrundlagen). Diese tragen keine Dauern:
-    /// als Dauer einer Fremdleistung gilt die Sollzeit der FA-Position, und Material braucht keine Beschaffungszeit.
+    /// als Dauer einer Fremdleistung gilt die Sollzeit der FA-Position (ohne Sollzeit 0), und Material braucht keine Beschaffungszeit.
     /// </summary>
     public class KalkTerminierung
     {
@@ -18,7 +18,8 @@ namespace PPS.Planung.Terminierung.Kalkulationsterminierung.Daten
 
         public int? GetBgGrundlagenID(int? AgGrundlagenID, int TechnologieID) => null;
 
-        public WertEinheit GetFlDauer(int? AgGrundlagenID, Func<FertigungsauftragPosition> FapAg) => WertEinheit.Max(FapAg().SollzeitTWP, FapAg().SollzeitTMP);
+        public WertEinheit GetFlDauer(int? AgGrundlagenID, Func<FertigungsauftragPosition> FapAg) =>
+            WertEinheit.Max(FapAg().SollzeitTWP, FapAg().SollzeitTMP) ?? new WertEinheit(0, EinheitenTabelle.GetEinheitByID(12));
 
         public int GetMatBgDauerInMin(int agGrundlagenID, MatZuordnungBase matZuordnungPosition, decimal matZuordnungMenge) => 0;
 
