@@ -1,3 +1,4 @@
+using System.Linq;
 using DatabaseLibrary;
 using Daten;
 using PPS.Planung.Terminierung.FlsTerminierung;
@@ -54,6 +55,32 @@ namespace Pps.Tests
                 Assert.True(kontext.AllowPlanung(Fa(offen), out var fehler), fehler);
                 Assert.False(kontext.AllowPlanung(Fa(abgeschlossen), out fehler));
                 Assert.Equal($"Der Auftrag {Fa(abgeschlossen).FaVolleNummer} kann nicht bearbeitet werden, da Status 'Abgeschlossen'.", fehler);
+            }
+            finally
+            {
+                kontext.UnloadData();
+            }
+        }
+
+        [Fact]
+        public void Leitstand_zeigt_Technologie_und_Arbeitsgang_der_Aufträge()
+        {
+            var heute = Db.GetDate();
+            var fa = TerminierungTests.AuftragMitMaschine(heute.AddDays(7 - ((int)heute.DayOfWeek + 6) % 7));
+            var nummer = NeueNummer();
+            Db.nonquery($"UPDATE technologie SET TechnologieNummer = 'T-{nummer}', Bezeichnung = 'Welle fertigen' WHERE TechnologieID = {fa.TechnologieID}");
+            Db.nonquery($"UPDATE arbeitsgang SET ArbeitsgangNummer = {nummer}, Bezeichnung = 'Drehen' WHERE ArbeitsgangID = {fa.GetDirekteAGPositionen().Single().KomponentenID}");
+            var variante = new FlsPlantafel(new FlsHistorie()) { Nummer = "Test" };
+            SyncHelper.CreateAufrag(variante, fa.ID, PlanungModus.Vorwärts);
+            variante.Save();
+
+            var kontext = Laden(User.Current, variante.ID);
+            try
+            {
+                var technologie = Assert.Single(kontext.GetDimensionElemente(PlantafelDimension.FlsTechnologie));
+                Assert.Equal($"T-{nummer} Welle fertigen", technologie.ToString());
+                Assert.Equal($"{nummer} Drehen", Assert.Single(kontext.GetDimensionElemente(PlantafelDimension.FlsArbeitsgang)).ToString());
+                Assert.All(kontext.GetDatenElemente(), w => Assert.Same(technologie, w.GetDimensionElement(PlantafelDimension.FlsTechnologie, kontext)));
             }
             finally
             {

@@ -1,9 +1,11 @@
+using PPS.Planung.Arbeitsgänge;
+
 namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 {
     public class FlsAgDimension : FlsDimension<FlsArbeitsgang>
     {
         public FlsAgDimension(FlsPlantafel Parent) : base(Parent) { }
 
-        public FlsArbeitsgang GetDimensionElement(int AgNummer) => Get(AgNummer, false, () => new FlsArbeitsgang(AgNummer));
+        public FlsArbeitsgang GetDimensionElement(Arbeitsgang Arbeitsgang) => Get(Arbeitsgang.ArbeitsgangNummer, false, () => new FlsArbeitsgang(Arbeitsgang));
     }
 }

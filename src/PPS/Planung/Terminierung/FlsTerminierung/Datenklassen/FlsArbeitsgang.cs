@@ -1,12 +1,19 @@
+using PPS.Planung.Arbeitsgänge;
+
 namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 {
     public class FlsArbeitsgang : FlsDimensionElement
     {
-        public FlsArbeitsgang(int AgNummer)
+        private readonly string bezeichnung;
+
+        public FlsArbeitsgang(Arbeitsgang Arbeitsgang)
         {
-            this.AgNummer = AgNummer;
+            AgNummer = Arbeitsgang.ArbeitsgangNummer;
+            bezeichnung = Arbeitsgang.Bezeichnung;
         }
 
         public int AgNummer { get; }
+
+        public override string ToString() => AgNummer + " " + bezeichnung;
     }
 }

@@ -22,7 +22,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         public FlsBelegung(FlsAuftrag FlsAuftrag, int FapAgID, int TechPosID, int? AgNummer)
         {
             if (!FlsAuftrag.FlsFapAgList.TryGetValue(FapAgID, out var ag))
-                FlsAuftrag.FlsFapAgList.Add(FapAgID, ag = new FlsFapAg(FlsAuftrag, FapAgID, TechPosID, AgNummer));
+                FlsAuftrag.FlsFapAgList.Add(FapAgID, ag = new FlsFapAg(FlsAuftrag, FapAgID, TechPosID));
             Parent = ag;
             ag.FlsBelegungList.Add(this);
             FlsPlantafel.IsTerminiert = false;

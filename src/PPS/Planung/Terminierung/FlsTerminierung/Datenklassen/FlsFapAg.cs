@@ -3,27 +3,30 @@ using System.Collections.Generic;
 using System.Linq;
 using PPS.Fertigungsaufträge;
 using PPS.Fertigungsaufträge.Enum;
+using PPS.Planung.Technologien.PositionenUndCollections;
 using PPS.Planung.Terminierung.Einplanung;
 using WindowsControlLibrary.BaseControls.PlantafelControl;
 
 namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
 {
     /// <summary>
-    /// Ein Arbeitsgang (FA-Position) eines FlsAuftrags mit seinen Belegungen; er entsteht mit seiner ersten Belegung.
+    /// Ein Arbeitsgang (FA-Position) eines FlsAuftrags mit seinen Belegungen; er entsteht mit seiner ersten Belegung
+    /// und bringt seine Technologie und seinen Arbeitsgang in die Dimensionen der Plantafel.
     /// Die Zeiten TS, TWP, TMP, TT und TQ kommen aus der Technologie-Position.
     /// </summary>
     public class FlsFapAg : IFokusElement
     {
-        private int? agNummer;
         private FertigungsauftragPosition fapAg;
         private TechPosDaten zeiten;
 
-        internal FlsFapAg(FlsAuftrag Parent, int FapAgID, int TechPosID, int? AgNummer)
+        internal FlsFapAg(FlsAuftrag Parent, int FapAgID, int TechPosID)
         {
             this.Parent = Parent;
             this.FapAgID = FapAgID;
             this.TechPosID = TechPosID;
-            agNummer = AgNummer;
+            var techPos = new TechnologiePosition(TechPosID);
+            Parent.FlsPlantafel.FlsTechnologieDimension.GetDimensionElement(techPos.TechnologieID);
+            FlsArbeitsgang = Parent.FlsPlantafel.FlsAgDimension.GetDimensionElement(techPos.Arbeitsgang);
         }
 
         public FlsAuftrag Parent { get; }
@@ -32,7 +35,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         public IList<FlsBelegung> FlsBelegungList { get; } = new List<FlsBelegung>();
         public FertigungsauftragPosition FapAg => fapAg ??= Parent.Parent.WrappedElement.HauptPosition.UnterPositionen.First(w => w.ID == FapAgID);
         public FapStatus FapAgStatus => FapAg.FortschrittStatus >= 100 ? FapStatus.Abgeschlossen : FapStatus.Offen;
-        public FlsArbeitsgang FlsArbeitsgang => Parent.FlsPlantafel.FlsAgDimension.GetDimensionElement(agNummer ??= FapAg.TechPosition.Arbeitsgang.ArbeitsgangNummer);
+        public FlsArbeitsgang FlsArbeitsgang { get; }
 
         /// <summary>Derselbe Arbeitsgang auf der Historie.</summary>
         public FlsFapAg Historie => Parent.Historie?.FlsFapAgList.TryGetValue(FapAgID, out var ag) == true ? ag : null;

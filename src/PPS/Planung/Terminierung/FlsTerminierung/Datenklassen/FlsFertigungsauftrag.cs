@@ -63,7 +63,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
             FaEnde = ags?.Max(s => s.AgEnde);
         }
 
-        public IDimensionElement GetDimensionElement(PlantafelDimension PlantafelDimension, PlantafelKontext PlantafelKontext) => PlantafelDimension == PlantafelDimension.FlsFertigungsauftrag ? this : null;
+        public IDimensionElement GetDimensionElement(PlantafelDimension PlantafelDimension, PlantafelKontext PlantafelKontext) =>
+            PlantafelDimension == PlantafelDimension.FlsFertigungsauftrag ? this
+            : PlantafelDimension == PlantafelDimension.FlsTechnologie ? Parent.Parent.FlsTechnologieDimension.GetDimensionElement(TechnologieID) : null;
 
         public string GetBezeichnung(PlantafelKontext PlantafelKontext, bool Vollständig) => FaVolleNummer;
 

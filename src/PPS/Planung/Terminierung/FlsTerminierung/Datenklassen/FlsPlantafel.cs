@@ -24,7 +24,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
             FlsFaDimension = new FlsFaDimension(this);
             FlsRessourceDimension = new FlsRessourceDimension(this);
             FlsAgDimension = new FlsAgDimension(this);
-            FlsTechnologieDimension = new FlsDimension<FlsTechnologie>(this);
+            FlsTechnologieDimension = new FlsTechnologieDimension(this);
         }
 
         /// <summary>Die gespeicherte Plantafel; Load liest sie.</summary>
@@ -46,7 +46,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         public FlsFaDimension FlsFaDimension { get; }
         public FlsRessourceDimension FlsRessourceDimension { get; }
         public FlsAgDimension FlsAgDimension { get; }
-        public FlsDimension<FlsTechnologie> FlsTechnologieDimension { get; }
+        public FlsTechnologieDimension FlsTechnologieDimension { get; }
         public List<Meldung> Meldungen { get; } = new List<Meldung>();
 
         /// <summary>Die gelöschten und gespeicherten Aufträge.</summary>
