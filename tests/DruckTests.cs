@@ -87,6 +87,16 @@ namespace Pps.Tests
         }
 
         [Fact]
+        public void BdeListe_mit_Filtern_druckt_nur_Gruppen_die_allen_Filtern_genuegen()
+        {
+            var drehen = fa.GetDirekteAGPositionen().First();
+            int schulz = Neu($"INSERT INTO arbeitskraft (RessourcenHeaderID, Nummer, Bezeichnung) VALUES ({Neu("INSERT INTO ressourcenheader (eFapTyp) VALUES (7)")}, 'S{nr}', 'Schulz')");
+            Neu("INSERT INTO arbeitsgangstatus (PositionID, eStatus, dateEintrag, ArbeitskraftID, Positionen, PositionenWE) " +
+                $"VALUES ({fa.GetDirekteAGPositionen().Last().ID}, 1, '2030-01-03 08:00', {schulz}, 20, 12)");
+            Assert.Empty(Zeilen(FertigungsauftragDruck.BDEListenDrucken(fa, false, drehen.ID, schulz, 0), "HistroyBDE"));
+        }
+
+        [Fact]
         public void Lohnschein_enthaelt_Eigen_und_Fremdleistung_mit_Ressourcen()
         {
             var form = FertigungsauftragDruck.DruckLohn(fa, false, 0, 0, 0);
@@ -139,6 +149,15 @@ namespace Pps.Tests
             Assert.Equal(new[] { werkbereich, -1 }, Zeilen(form, "PDSLNachWerkbereich").Select(z => (int)z["AuftragWerkbereichID"]));
             Assert.Equal("Welle fertigen", Zeilen(form, "PDSLNachWerkbereich")[0]["Bez1"]);
             Assert.Equal(new[] { "Drehen", "Härten" }, Zeilen(form, "PDSLNachWerkbereichZeileGesamt").Select(z => (string)z["PositionGesamtKomponentenBezeichnung"]));
+        }
+
+        [Fact]
+        public void Produktionsschein_nach_Werkbereich_druckt_den_Kurztext_eines_geloeschten_Arbeitsgangs_als_Text()
+        {
+            Neu("INSERT INTO fertigungsauftragsposition (AuftragID, OberPositionID, eTyp, PositionsNummer, Bezeichnung, GelKurzText) " +
+                $"VALUES ({fa.ID}, {fa.HauptPosition.ID}, 2, 30, 'Entgraten', '{{\\\\rtf1\\\\ansi Kanten brechen}}')");
+            var form = FertigungsauftragDruck.ProduktionsDLSNachWerkbereichDrucken(new Fertigungsauftrag(fa.ID), false, 0, 0, 0);
+            Assert.Equal("Kanten brechen", Zeilen(form, "PDSLNachWerkbereichZeileGesamt").Last()["PositionGesamtBemerkung"]);
         }
 
         [Fact]

@@ -100,13 +100,13 @@ namespace PPS.Fertigungsaufträge
                                     HistoryData.Rows.Add(r);
                                 }
                                 eingefärbt = !eingefärbt;
-                                refFapId = currentHistoryObjekt.FapID;
-                                if (currentHistoryObjekt.ArbeitskraftID != 0)
-                                    refArbeitskraftId = currentHistoryObjekt.ArbeitskraftID;
-                                filterFapOn = FilterFapID == 0;
-                                filterArbeitskraftOn = FilterArbeitskraftID == 0;
-                                filterMaschinenOn = FilterMaschinenID == 0;
                             }
+                            refFapId = currentHistoryObjekt.FapID;
+                            if (currentHistoryObjekt.ArbeitskraftID != 0)
+                                refArbeitskraftId = currentHistoryObjekt.ArbeitskraftID;
+                            filterFapOn = FilterFapID == 0;
+                            filterArbeitskraftOn = FilterArbeitskraftID == 0;
+                            filterMaschinenOn = FilterMaschinenID == 0;
                             romDataRows.Clear();
                         }
                         currentDataRow[colHistSpaltenFarbe] = (eingefärbt) ? "silber" : "nocolor";
@@ -492,7 +492,7 @@ namespace PPS.Fertigungsaufträge
             #endregion
             LohnMitWerkbereich.Tables.Add(LohnNachWerkbereich);
 
-            return new PreviewForm(WindowsControlLibrary.Benutzerverwaltung.User.Current, ModulNummer.PPSModul, Maske.Lohnliste, SubMaske.LohnListeWerkbereich, 0, true, null, -1, LohnMitWerkbereich, 0, false, true);
+            return FertigungsauftragDruck.Drucken(LohnMitWerkbereich, ModulNummer.PPSModul, Maske.Lohnliste, SubMaske.LohnListeWerkbereich, 0, Quick, null);
         }
 
         /// <summary>

@@ -35,12 +35,6 @@ namespace FormularModul
             Controls.Add(reiter);
         }
 
-        public PreviewForm(User Benutzer, ModulNummer Modul, Formularmasken.Maske Maske, Formularmasken.SubMaske SubMaske, int Variante,
-            bool Unbenutzt1, object Unbenutzt2, int Unbenutzt3, DataSet DS, int Unbenutzt4, bool Unbenutzt5, bool Unbenutzt6)
-            : this(Benutzer, Modul, Maske, SubMaske, Variante, null, DS, null, false, null, -1, 0, false, true, null)
-        {
-        }
-
         private static TabPage Seite(string Titel, DataTable Tabelle) =>
             Seite(Titel, new DataGridView { DataSource = Tabelle, ReadOnly = true, AllowUserToAddRows = false });
 

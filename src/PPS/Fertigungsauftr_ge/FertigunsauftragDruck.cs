@@ -362,7 +362,7 @@ namespace PPS.Fertigungsaufträge
 					if(arbeitsgang == null)
 					{
 						if(RichTextConverter.ConvertToTextIfNot(FAP.GelöschteFAPDaten?.KurzText) != String.Empty)
-							Row[DCKurztext] = FAP.GelöschteFAPDaten.KurzText;
+							Row[DCKurztext] = ConvertRTF ? RichTextConverter.ConvertToTextIfNot(FAP.GelöschteFAPDaten.KurzText) : FAP.GelöschteFAPDaten.KurzText;
 					}
 					else if(arbeitsgang.BeschreibungRTF != null)
 					{

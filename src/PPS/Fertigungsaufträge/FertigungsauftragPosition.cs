@@ -114,7 +114,7 @@ namespace PPS.Fertigungsaufträge
         protected override void Schreiben(IDictionary<string, object> Spalten)
         {
             Spalten["AuftragID"] = AuftragID;
-            Spalten["OberPositionID"] = OberPosition?.ID;
+            Spalten["OberPositionID"] = OberPosition?.ID ?? (OberPositionID == 0 ? (int?)null : OberPositionID);
             Spalten["eTyp"] = Typ.ID;
             Spalten["PositionsNummer"] = PositionsNummer;
             Spalten["KomponentenID"] = KomponentenID;

@@ -22,7 +22,7 @@ namespace WaWi.Pakete
         /// <summary>Berechnet je Stufe des Packplans, wie viele Verpackungen die Menge (in der PPS-Einheit des Artikels) braucht.</summary>
         public void Create(Variante Artikel, decimal Menge, PackplanZuordnung PPZO)
         {
-            Positionen = PPZO.Packplan.Positionen;
+            Positionen = PPZO.Packplan?.Positionen ?? new List<PackplanPosition>();
             foreach (var pos in Positionen)
             {
                 pos.Verpackungmenge = pos.Inhaltmenge > 0 ? Math.Ceiling(Menge / pos.Inhaltmenge) : 0;

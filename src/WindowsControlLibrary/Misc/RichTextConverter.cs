@@ -13,8 +13,8 @@ namespace WindowsControlLibrary.Misc
             if (Text == null || !Text.StartsWith(@"{\rtf"))
                 return Text ?? "";
             var t = Regex.Replace(Text, @"\{\\(\*|fonttbl|colortbl|stylesheet|info)([^{}]|\{[^{}]*\})*\}", "");
+            t = Regex.Replace(t, @"\\u(-?\d+) ?(\\'[0-9a-fA-F]{2}|\?)?", m => ((char)int.Parse(m.Groups[1].Value)).ToString());
             t = Regex.Replace(t, @"\\'([0-9a-fA-F]{2})", m => ((char)System.Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
-            t = Regex.Replace(t, @"\\u(-?\d+) ?\??", m => ((char)int.Parse(m.Groups[1].Value)).ToString());
             t = Regex.Replace(t, @"\\(par|line)\b ?", "\n");
             t = Regex.Replace(t, @"\\[a-z]+-?\d* ?|[{}]", "");
             return t.Trim();

@@ -249,7 +249,7 @@ namespace PPS.Fertigungsaufträge
                         if (ag == null)
                             Row[DCWartezeit] = FMath.Round(WertEinheit.MinimierteZeitEinheit(FAP.GelöschteFAPDaten.ELTW_InSekunden).Wert, AktEinrichtung.MengenAngabenNKS_PPS);
                         else
-                            Row[DCWartezeit] = zeit.TQ == null ? "0,00 min" : zeit.TQ.Wert.ToString(MengenNKSFormat);
+                            Row[DCWartezeit] = zeit.TQ == null ? decimal.Zero.ToString(MengenNKSFormat) : zeit.TQ.Wert.ToString(MengenNKSFormat);
                     }
                     else
                     {
@@ -287,7 +287,7 @@ namespace PPS.Fertigungsaufträge
                         if (ag == null)
                             Row[DCÜbergangszeit] = FMath.Round(WertEinheit.MinimierteZeitEinheit(FAP.GelöschteFAPDaten.ELTT_InSekunden).Wert, AktEinrichtung.MengenAngabenNKS_PPS);
                         else
-                            Row[DCÜbergangszeit] = zeit.TT == null ? "0,00 min" : zeit.TT.Wert.ToString(MengenNKSFormat);
+                            Row[DCÜbergangszeit] = zeit.TT == null ? decimal.Zero.ToString(MengenNKSFormat) : zeit.TT.Wert.ToString(MengenNKSFormat);
                     }
                     else
                     {
