@@ -319,7 +319,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 								if (timer == null) {
 									timerIntervallMinuten = flsEinstellungen.CacheAktualisierenMinuten * 60000;
 									timer = new Timer((state) => {
-										Thread.CurrentThread.Name = "Timer FlexCache";
+										if (Thread.CurrentThread.Name == null) Thread.CurrentThread.Name = "Timer FlexCache";
 										using (Measure.UsingSpan("FlexCache.RefreshTimer Tick")) {
 											Trace.WriteLine("FlexCache Timer ausgelöst");
 											if (semaphoreInitInstanz.CurrentCount == 0 || instanz?.FlsPlantafelProduktiv?.Editiermodus == true) {
@@ -335,8 +335,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 													} finally {
 														DbConnection.Current.CloseThreadConnection();
 													}
-													if (!flexCacheTemp.FlsPlantafelProduktiv.VersionChanged
-													    || FlexCache.instanz?.FlsPlantafelProduktiv?.VersionChanged != false) {
+													if ((!flexCacheTemp.FlsPlantafelProduktiv.VersionChanged
+													    || FlexCache.instanz?.FlsPlantafelProduktiv?.VersionChanged != false)
+													    && FlexCache.instanz?.FlsPlantafelProduktiv?.Editiermodus != true) {
 														FlexCache.instanz = flexCacheTemp;
 													}
 												} catch (Exception ex) {
@@ -345,7 +346,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 											});
 										}
 									}, null, dueTime: DueTime ?? 0, period: timerIntervallMinuten);
-								} else if (timerIntervallMinuten != flsEinstellungen.CacheAktualisierenMinuten * 60000) {
+								} else if (DueTime != null || timerIntervallMinuten != flsEinstellungen.CacheAktualisierenMinuten * 60000) {
 									timerIntervallMinuten = flsEinstellungen.CacheAktualisierenMinuten * 60000;
 									timer.Change(dueTime: DueTime ?? timerIntervallMinuten, period: timerIntervallMinuten);
 								}

@@ -14,10 +14,11 @@ namespace WaWi.Artikel.Lagerverwaltung
     /// </summary>
     public static class Lagerverwaltung
     {
-        /// <summary>Eigener Bestand (ohne Kundenbeistellungen), mit Lagerplatz nur im Lager dieses Platzes bzw. nur auf dem Platz selbst.</summary>
+        /// <summary>Eigener Bestand (ohne Kundenbeistellungen), mit Lagerplatz nur im Lager dieses Platzes (hat er keines, alles) bzw. nur auf dem Platz selbst.</summary>
         public static LagerInfo GetLagerInfo(int ArtikelID, LagerPlatz Lagerplatz = null, bool NurLagerplatz = false) =>
             Bestand(ArtikelID, "KundenID = 0" + (Lagerplatz == null ? ""
                 : NurLagerplatz ? $" AND LagerPlatzID = {Lagerplatz.ID}"
+                : Lagerplatz.Lager == null ? ""
                 : $" AND LagerPlatzID IN (SELECT p.LagerPlatzID FROM lagerplatz p JOIN lagerbereich b ON b.LagerBereichID = p.LagerBereichID WHERE b.LagerID = {Lagerplatz.Lager.ID})"));
 
         /// <summary>Bestand, den der Kunde für seine Aufträge beigestellt hat.</summary>
