@@ -57,12 +57,31 @@ namespace Pps.Tests
             return auftrag;
         }
 
-        /// <summary>Speichert die Variante, lädt sie neu und plant sie ein.</summary>
+        /// <summary>Eine Variante ohne Bestand und ein Lager mit Lagerbereich.</summary>
+        private static (int Variante, int Lager, int Bereich) Artikel()
+        {
+            var lager = Db.Insert("INSERT INTO lager (Nummer) VALUES ('L')", null);
+            var variante = Db.Insert($"INSERT INTO variante (BasisArtikelID) VALUES ({Db.Insert("INSERT INTO basisartikel (LieferantID) VALUES (0)", null)})", null);
+            return (variante, lager, Db.Insert($"INSERT INTO lagerbereich (LagerID) VALUES ({lager})", null));
+        }
+
+        /// <summary>Der erste Arbeitsgang des Auftrags braucht Menge Stück der Variante aus dem Lagerbereich.</summary>
+        private static void Material(FlsAuftrag Auftrag, int Variante, int Bereich, int Menge, bool Kundenbeistellung = false)
+        {
+            var ag = Auftrag.FlsFapAgList.Values.First();
+            var mp = Db.Insert($"INSERT INTO materialposition (TechPosID, LagerBereichID, VariantenID, IsKundenbeistellung) VALUES ({ag.TechPosID}, {Bereich}, {Variante}, {(Kundenbeistellung ? 1 : 0)})", null);
+            Db.nonquery("INSERT INTO fertigungsauftragsposition (AuftragID, OberPositionID, eTyp, KomponentenID, TechPosID, TechPosMatZuordnungID, fpSollGesamtmenge, fpSollGesamtmengeWE, fpIstGutmenge, fpIstGutmengeWE) " +
+                        $"VALUES ({Auftrag.FaID}, {ag.FapAgID}, 3, {Variante}, {ag.TechPosID}, {mp}, {Menge}, 1, 0, 1)");
+        }
+
+        /// <summary>Speichert die Variante, lädt sie neu und plant sie ein, mit Materialplanung wie die Terminierung.</summary>
         private FlsPlantafel Einplanen()
         {
             plantafel.Save();
             var geladen = new FlsPlantafel(new FlsHistorie(true), plantafel.ID);
             geladen.Load(true);
+            foreach (var fa in geladen.FlsFaDimension.Elemente.Where(w => w.FlsAuftrag != null))
+                fa.FlsAuftrag.MaterialplanungstypBerücksichtigen = true;
             new Terminierer(geladen).PlantafelEinplanen();
             return geladen;
         }
@@ -170,6 +189,47 @@ namespace Pps.Tests
             Assert.Equal(montag.AddHours(9), Belegung(geplant, fix.FlsAuftrag).BruttoEnde);
             Assert.Equal(montag.AddHours(9), Belegung(geplant, dynamisch).BruttoStart);
             Assert.Equal(montag.AddHours(12), Belegung(geplant, dynamisch).BruttoEnde);
+        }
+
+        [Fact]
+        public void Spätere_Aufträge_sehen_unbestätigte_aber_keine_verbrauchten_Bestellungen()
+        {
+            var (variante, lager, bereich) = Artikel();
+            var bestellung = Db.Insert($"INSERT INTO einkaufbeleg (BelegNummer, BelegTyp) VALUES ({NeueNummer()}, -2147483646)", null);
+            Db.nonquery("INSERT INTO bestellungartikelpositionen (BestellungID, Artikelid, LagerID, fpmenge, dateLieferfrist, dateFaellig2) VALUES " +
+                        $"({bestellung}, {variante}, {lager}, 5, '{montag.AddDays(1).AddHours(8):yyyy-MM-dd HH:mm}', NULL), " +
+                        $"({bestellung}, {variante}, {lager}, 5, '{montag.AddDays(2).AddHours(8):yyyy-MM-dd HH:mm}', '{montag.AddDays(2).AddHours(8):yyyy-MM-dd HH:mm}')");
+            var bestätigt = Auftrag(PlanungModus.Vorwärts, montag.AddHours(6), null, Maschine(), 60);
+            bestätigt.PrioritätLevel1 = FlsPriorität.Hoch;
+            bestätigt.Materialplanungstyp = Materialplanungstyp.BestellungenBestätigt;
+            Material(bestätigt, variante, bereich, 5);
+            var auftrag = Auftrag(PlanungModus.Vorwärts, montag.AddHours(6), null, Maschine(), 60);
+            auftrag.Materialplanungstyp = Materialplanungstyp.Bestellungen;
+            Material(auftrag, variante, bereich, 10);
+
+            var geplant = Einplanen();
+
+            Assert.Equal(montag.AddDays(2).AddHours(8), Belegung(geplant, bestätigt).BruttoStart);
+            Assert.Equal(montag.AddDays(1).AddHours(8), Belegung(geplant, auftrag).BruttoStart);
+        }
+
+        [Fact]
+        public void Gedeckte_Kundenbeistellung_verschiebt_den_Start_nicht()
+        {
+            var (variante, _, bereich) = Artikel();
+            var kunde = Db.Insert($"INSERT INTO kunde (Nummer) VALUES ({NeueNummer()})", null);
+            var auftrag = Auftrag(PlanungModus.Vorwärts, montag.AddHours(6), null, Maschine(), 60);
+            auftrag.Materialplanungstyp = Materialplanungstyp.Bestellungen;
+            Material(auftrag, variante, bereich, 5, true);
+            var beleg = Db.Insert($"INSERT INTO verkaufsbeleg (KundenID) VALUES ({kunde})", null);
+            Db.nonquery($"INSERT INTO belegzuordnung (AuftragID, BelegID, BelegNummer) VALUES ({auftrag.FaID}, {beleg}, 1)");
+            var abruf = Db.Insert($"INSERT INTO einkaufbeleg (BelegNummer, BelegTyp, Geschaeftspartnerid) VALUES ({NeueNummer()}, -2147483646, {kunde})", null);
+            Db.nonquery("INSERT INTO bestellungartikelpositionen (BestellungID, Artikelid, fpmenge, epositionstyp, dateLieferfrist) VALUES " +
+                        $"({abruf}, {variante}, 5, 70, '{montag:yyyy-MM-dd}'), ({abruf}, {variante}, 5, 70, '{montag.AddDays(2):yyyy-MM-dd}')");
+
+            var geplant = Einplanen();
+
+            Assert.Equal(montag.AddHours(6), Belegung(geplant, auftrag).BruttoStart);
         }
     }
 }

@@ -671,8 +671,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			while(!tb.EOF) {
 				decimal fpmenge = tb.GetDecimal("fpmenge");
 				nochBenötigtVKE -= fpmenge;
-				if(nochBenötigtVKE <= decimal.Zero && möglicherStart < tb.GetDateTime("datelieferfrist")) {
-					möglicherStart = tb.GetDateTime("datelieferfrist");
+				if(nochBenötigtVKE <= decimal.Zero) {
+					if(möglicherStart < tb.GetDateTime("datelieferfrist")) { möglicherStart = tb.GetDateTime("datelieferfrist"); }
 					nochBenötigtVKE = 0;
 					return;
 				}
@@ -707,6 +707,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			}
 
 			if(FlsArbeitsgang.Parent.Materialplanungstyp == Materialplanungstyp.BestellungenBestätigt) {
+				infos = new List<BestellungenInfo>(infos);
 				for(int i = infos.Count - 1; i >= 0; i--) {
 					if(infos[i].DateBestätigt == default(DateTime)) {
 						infos.RemoveAt(i);
@@ -759,7 +760,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			}
 
 			//Leere Bestellungen aus Liste raus holen
-			for(int i = infos.Count - 1; i >= 0 && nochBenötigtVKE > decimal.Zero; i--) {
+			infos = (List<BestellungenInfo>)lagerInfo?.Tag ?? infos;
+			for(int i = infos.Count - 1; i >= 0; i--) {
 				if(infos[i].WarenrestVKE <= decimal.Zero) {
 					infos.RemoveAt(i);
 				}
