@@ -18,8 +18,8 @@ namespace WaWi.Artikel.Lagerverwaltung
         public static LagerInfo GetLagerInfo(int ArtikelID, LagerPlatz Lagerplatz = null, bool NurLagerplatz = false) =>
             Bestand(ArtikelID, "KundenID = 0" + (Lagerplatz == null ? ""
                 : NurLagerplatz ? $" AND LagerPlatzID = {Lagerplatz.ID}"
-                : Lagerplatz.Lager == null ? ""
-                : $" AND LagerPlatzID IN (SELECT p.LagerPlatzID FROM lagerplatz p JOIN lagerbereich b ON b.LagerBereichID = p.LagerBereichID WHERE b.LagerID = {Lagerplatz.Lager.ID})"));
+                : Lagerplatz.Lager is Lager lager ? $" AND LagerPlatzID IN (SELECT p.LagerPlatzID FROM lagerplatz p JOIN lagerbereich b ON b.LagerBereichID = p.LagerBereichID WHERE b.LagerID = {lager.ID})"
+                : ""));
 
         /// <summary>Bestand, den der Kunde für seine Aufträge beigestellt hat.</summary>
         public static LagerInfo GetLagerBestandKundenbeistellungen(int ArtikelID, int KundenID) => Bestand(ArtikelID, $"KundenID = {KundenID}");
