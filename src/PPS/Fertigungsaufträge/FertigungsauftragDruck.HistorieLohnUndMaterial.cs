@@ -61,7 +61,7 @@ namespace PPS.Fertigungsaufträge
             refEingetragenAm = DateTime.MinValue;
             Boolean refIstZeitmeldung = false;
             int refFapId = 0;
-            int refArbeitskraftId = ((int)0);
+            int refArbeitskraftId = 0;
             Boolean filterFapOn = FilterFapID == 0;
             Boolean filterArbeitskraftOn = FilterArbeitskraftID == 0;
             Boolean filterMaschinenOn = FilterMaschinenID == 0;
@@ -320,7 +320,7 @@ namespace PPS.Fertigungsaufträge
                 {
                     foreach (FertigungsauftragPosition fapChild in FEAuftrag.HauptPosition.UnterPositionen)
                     {
-                        if ((EnumWrapper)fapChild.Typ == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Arbeitsgang 
+                        if (fapChild.Typ == WindowsControlLibrary.Interfaces.FapTyp.Arbeitsgang 
                             && fapChild.TechPosition != null && fapChild.TechPosition.CanEigenleistung)
                         {
                             ags.Add(fapChild);
@@ -383,43 +383,43 @@ namespace PPS.Fertigungsaufträge
                     if (arbeitsgang != null) { 
                         foreach (PPS.Planung.Arbeitsgänge.EigenleistungRessourcen EigenLeistungRessow in arbeitsgang.Eigenleistung.Ressourcen)
                         {
-                            if ((EnumWrapper)EigenLeistungRessow.Ressource.FapTyp == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraft
-                                || (EnumWrapper)EigenLeistungRessow.Ressource.FapTyp == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Maschine)
+                            if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraft
+                                || EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Maschine)
                             {
                                 if (EigenLeistungRessow.Ressource.Werkbereich != null && !werkbereiche.ContainsKey(EigenLeistungRessow.Ressource.Werkbereich.ID))
                                     werkbereiche.Add(EigenLeistungRessow.Ressource.Werkbereich.ID, EigenLeistungRessow.Ressource.Werkbereich);
                                 if (EigenLeistungRessow.Ressource.IsHumanRessource)
-                                    mitarbeiter += ((PPS.Betriebsmittel.AbstractDetaildatensatz)EigenLeistungRessow.Ressource).Bezeichnung + "; ";
+                                    mitarbeiter += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
                                 else
-                                    maschinen += ((PPS.Betriebsmittel.AbstractDetaildatensatz)EigenLeistungRessow.Ressource).Bezeichnung + "; ";
+                                    maschinen += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
                             }
-                            else if ((EnumWrapper)EigenLeistungRessow.Ressource.FapTyp == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftpool
-                                || (EnumWrapper)EigenLeistungRessow.Ressource.FapTyp == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Maschinenpool)
+                            else if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftpool
+                                || EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Maschinenpool)
                             {
-                                foreach (int poolWBID in ((PPS.Ressourcen.Pool.PoolBase)(object)EigenLeistungRessow.Ressource).LoadWerkbereichIDs())
+                                foreach (int poolWBID in ((PPS.Ressourcen.Pool.PoolBase)EigenLeistungRessow.Ressource).LoadWerkbereichIDs())
                                 {
                                     if (!werkbereiche.ContainsKey(poolWBID))
                                         werkbereiche.Add(poolWBID, PPS.Organisationseinheiten.Werkbereich.GetWerkbereich(poolWBID));
                                 }
                                 if (EigenLeistungRessow.Ressource.IsHumanRessource)
-                                    mitarbeiter += ((PPS.Betriebsmittel.AbstractDetaildatensatz)EigenLeistungRessow.Ressource).Bezeichnung + "; ";
+                                    mitarbeiter += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
                                 else
-                                    maschinen += ((PPS.Betriebsmittel.AbstractDetaildatensatz)EigenLeistungRessow.Ressource).Bezeichnung + "; ";
+                                    maschinen += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
                             }
-                            else if ((EnumWrapper)EigenLeistungRessow.Ressource.FapTyp == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftgruppe)
+                            else if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftgruppe)
                             {
-                                foreach (int poolWBID in ((ArbeitskraftGruppe)(object)EigenLeistungRessow.Ressource).LoadWerkbereichIDs())
+                                foreach (int poolWBID in ((ArbeitskraftGruppe)EigenLeistungRessow.Ressource).LoadWerkbereichIDs())
                                 {
                                     if (!werkbereiche.ContainsKey(poolWBID))
                                         werkbereiche.Add(poolWBID, PPS.Organisationseinheiten.Werkbereich.GetWerkbereich(poolWBID));
                                 }
-                                mitarbeiter += ((PPS.Betriebsmittel.AbstractDetaildatensatz)EigenLeistungRessow.Ressource).Bezeichnung + "; ";
+                                mitarbeiter += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
                             }
-                            else if ((EnumWrapper)EigenLeistungRessow.Ressource.FapTyp == (EnumWrapper)WindowsControlLibrary.Interfaces.FapTyp.Werkzeug)
+                            else if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Werkzeug)
                             {
                                 if (EigenLeistungRessow.Ressource.Werkbereich != null && !werkbereiche.ContainsKey(EigenLeistungRessow.Ressource.Werkbereich.ID))
                                     werkbereiche.Add(EigenLeistungRessow.Ressource.Werkbereich.ID, EigenLeistungRessow.Ressource.Werkbereich);
-                                werkbereicheStr += ((PPS.Betriebsmittel.AbstractDetaildatensatz)EigenLeistungRessow.Ressource).Bezeichnung + "; ";
+                                werkbereicheStr += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
                             }
                         }
                     }

@@ -104,7 +104,7 @@ namespace PPS.Fertigungsaufträge
                 if (FEAuftrag.HauptPosition != null)
                 {
                     foreach (FertigungsauftragPosition unterPos in FEAuftrag.HauptPosition.UnterPositionen)
-                        if ((FapTyp)unterPos.Typ == FapTyp.Arbeitsgang)
+                        if (unterPos.Typ == FapTyp.Arbeitsgang)
                             allgemeinePos.Add(unterPos);
                 }
 
@@ -424,7 +424,7 @@ namespace PPS.Fertigungsaufträge
                     //die versteckte Postionsliste
                     foreach (FertigungsauftragPosition nfp in hiddencounter == 0 ? FEAuftrag.HauptPosition.UnterPositionen : FEAuftrag.HauptPosition.VerdeckteUnterPositionen)
                     {
-                        if ((FapTyp)nfp.Typ == FapTyp.Arbeitsgang)
+                        if (nfp.Typ == FapTyp.Arbeitsgang)
                         {
                             Arbeitsgang arbeitsgang = null;
 
@@ -465,7 +465,7 @@ namespace PPS.Fertigungsaufträge
                                     GetFertigungsauftragspositionAllgemeineDaten(FEAuftrag, item, SubRow, ticketMenge, null, ticketBez, ticketNummer,
                                                                                  ticketKennung, ticketPositionsNr, serienNr);
                                     GetFertigungsauftragpositionLagerDaten(item, SubRow, lagerplatzNr, lagerplatzBezeichnung);
-                                    if ((FapTyp)item.Typ == FapTyp.Material || (FapTyp)item.Typ == FapTyp.Technologie)
+                                    if (item.Typ == FapTyp.Material || item.Typ == FapTyp.Technologie)
                                     {
                                         GetFertigungsauftragspositionMengenDaten(item, SubRow, ticketSollmenge, null, ticketIstmenge, null, ticketDifferenz,
                                                                                  null, ticketAusschuss, null, ticketNacharbeit, null);
