@@ -20,12 +20,12 @@ namespace PPS.Fertigungsaufträge
     {
         private static DataTable HistoryInDataTable(Fertigungsauftrag FEAuftrag, int FilterFapID, int FilterArbeitskraftID, int FilterMaschinenID)
         {
-            List<BdeHistorie> HistoryIDList = new List<BdeHistorie>(FEAuftrag.GetHistory());
-            if (HistoryIDList.Count >= 2)
+            List<BdeHistorie> HistoryList = new List<BdeHistorie>(FEAuftrag.GetHistory());
+            if (HistoryList.Count >= 2)
             {
-                HistoryIDList.Sort(new FertigungsauftragHistoryComparerMitAGGeneric());
+                HistoryList.Sort(new FertigungsauftragHistoryComparerMitAGGeneric());
             }
-            HistoryIDList.AddRange(FEAuftrag.GetHistoryGelöschteAG());
+            HistoryList.AddRange(FEAuftrag.GetHistoryGelöschteAG());
             DataTable HistoryData = new DataTable(FertigungsauftragDruck.HistoryBDE);
             DataColumn colHistPos = new DataColumn("Position", typeof(string));
             DataColumn colHistBez = new DataColumn("Bezeichnung", typeof(string));
@@ -36,8 +36,8 @@ namespace PPS.Fertigungsaufträge
             DataColumn colHistMenge = new DataColumn("Menge/Dauer", typeof(string));
             DataColumn colHistAuftragID = new DataColumn("AuftragID", typeof(int));
             DataColumn colHistSpaltenFarbe = new DataColumn("Spaltenfarbe", typeof(string));
-            DataColumn colHistMengeEAIstmengeInt = new DataColumn("Sollmenge", typeof(string));
-            DataColumn colHistMengeEAMengeInt = new DataColumn("Istmenge", typeof(string));
+            DataColumn colHistMengeEASollmenge = new DataColumn("Sollmenge", typeof(string));
+            DataColumn colHistMengeEAIstmenge = new DataColumn("Istmenge", typeof(string));
             DataColumn colHistMengeEADiff = new DataColumn("Differenz", typeof(string));
             DataColumn colHistMengeEAAusschuss = new DataColumn("Ausschuss", typeof(string));
             DataColumn colHistMengeEANachArbeit = new DataColumn("Nacharbeit", typeof(string));
@@ -51,8 +51,8 @@ namespace PPS.Fertigungsaufträge
             HistoryData.Columns.Add(colHistMenge);
             HistoryData.Columns.Add(colHistAuftragID);
             HistoryData.Columns.Add(colHistSpaltenFarbe);
-            HistoryData.Columns.Add(colHistMengeEAIstmengeInt);
-            HistoryData.Columns.Add(colHistMengeEAMengeInt);
+            HistoryData.Columns.Add(colHistMengeEASollmenge);
+            HistoryData.Columns.Add(colHistMengeEAIstmenge);
             HistoryData.Columns.Add(colHistMengeEADiff);
             HistoryData.Columns.Add(colHistMengeEAAusschuss);
             HistoryData.Columns.Add(colHistMengeEANachArbeit);
@@ -70,10 +70,10 @@ namespace PPS.Fertigungsaufträge
             // Alle Hisdatensätze behandeln
             if ((FEAuftrag.Druckoptionen & (int)Druckoptionen.FADruckOptionen.BDEHistorie) != 0)
             {
-                List<DataRow> romDataRows = new List<DataRow>();
-                for (Int32 i = 0; i < HistoryIDList.Count; ++i)
+                List<DataRow> gruppenZeilen = new List<DataRow>();
+                for (Int32 i = 0; i < HistoryList.Count; ++i)
                 {
-                    BdeHistorie currentHistoryObjekt = HistoryIDList[i];
+                    BdeHistorie currentHistoryObjekt = HistoryList[i];
                     if (currentHistoryObjekt != null)
                     {
                         // abwechselnder Hintergrund bei den Zeilen
@@ -95,7 +95,7 @@ namespace PPS.Fertigungsaufträge
                             refEingetragenAm = currentHistoryObjekt.EingetragenAm.Datum;
                             refIstZeitmeldung = currentHistoryObjekt.IstZeitmeldung;
                             if (filterFapOn && filterArbeitskraftOn && filterMaschinenOn) {
-                                foreach (DataRow r in romDataRows)
+                                foreach (DataRow r in gruppenZeilen)
                                 {
                                     HistoryData.Rows.Add(r);
                                 }
@@ -107,7 +107,7 @@ namespace PPS.Fertigungsaufträge
                             filterFapOn = FilterFapID == 0;
                             filterArbeitskraftOn = FilterArbeitskraftID == 0;
                             filterMaschinenOn = FilterMaschinenID == 0;
-                            romDataRows.Clear();
+                            gruppenZeilen.Clear();
                         }
                         currentDataRow[colHistSpaltenFarbe] = (eingefärbt) ? "silber" : "nocolor";
                         filterFapOn = filterFapOn || currentHistoryObjekt.FapID == FilterFapID;
@@ -117,15 +117,15 @@ namespace PPS.Fertigungsaufträge
                                                      colHistBez, colHistEreignis, colHistMitarbeiter, colHistMaschine,
                                                      colHistDatenEingetragenAm);
                         GetBdeHistoryMengendaten(FEAuftrag, currentHistoryObjekt, currentDataRow, colHistMenge,
-                                                 colHistMengeEAIstmengeInt, colHistMengeEAMengeInt,
+                                                 colHistMengeEASollmenge, colHistMengeEAIstmenge,
                                                  colHistMengeEAAusschuss, colHistMengeEANachArbeit, colHistMengeEAMehrArbeit, colHistMengeEADiff);
-                        romDataRows.Add(currentDataRow);
+                        gruppenZeilen.Add(currentDataRow);
                     }
                 }
                 //letzte Zeile
                 //geht bloß, wenns noch NICHT gefilter worden ist: setzt ein,was noch gesammelt worden ist, vor dem Filteraktionszeitpunkt
                 if (filterFapOn && filterArbeitskraftOn && filterMaschinenOn) {
-                    foreach (DataRow r in romDataRows)
+                    foreach (DataRow r in gruppenZeilen)
                     {
                         HistoryData.Rows.Add(r);
                     }
@@ -511,13 +511,13 @@ namespace PPS.Fertigungsaufträge
             }
             DataSet MEDrucken = new DataSet("Materialentnahmeschein");
             List<FertigungsauftragPosition> allPositions = MS.Fertigungsauftrag.GetAllePositionen();
-            foreach (PPS.Fertigungsaufträge.Lagerverwaltung.EntnahmeEinlagerungZuo timeSpan in MS.Positionen)
+            foreach (PPS.Fertigungsaufträge.Lagerverwaltung.EntnahmeEinlagerungZuo zuordnung in MS.Positionen)
             {
-                foreach (FertigungsauftragPosition impl in allPositions)
+                foreach (FertigungsauftragPosition position in allPositions)
                 {
-                    if (timeSpan.PositionID == impl.ID)
+                    if (zuordnung.PositionID == position.ID)
                     {
-                        timeSpan.Auftragsposition = impl;
+                        zuordnung.Auftragsposition = position;
                         break;
                     }
                 }
