@@ -381,45 +381,45 @@ namespace PPS.Fertigungsaufträge
                     string maschinen = string.Empty;
                     string werkbereicheStr = string.Empty;
                     if (arbeitsgang != null) { 
-                        foreach (PPS.Planung.Arbeitsgänge.EigenleistungRessourcen EigenLeistungRessow in arbeitsgang.Eigenleistung.Ressourcen)
+                        foreach (PPS.Planung.Arbeitsgänge.EigenleistungRessourcen EigenLeistungRessource in arbeitsgang.Eigenleistung.Ressourcen)
                         {
-                            if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraft
-                                || EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Maschine)
+                            if (EigenLeistungRessource.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraft
+                                || EigenLeistungRessource.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Maschine)
                             {
-                                if (EigenLeistungRessow.Ressource.Werkbereich != null && !werkbereiche.ContainsKey(EigenLeistungRessow.Ressource.Werkbereich.ID))
-                                    werkbereiche.Add(EigenLeistungRessow.Ressource.Werkbereich.ID, EigenLeistungRessow.Ressource.Werkbereich);
-                                if (EigenLeistungRessow.Ressource.IsHumanRessource)
-                                    mitarbeiter += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
+                                if (EigenLeistungRessource.Ressource.Werkbereich != null && !werkbereiche.ContainsKey(EigenLeistungRessource.Ressource.Werkbereich.ID))
+                                    werkbereiche.Add(EigenLeistungRessource.Ressource.Werkbereich.ID, EigenLeistungRessource.Ressource.Werkbereich);
+                                if (EigenLeistungRessource.Ressource.IsHumanRessource)
+                                    mitarbeiter += EigenLeistungRessource.Ressource.Bezeichnung + "; ";
                                 else
-                                    maschinen += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
+                                    maschinen += EigenLeistungRessource.Ressource.Bezeichnung + "; ";
                             }
-                            else if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftpool
-                                || EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Maschinenpool)
+                            else if (EigenLeistungRessource.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftpool
+                                || EigenLeistungRessource.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Maschinenpool)
                             {
-                                foreach (int poolWBID in ((PPS.Ressourcen.Pool.PoolBase)EigenLeistungRessow.Ressource).LoadWerkbereichIDs())
+                                foreach (int poolWBID in ((PPS.Ressourcen.Pool.PoolBase)EigenLeistungRessource.Ressource).LoadWerkbereichIDs())
                                 {
                                     if (!werkbereiche.ContainsKey(poolWBID))
                                         werkbereiche.Add(poolWBID, PPS.Organisationseinheiten.Werkbereich.GetWerkbereich(poolWBID));
                                 }
-                                if (EigenLeistungRessow.Ressource.IsHumanRessource)
-                                    mitarbeiter += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
+                                if (EigenLeistungRessource.Ressource.IsHumanRessource)
+                                    mitarbeiter += EigenLeistungRessource.Ressource.Bezeichnung + "; ";
                                 else
-                                    maschinen += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
+                                    maschinen += EigenLeistungRessource.Ressource.Bezeichnung + "; ";
                             }
-                            else if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftgruppe)
+                            else if (EigenLeistungRessource.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Arbeitskraftgruppe)
                             {
-                                foreach (int poolWBID in ((ArbeitskraftGruppe)EigenLeistungRessow.Ressource).LoadWerkbereichIDs())
+                                foreach (int poolWBID in ((ArbeitskraftGruppe)EigenLeistungRessource.Ressource).LoadWerkbereichIDs())
                                 {
                                     if (!werkbereiche.ContainsKey(poolWBID))
                                         werkbereiche.Add(poolWBID, PPS.Organisationseinheiten.Werkbereich.GetWerkbereich(poolWBID));
                                 }
-                                mitarbeiter += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
+                                mitarbeiter += EigenLeistungRessource.Ressource.Bezeichnung + "; ";
                             }
-                            else if (EigenLeistungRessow.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Werkzeug)
+                            else if (EigenLeistungRessource.Ressource.FapTyp == WindowsControlLibrary.Interfaces.FapTyp.Werkzeug)
                             {
-                                if (EigenLeistungRessow.Ressource.Werkbereich != null && !werkbereiche.ContainsKey(EigenLeistungRessow.Ressource.Werkbereich.ID))
-                                    werkbereiche.Add(EigenLeistungRessow.Ressource.Werkbereich.ID, EigenLeistungRessow.Ressource.Werkbereich);
-                                werkbereicheStr += EigenLeistungRessow.Ressource.Bezeichnung + "; ";
+                                if (EigenLeistungRessource.Ressource.Werkbereich != null && !werkbereiche.ContainsKey(EigenLeistungRessource.Ressource.Werkbereich.ID))
+                                    werkbereiche.Add(EigenLeistungRessource.Ressource.Werkbereich.ID, EigenLeistungRessource.Ressource.Werkbereich);
+                                werkbereicheStr += EigenLeistungRessource.Ressource.Bezeichnung + "; ";
                             }
                         }
                     }
