@@ -359,8 +359,8 @@ namespace PPS.Fertigungsaufträge
             DataColumn ticketBez = new DataColumn("Bezeichung", typeof(string));
             DataColumn ticketTS = new DataColumn(LohnTS, typeof(string));
             DataColumn ticketTP = new DataColumn("TP", typeof(string));
-            DataColumn ticktetkurzText = new DataColumn("Kurztext", typeof(string));
-            DataColumn tickettLangText = new DataColumn("Langtext", typeof(string));
+            DataColumn ticketKurzText = new DataColumn("Kurztext", typeof(string));
+            DataColumn ticketLangText = new DataColumn("Langtext", typeof(string));
             DataColumn auftragID = new DataColumn("AuftragID", typeof(int));
             DataColumn serienNr = new DataColumn(SerienNr, typeof(string));
             DataColumn ticketSollmenge = new DataColumn("Sollmenge", typeof(string));
@@ -374,12 +374,12 @@ namespace PPS.Fertigungsaufträge
             DataColumn ticketBearbeitenEnde = new DataColumn("BearbeitenEnde", typeof(DateTime));
             DataColumn ticketWartezeit = new DataColumn("Wartezeit", typeof(string));
             DataColumn ticketUbergangszeit = new DataColumn("Übergangszeit", typeof(string));
-            DataColumn ticketAnzahlhDurchgaenge = new DataColumn("Anzahl_Durchgänge", typeof(string));
+            DataColumn ticketAnzahlDurchgaenge = new DataColumn("Anzahl_Durchgänge", typeof(string));
             DataColumn lagerplatzNr = new DataColumn("LagerplatzNr", typeof(string));
             DataColumn lagerplatzBezeichnung = new DataColumn("LagerplatzBezeichnung", typeof(string));
             DataColumn agStart = new DataColumn("ArbeitsgangStart", typeof(DateTime));
             DataColumn agEnde = new DataColumn("ArbeitsgangEnde", typeof(DateTime));
-            DataColumn tickettArbeitsgangID = new DataColumn("ArbeitagangID", typeof(int));
+            DataColumn ticketArbeitsgangID = new DataColumn("ArbeitagangID", typeof(int));
            
             TextTable.Columns.Add(ticketKennung);
             TextTable.Columns.Add(ticketMenge);
@@ -388,8 +388,8 @@ namespace PPS.Fertigungsaufträge
             TextTable.Columns.Add(ticketBez);
             TextTable.Columns.Add(ticketTS);
             TextTable.Columns.Add(ticketTP);
-            TextTable.Columns.Add(ticktetkurzText);
-            TextTable.Columns.Add(tickettLangText);
+            TextTable.Columns.Add(ticketKurzText);
+            TextTable.Columns.Add(ticketLangText);
             TextTable.Columns.Add(auftragID);
             TextTable.Columns.Add(serienNr);
             TextTable.Columns.Add(ticketSollmenge);
@@ -403,12 +403,12 @@ namespace PPS.Fertigungsaufträge
             TextTable.Columns.Add(ticketBearbeitenEnde);
             TextTable.Columns.Add(ticketWartezeit);
             TextTable.Columns.Add(ticketUbergangszeit);
-            TextTable.Columns.Add(ticketAnzahlhDurchgaenge);
+            TextTable.Columns.Add(ticketAnzahlDurchgaenge);
             TextTable.Columns.Add(lagerplatzNr);
             TextTable.Columns.Add(lagerplatzBezeichnung);
             TextTable.Columns.Add(agStart);
             TextTable.Columns.Add(agEnde);
-            TextTable.Columns.Add(tickettArbeitsgangID);
+            TextTable.Columns.Add(ticketArbeitsgangID);
             
             //Arbeitgänge drucken
             if (FEAuftrag.HauptPosition != null && FEAuftrag.HauptPosition.UnterPositionen.Count >= 2)
@@ -434,9 +434,9 @@ namespace PPS.Fertigungsaufträge
                                 if (nfp.TechPosition != null)
                                     arbeitsgang = nfp.TechPosition.Arbeitsgang;
                             }
-                            GetFertigungsauftragpositionIDs(FEAuftrag, nfp, tempposrow, null, null, auftragID, tickettArbeitsgangID,
+                            GetFertigungsauftragpositionIDs(FEAuftrag, nfp, tempposrow, null, null, auftragID, ticketArbeitsgangID,
                                                             null);
-                            GetFertigungsauftragspositionAllgemeineDaten(FEAuftrag, nfp, tempposrow, ticketMenge, ticketAnzahlhDurchgaenge,
+                            GetFertigungsauftragspositionAllgemeineDaten(FEAuftrag, nfp, tempposrow, ticketMenge, ticketAnzahlDurchgaenge,
                                                                          ticketBez, ticketNummer, ticketKennung, ticketPositionsNr, serienNr);
                             GetFertigungsauftragspositionMengenDaten(nfp, tempposrow, ticketSollmenge, null, ticketIstmenge, null, ticketDifferenz,
                                                                      null, ticketAusschuss, null, ticketNacharbeit, null);
@@ -445,7 +445,7 @@ namespace PPS.Fertigungsaufträge
                             GetAgStartEnde(FEAuftrag, nfp, null, tempposrow, agStart, agEnde);
                             GetFertigungsauftragspositionZeitDaten(FEAuftrag, nfp, tempposrow, ticketTS, null, ticketTP, null, null, null, null, null,
                                                                    ticketWartezeit, null, ticketUbergangszeit, null);
-                            GetFertigungsauftragspositionKurzUndLangtext(FEAuftrag, nfp, tempposrow, ticktetkurzText, tickettLangText, null, false);
+                            GetFertigungsauftragspositionKurzUndLangtext(FEAuftrag, nfp, tempposrow, ticketKurzText, ticketLangText, null, false);
 
                             TextTable.Rows.Add(tempposrow);
                             if (nfp.UnterPositionen != null && nfp.UnterPositionen.Count >= 2)
@@ -474,7 +474,7 @@ namespace PPS.Fertigungsaufträge
                                     {
                                         GetFertigungsauftragspositionZeitDaten(FEAuftrag, nfp, SubRow, ticketTS, null, ticketTP, null, null, null, null,
                                                                                null, null, null, null, null);
-                                        GetFertigungsauftragspositionKurzUndLangtext(FEAuftrag, item, SubRow, ticktetkurzText, tickettLangText, null,
+                                        GetFertigungsauftragspositionKurzUndLangtext(FEAuftrag, item, SubRow, ticketKurzText, ticketLangText, null,
                                                                                      true);
                                     }
                                     TextTable.Rows.Add(SubRow);
