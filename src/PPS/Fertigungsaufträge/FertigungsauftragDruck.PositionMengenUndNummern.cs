@@ -193,7 +193,6 @@ namespace PPS.Fertigungsaufträge
 				throw new ArgumentNullException("Methode GetFertigungsauftragspositionMengenVarUndFixDaten:\nDatenzeile darf nicht leer sein.");
 			}
 			if (FAP.Typ == FapTyp.Material
-				&& FAP.Typ == FapTyp.Material
 				&& FAP.TechPosition != null)
 			{
 				foreach (MaterialPosition MP in FAP.TechPosition.MaterialCollection)
@@ -276,7 +275,6 @@ namespace PPS.Fertigungsaufträge
 				Row[DCZeichnungsnummer] = string.Empty;
 			}
 			if (FAP.Typ == FapTyp.Material
-				&& FAP.Typ == FapTyp.Material
 				&& FAP.TechPosition != null
 				&& FAP.TechPosition.MaterialCollection.Count > 0)
 			{
