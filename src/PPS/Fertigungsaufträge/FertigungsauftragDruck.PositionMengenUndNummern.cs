@@ -282,10 +282,10 @@ namespace PPS.Fertigungsaufträge
 				{
 					if (MP.MatZuOrdnungID == FAP.TechPosMatZuordnungID)
 					{
-						Variante var = MP.Artikel;
-						if (var != null && MP.Artikel.BasisArtikel != null )
+						Variante variante = MP.Artikel;
+						if (variante != null && MP.Artikel.BasisArtikel != null )
 						{
-							Basisartikel bas = var.BasisArtikel;
+							Basisartikel bas = variante.BasisArtikel;
 							if (DCZeichnungsnummer != null
 								&& bas.Zeichnungsnummer != null)
 							{
@@ -297,10 +297,10 @@ namespace PPS.Fertigungsaufträge
 							}
 							if (DCBezeichnung2 != null)
 							{
-								Row[DCBezeichnung2] = var.Beschreibung;
+								Row[DCBezeichnung2] = variante.Beschreibung;
 							}
 							if (DCLeosVorhanden != null)
-								Row[DCLeosVorhanden] = var.LagerEinzelObjekte.Count > 0 ? 1 : 0;
+								Row[DCLeosVorhanden] = variante.LagerEinzelObjekte.Count > 0 ? 1 : 0;
 						}
 						break;
 					}
