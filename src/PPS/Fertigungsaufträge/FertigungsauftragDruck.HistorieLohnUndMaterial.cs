@@ -67,7 +67,7 @@ namespace PPS.Fertigungsaufträge
             Boolean filterMaschinenOn = FilterMaschinenID == 0;
             Boolean eingefärbt = true;
             Boolean istBdeEingabe = true;
-            // Alle Hisdatensätze behandeln
+            // Alle Historiendatensätze behandeln
             if ((FEAuftrag.Druckoptionen & (int)Druckoptionen.FADruckOptionen.BDEHistorie) != 0)
             {
                 List<DataRow> gruppenZeilen = new List<DataRow>();

@@ -429,7 +429,7 @@ namespace PPS.Fertigungsaufträge
                                             Istmenge, Eingelagert);
             GetFertigungsauftragTermindaten(FEAuftrag, Zeile, ErstelltAmSpalte, StartFASpalte, EndeFASpalte, StartWunschSpalte,
                                             EndeWunschSpalte, Termin, KalW);
-            // Waren & WiwDaten
+            // WaWi-Daten
 
 
             if (FEAuftrag.ParentFaID > 0)
