@@ -89,33 +89,33 @@ namespace PPS.Fertigungsaufträge
             if ((FEAuftrag.Druckoptionen & (int)FADruckOptionen.AGTS) != 0)
             {
                 decimal wert = 0;
-                WertEinheit via = null;
-                WertEinheit viaMax = null;
-                WertEinheit ZeitMaxViaEiwDurch = null;
+                WertEinheit personalzeit = null;
+                WertEinheit maschinenzeit = null;
+                WertEinheit längereZeit = null;
 
                 if (ag == null)
                     wert = Math.Max(FAP.GelöschteFAPDaten.ELTSBearb_InSekunden, FAP.GelöschteFAPDaten.ELTSMasch_InSekunden);
                 else
                 {
-                    via = zeit.TWP;
-                    viaMax = zeit.TMP;
+                    personalzeit = zeit.TWP;
+                    maschinenzeit = zeit.TMP;
                 }
 
                 if (ag != null)
                 {
-                    if (via != null && viaMax != null)
+                    if (personalzeit != null && maschinenzeit != null)
                     {
-                        if (via > viaMax)
-                            ZeitMaxViaEiwDurch = via;
+                        if (personalzeit > maschinenzeit)
+                            längereZeit = personalzeit;
                         else
-                            ZeitMaxViaEiwDurch = viaMax;
+                            längereZeit = maschinenzeit;
                     }
                     else
                     {
-                        if (via != null)
-                            ZeitMaxViaEiwDurch = via;
-                        if (viaMax != null)
-                            ZeitMaxViaEiwDurch = viaMax;
+                        if (personalzeit != null)
+                            längereZeit = personalzeit;
+                        if (maschinenzeit != null)
+                            längereZeit = maschinenzeit;
                     }
                 }
 
@@ -127,23 +127,23 @@ namespace PPS.Fertigungsaufträge
                         {
                             if (ag == null)
                                 Row[DCTP] = FMath.Round(WertEinheit.MinimierteZeitEinheit(wert).Wert, AktEinrichtung.MengenAngabenNKS_PPS);
-                            else if (ZeitMaxViaEiwDurch != null)
-                                Row[DCTP] = FMath.Round(ZeitMaxViaEiwDurch.Wert, AktEinrichtung.MengenAngabenNKS_PPS);
+                            else if (längereZeit != null)
+                                Row[DCTP] = FMath.Round(längereZeit.Wert, AktEinrichtung.MengenAngabenNKS_PPS);
                         }
                         else
                         {
                             if (ag == null)
                                 Row[DCTP] = WertEinheit.MinimierteZeitEinheit(wert).ToString(MengenNKSFormat);
-                            else if (ZeitMaxViaEiwDurch != null)
-                                Row[DCTP] = ZeitMaxViaEiwDurch.ToString(MengenNKSFormat);
+                            else if (längereZeit != null)
+                                Row[DCTP] = längereZeit.ToString(MengenNKSFormat);
                         }
                     }
                     else if (DCTP.DataType == typeof(decimal))
                     {
                         if (ag == null)
                             Row[DCTP] = WertEinheit.MinimierteZeitEinheit(wert).Wert;
-                        else if (ZeitMaxViaEiwDurch != null)
-                            Row[DCTP] = ZeitMaxViaEiwDurch.Wert;
+                        else if (längereZeit != null)
+                            Row[DCTP] = längereZeit.Wert;
                     }
                 }
 
@@ -152,7 +152,7 @@ namespace PPS.Fertigungsaufträge
                     if (ag == null)
                         Row[DCTPEinheit] = WertEinheit.MinimierteZeitEinheit(wert).AktEinheit.ToString();
                     else
-                        Row[DCTPEinheit] = ZeitMaxViaEiwDurch == null ? string.Empty : ZeitMaxViaEiwDurch.AktEinheit.ToString();
+                        Row[DCTPEinheit] = längereZeit == null ? string.Empty : längereZeit.AktEinheit.ToString();
                 }
             }
             #endregion
