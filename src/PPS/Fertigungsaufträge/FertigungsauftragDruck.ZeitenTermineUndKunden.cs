@@ -397,7 +397,7 @@ namespace PPS.Fertigungsaufträge
             if (!FAP.IstFremdfertigung)
                 throw new InvalidOperationException("Methode GetFremdleistungsInformationen:\nKeine gültige Fremdleistungsposition übergeben.");
 
-            #region Backöffnen...
+            #region Position...
             if (DCFapId != null)
                 Row[DCFapId] = FAP.ID;
             if (DCFPositionNr != null)
