@@ -471,8 +471,7 @@ namespace PPS.Fertigungsaufträge
 
                 if (DCDifferenz != null && BZuo.Menge != null && IstMengeAuftrag != null)
                 {
-                    WertEinheit EinErg = auftragsDeckung - BZuo.Menge;
-                    Row[DCDifferenz] = EinErg.ToString(MengenNKSFormat);
+                    Row[DCDifferenz] = (auftragsDeckung - BZuo.Menge).ToString(MengenNKSFormat);
                 }
             }
         }
@@ -524,9 +523,7 @@ namespace PPS.Fertigungsaufträge
 
             if (DCLieferfrist != null)
             {
-                TimeSpan TSpanAJetzt;
-                TSpanAJetzt = BZuo.Liefertermin.Datum.Subtract(DateTime.Now);
-                Row[DCLieferfrist] = (TSpanAJetzt.Days).ToString() + " d";
+                Row[DCLieferfrist] = BZuo.Liefertermin.Datum.Subtract(DateTime.Now).Days.ToString() + " d";
             }
         }
 
