@@ -229,11 +229,9 @@ namespace PPS.Fertigungsaufträge
                 if ((materialPosition == null) || materialPosition.IsDirektArtikel ||
                     (materialPosition.Artikel.LagerEinzelObjekte.Count <= 0)) continue;
 
-                foreach (var leo in materialPosition.Artikel.LagerEinzelObjekte)
+                foreach (var lagerEinzelobjekt in materialPosition.Artikel.LagerEinzelObjekte)
                 {
-                    if (leo.Menge == decimal.Zero) continue;
-
-                    var lagerEinzelobjekt = leo;
+                    if (lagerEinzelobjekt.Menge == decimal.Zero) continue;
 
                     DataRow row = tbl.NewRow();
                     row[LeoFAPID] = fapPosition.ID;
