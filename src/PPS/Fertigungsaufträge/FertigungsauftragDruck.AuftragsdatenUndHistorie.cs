@@ -137,7 +137,7 @@ namespace PPS.Fertigungsaufträge
                     DataRow FlHalbzeugRow = FLBHalbzeugTable.NewRow();
 
                     FlHalbzeugRow[DCFapId] = FAP.ID;
-                    FlHalbzeugRow[DCTyp] = (int)beisArtikel.Typ;
+                    FlHalbzeugRow[DCTyp] = beisArtikel.Typ;
                     FlHalbzeugRow[DCArtikelTyp] = beisArtikel.Artikel.BasisArtikel.ArtikelTyp.Bezeichnung;
                     FlHalbzeugRow[DCArtikelNr] = beisArtikel.Artikel.Nummer ?? string.Empty;
                     FlHalbzeugRow[DCArtikelNr2] = beisArtikel.Artikelnummer2 ?? string.Empty;
