@@ -504,7 +504,7 @@ namespace PPS.Fertigungsaufträge
                     return FAP.TechPosition.Arbeitsgang.Werkbereich != null ? FAP.TechPosition.Arbeitsgang.Werkbereich.Nummer : string.Empty;
                 }
 
-                return FAP.TechPosition.CanFremdleistung ? string.Empty : string.Empty;
+                return string.Empty;
             }
 
             return string.Empty;
