@@ -169,7 +169,7 @@ namespace PPS.Fertigungsaufträge
 
 			if(DCTyp != null)
 			{
-				if(!maschineEingetragen && !maschineEingetragen)
+				if(!maschineEingetragen)
 				{
 					if(Fap.Typ == FapTyp.Arbeitsgang)
 						Row[DCTyp] = FapTyp.Arbeitsgang.Bezeichnung;
@@ -274,7 +274,7 @@ namespace PPS.Fertigungsaufträge
 			if(FAP == null) throw new ArgumentNullException("Methode GetFertigungsauftragspositionGewicht:\n" + "Fertigunsauftragposition darf nicht leer sein.");
 			if(Row == null) throw new ArgumentNullException("Methode GetFertigungsauftragspositionGewicht:\n" + "Datenzeile darf nicht leer sein.");
 
-			if(FAP.Typ == FapTyp.Material && FAP.Typ == FapTyp.Material && FAP.TechPosition != null)
+			if(FAP.Typ == FapTyp.Material && FAP.TechPosition != null)
 			{
 				foreach(MaterialPosition matPos in FAP.TechPosition.MaterialCollection)
 				{
