@@ -171,9 +171,9 @@ namespace PPS.Fertigungsaufträge
         /// <param name="DCEreignis">Datenspalte Ereignis</param>
         /// <param name="DCMitarbeiter">Datenspalte Mitarbeiter</param>
         /// <param name="DCMaschine">Datenspalte Maschine</param>
-        /// <param name="DCEingeam">Datenspalte EingegangenAm</param>
+        /// <param name="DCEingetragenAm">Datenspalte EingegangenAm</param>
         private static void GetBdeHistoryAllgemeineDaten(Fertigungsauftrag FEAuftrag, BdeHistorie FH, DataRow Row, DataColumn DCAuftragID, DataColumn DCPosition, DataColumn DCBezeichnung, DataColumn DCEreignis, DataColumn DCMitarbeiter,
-                                                         DataColumn DCMaschine, DataColumn DCEingeam)
+                                                         DataColumn DCMaschine, DataColumn DCEingetragenAm)
         {
             //  prüfen der fertigungsauftragsobjekts
             if (FEAuftrag == null)
@@ -215,8 +215,8 @@ namespace PPS.Fertigungsaufträge
                 Row[DCMaschine] = FH.Maschinenbezeichung;
 
             // eingegangenam
-            if (DCEingeam != null)
-                Row[DCEingeam] = FH.EingetragenAm.Datum.ToString();
+            if (DCEingetragenAm != null)
+                Row[DCEingetragenAm] = FH.EingetragenAm.Datum.ToString();
         }
 
         #endregion
