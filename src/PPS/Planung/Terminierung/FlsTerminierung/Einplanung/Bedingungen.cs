@@ -53,7 +53,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Einplanung
                     if (laufzeit >= zugehörigeBedingungen[i].dauer_minuten)
                     {
                         int Einrichtzeit = !techPos.CanEigenleistung || techPos.Arbeitsgang.Eigenleistung.Zeitobjekt.TT == null || techPos.Arbeitsgang.Eigenleistung.Zeitobjekt.TT.Wert == 0m
-                            ? 0 : (int)(techPos.Arbeitsgang.Eigenleistung.Zeitobjekt.TT.Convert(EinheitenTabelle.GetEinheitByID(12)).Wert);
+                            ? 0 : (int)(techPos.Arbeitsgang.Eigenleistung.Zeitobjekt.TT.Convert(EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)).Wert);
                         ZeitBedingung zb = new ZeitBedingung();
                         zb.Zeit = laufdatum.AddMinutes(zugehörigeBedingungen[i].dauer_minuten + Einrichtzeit);
                         zb.TechPosID = techPos.ID;
@@ -174,7 +174,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Einplanung
                     if (bp.PositionID == tp.PosID)
                     {
                         decimal menge = Terminierer.MengeBestimmen(tp.PosID, auftrag);
-                        int vollDauer = (int)((decimal)tp.Arbeitsgang.Eigenleistung.Zeitobjekt.TPMax.Convert(EinheitenTabelle.GetEinheitByID(12)).Wert * menge);
+                        int vollDauer = (int)((decimal)tp.Arbeitsgang.Eigenleistung.Zeitobjekt.TPMax.Convert(EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)).Wert * menge);
                         int dauer = 0;
                         if (bp.BedingungsTyp == BedingungsTyp.Gleichzeitig)
                         {
@@ -182,7 +182,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Einplanung
                         }
                         else if (bp.BedingungsTyp == BedingungsTyp.ProzentFertig)
                         {
-                            dauer = vollDauer - (int)(tp.Arbeitsgang.Eigenleistung.Zeitobjekt.TPMax.Convert(EinheitenTabelle.GetEinheitByID(12)).Wert * menge * bp.BedingungswertProzent / 100);
+                            dauer = vollDauer - (int)(tp.Arbeitsgang.Eigenleistung.Zeitobjekt.TPMax.Convert(EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)).Wert * menge * bp.BedingungswertProzent / 100);
                             //Ist die Bedingung 'Prozentfertig', wird die Dauer auf den Prozentsatz gemäß BedingungswertProzent angepasst
                         }
 
