@@ -174,7 +174,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Einplanung
                     if (bp.PositionID == tp.PosID)
                     {
                         decimal menge = Terminierer.MengeBestimmen(tp.PosID, auftrag);
-                        int vollDauer = (int)((decimal)tp.Arbeitsgang.Eigenleistung.Zeitobjekt.TPMax.Convert(EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)).Wert * menge);
+                        int vollDauer = (int)(tp.Arbeitsgang.Eigenleistung.Zeitobjekt.TPMax.Convert(EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)).Wert * menge);
                         int dauer = 0;
                         if (bp.BedingungsTyp == BedingungsTyp.Gleichzeitig)
                         {
