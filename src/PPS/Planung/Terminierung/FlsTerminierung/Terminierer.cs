@@ -222,17 +222,17 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 											if(FlsBelegungRüsten.Arbeitsschritt == Arbeitsschritt.Rüsten) {
 												Einplaner.CommitNeubelegungen(FlsPlantafel);
 												if(FlsBelegungRüsten.PlanungTyp == PlanungTyp.Dynamisch) {
-													Einplaner.RückwärtsSetzen(FlsBelegungRüsten, möglicherStart, out var wasSelfWrong, out var wasWrong, true, false);
-													if(!(wasWrong || wasSelfWrong) && !(FlsBelegungRüsten.BruttoStart < startFrühestens) && !(FlsBelegungRüsten.BruttoEnde < möglicherStart.AddDays(-3))) { /* alles in Ordnung */ }
+													Einplaner.RückwärtsSetzen(FlsBelegungRüsten, möglicherStart, out var fremdKollidiert, out var fehler, true, false);
+													if(!(fehler || fremdKollidiert) && !(FlsBelegungRüsten.BruttoStart < startFrühestens) && !(FlsBelegungRüsten.BruttoEnde < möglicherStart.AddDays(-3))) { /* alles in Ordnung */ }
 													else {
 														Einplaner.ResetNeubelegungen();
-														Einplaner.VorwärtsSetzen(FlsBelegungRüsten, wasWrong ? möglicherStart : Util.Max(Util.Max(FlsBelegungRüsten.BruttoStart, new DateTime?(startFrühestens)).Value, möglicherStart.AddDays(-3).AddMinutes(-FlsBelegungRüsten.NettoMinuten.Value)), out _, out wasWrong);
+														Einplaner.VorwärtsSetzen(FlsBelegungRüsten, fehler ? möglicherStart : Util.Max(Util.Max(FlsBelegungRüsten.BruttoStart, new DateTime?(startFrühestens)).Value, möglicherStart.AddDays(-3).AddMinutes(-FlsBelegungRüsten.NettoMinuten.Value)), out _, out fehler);
 													}
-													dauer = wasWrong ? (int?)null : i;
+													dauer = fehler ? (int?)null : i;
 												} else { dauer = null; }
 											} else if(FlsBelegungRüsten.PlanungTyp == PlanungTyp.Dynamisch) {
-												Einplaner.VorwärtsSetzen(FlsBelegungRüsten, möglicherStart, out var wasOtherWrong, out var _);
-												if(dauer != null && wasOtherWrong) {
+												Einplaner.VorwärtsSetzen(FlsBelegungRüsten, möglicherStart, out var fremdKollidiert, out var _);
+												if(dauer != null && fremdKollidiert) {
 													möglicherStart = FlsBelegungRüsten.BruttoStart.Value;
 													i = dauer.Value - 1;
 													Einplaner.ResetNeubelegungen();
@@ -264,7 +264,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 										FlsZoI.SetModified();
 										FlsZoI.NettoWert = FlsPlantafel.Parent.KalkTerminierung.GetFlDauer(FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(flsFapAg.Parent.Parent.TechnologieID, flsFapAg.TechPosID), () => flsFapAg.FapAg);
 									}
-									Einplaner.VorwärtsSetzen(FlsZoI, möglicherStart, out var wasOtherWrong, out _);
+									Einplaner.VorwärtsSetzen(FlsZoI, möglicherStart, out _, out _);
 								}
 								if(FlsZoI.IsOffen == false) { möglicherStart = Util.Max(new DateTime?(möglicherStart), FlsZoI.BruttoEnde).Value; }
 
@@ -315,12 +315,12 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 											if(FlsBelegungDurchlauf.Arbeitsschritt == Arbeitsschritt.Durchlauf) {
 												Einplaner.CommitNeubelegungen(FlsPlantafel);
 												if(FlsBelegungDurchlauf.PlanungTyp == PlanungTyp.Dynamisch) {
-													Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out _, out var wasOtherWrong);
-													dauer = wasOtherWrong ? (int?)null : i;
+													Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out _, out var fehler);
+													dauer = fehler ? (int?)null : i;
 												} else { dauer = null; }
 											} else if(FlsBelegungDurchlauf.PlanungTyp == PlanungTyp.Dynamisch) {
-												Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out var wasSelfWrong, out _);
-												if(dauer != null && wasSelfWrong) {
+												Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out var fremdKollidiert, out _);
+												if(dauer != null && fremdKollidiert) {
 													möglicherStart = FlsBelegungDurchlauf.BruttoEnde.Value;
 													i = dauer.Value - 1;
 													Einplaner.ResetNeubelegungen();
@@ -357,7 +357,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 										FlsZoI.SetModified();
 										FlsZoI.NettoWert = FlsPlantafel.Parent.KalkTerminierung.GetFlDauer(FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(flsFapAg.Parent.Parent.TechnologieID, flsFapAg.TechPosID), () => flsFapAg.FapAg);
 									}
-									Einplaner.RückwärtsSetzen(FlsZoI, möglicherStart, out _, out var wasOtherWrong);
+									Einplaner.RückwärtsSetzen(FlsZoI, möglicherStart, out _, out _);
 								}
 								if(FlsZoI.IsOffen == false) { möglicherStart = Util.Min(new DateTime?(möglicherStart), FlsZoI.BruttoStart).Value; }
 							}
