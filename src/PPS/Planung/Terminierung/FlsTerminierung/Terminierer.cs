@@ -212,7 +212,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 
 									new RessourcenAuflöser(flsFapAg, Planungsrichtung.Vorwärts, möglicherStart).RessourcenZuordnen();
 
-									int? dauer = null;
+									int? neustartIndex = null;
 									var FlsBelegungenRüsten = flsFapAg.FlsBelegungList.Where(w => (w.Arbeitsschritt == Arbeitsschritt.Rüsten || w.Arbeitsschritt == Arbeitsschritt.Durchlauf) && !w.Deleted && (w.PlanungTyp == PlanungTyp.Dynamisch || (w.PlanungTyp == PlanungTyp.Fix && w.IsOffen == false))).OrderBy(o => o.Arbeitsschritt != Arbeitsschritt.Rüsten).ThenBy(o => o.BruttoStart).ToList();
 									var FlsBelegungFixAnfang = FlsBelegungenRüsten.OrderBy(o => o.BruttoStart).Where(w => w.PlanungTyp == PlanungTyp.Fix).FirstOrDefault();
 									if(FlsBelegungFixAnfang != null) { möglicherStart = Util.Max(new DateTime?(möglicherStart), FlsBelegungFixAnfang.BruttoStart).Value; }
@@ -228,18 +228,18 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 														Einplaner.ResetNeubelegungen();
 														Einplaner.VorwärtsSetzen(FlsBelegungRüsten, fehler ? möglicherStart : Util.Max(Util.Max(FlsBelegungRüsten.BruttoStart, new DateTime?(startFrühestens)).Value, möglicherStart.AddDays(-3).AddMinutes(-FlsBelegungRüsten.NettoMinuten.Value)), out _, out fehler);
 													}
-													dauer = fehler ? (int?)null : i;
-												} else { dauer = null; }
+													neustartIndex = fehler ? (int?)null : i;
+												} else { neustartIndex = null; }
 											} else if(FlsBelegungRüsten.PlanungTyp == PlanungTyp.Dynamisch) {
 												Einplaner.VorwärtsSetzen(FlsBelegungRüsten, möglicherStart, out var fremdKollidiert, out var _);
-												if(dauer != null && fremdKollidiert) {
+												if(neustartIndex != null && fremdKollidiert) {
 													möglicherStart = FlsBelegungRüsten.BruttoStart.Value;
-													i = dauer.Value - 1;
+													i = neustartIndex.Value - 1;
 													Einplaner.ResetNeubelegungen();
 													continue;
 												}
-												dauer = null;
-											} else { dauer = null; }
+												neustartIndex = null;
+											} else { neustartIndex = null; }
 
 											if(FlsBelegungRüsten.IsOffen == false) { // andere Dimensionen die fix belegt sind, aber nicht in derselben Zeit berücksichtigen.
 												möglicherStart = Util.Max(new DateTime?(möglicherStart), FlsBelegungRüsten.BruttoEnde).Value;
@@ -306,7 +306,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 								if(!flsFapAg.AgBegonnen) {
 									new RessourcenAuflöser(flsFapAg, Planungsrichtung.Rückwärts, möglicherStart).RessourcenZuordnen();
 
-									int? dauer = null;
+									int? neustartIndex = null;
 									var durchlaufStart = möglicherStart;
 									var FlsBelegungenDurchlauf = flsFapAg.FlsBelegungList.Where(w => (w.Arbeitsschritt == Arbeitsschritt.Rüsten || w.Arbeitsschritt == Arbeitsschritt.Durchlauf) && !w.Deleted && (w.PlanungTyp == PlanungTyp.Dynamisch || (w.PlanungTyp == PlanungTyp.Fix && w.IsOffen == false))).OrderBy(o => o.Arbeitsschritt != Arbeitsschritt.Durchlauf).ThenByDescending(o => o.BruttoStart).ToList();
 									for(var i = 0; i < FlsBelegungenDurchlauf.Count; ++i) {
@@ -316,18 +316,18 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 												Einplaner.CommitNeubelegungen(FlsPlantafel);
 												if(FlsBelegungDurchlauf.PlanungTyp == PlanungTyp.Dynamisch) {
 													Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out _, out var fehler);
-													dauer = fehler ? (int?)null : i;
-												} else { dauer = null; }
+													neustartIndex = fehler ? (int?)null : i;
+												} else { neustartIndex = null; }
 											} else if(FlsBelegungDurchlauf.PlanungTyp == PlanungTyp.Dynamisch) {
 												Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out var fremdKollidiert, out _);
-												if(dauer != null && fremdKollidiert) {
+												if(neustartIndex != null && fremdKollidiert) {
 													möglicherStart = FlsBelegungDurchlauf.BruttoEnde.Value;
-													i = dauer.Value - 1;
+													i = neustartIndex.Value - 1;
 													Einplaner.ResetNeubelegungen();
 													continue;
 												}
-												dauer = null;
-											} else { dauer = null; }
+												neustartIndex = null;
+											} else { neustartIndex = null; }
 
 											if(FlsBelegungDurchlauf.IsOffen == false) { // andere Dimensionen die fix belegt sind, aber nicht in derselben Zeit berücksichtigen.
 												möglicherStart = Util.Min(new DateTime?(möglicherStart), FlsBelegungDurchlauf.BruttoStart).Value;
