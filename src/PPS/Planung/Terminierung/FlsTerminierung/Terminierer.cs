@@ -81,7 +81,6 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 					using(Measure.UsingSpan("Reservierung 4")) {
 						foreach(var FlsFertigungsauftrag in FlsPlantafel.FlsFaDimension.Elemente) { if(FlsFertigungsauftrag.FlsAuftrag != null) { FlsFertigungsauftrag.FlsAuftrag.Eingeplant = false; } }
 
-						var FlsAuftraege = FlsPlantafel.FlsFaDimension.Elemente.Select(s => s.FlsAuftrag).Where(w => w != null).Count();
 						foreach(var FlsAuftrag in FlsPlantafel.FlsFaDimension.Elemente.Select(s => s.FlsAuftrag).Where(w => w != null).OrderBy(o => o.PlanungModus.Priorität).ThenBy(o => (o.PlanungModus.IsRückwärts ? -1 : 1) * -(o.PrioritätLevel1?.Priorität ?? 0)).ThenBy(o => (o.PlanungModus.IsRückwärts ? -1 : 1) * o.PrioritätLevel2.Ticks).ThenBy(o => (o.PlanungModus.IsRückwärts ? -1 : 1) * -(o.PrioritätLevel3?.Priorität ?? 0)).ThenBy(o => o.Parent.FaArt == FertigungsauftragArt.Unterauftrag)) {
 							AuftragEinplanen(FlsAuftrag);
 						}
@@ -186,7 +185,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 							if(FlsAuftrag.FlsFapAgList.Count > 0 && FlsArbeitsgangPositionen.Count > 0) {
 								var bedingung = FlsArbeitsgangPositionen.Where(w => w.TechPosID == flsFapAg.TechPosID).FirstOrDefault();
 								if(bedingung != null && bedingung.Zeiten.Count > 0) {
-									möglicherStart = bedingung.Zeiten.Select(s => s.Zeit).Select(m => m).Max();
+									möglicherStart = bedingung.Zeiten.Select(s => s.Zeit).Max();
 								}
 							}
 
@@ -203,7 +202,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 								if(!flsFapAg.AgBegonnen) {
 									if(FlsAuftrag.Materialplanungstyp != Materialplanungstyp.Aus && FlsAuftrag.MaterialplanungstypBerücksichtigen) {
 										using(Measure.UsingSpan("Materialplanung")) {
-											var protokoll = (string)null;
+											string protokoll = null;
 											MaterialplanungVorwärts(flsFapAg, ref möglicherStart, ref protokoll);
 
 											if(protokoll != null) { FlsPlantafel.Meldungen.Add(new Meldung(MeldungPriorität.Warnung, (int)MeldungTyp.Materialplanung, FlsAuftrag.Parent, flsFapAg, flsFapAg.FlsBelegungList.SelectMany(s => s.FlsZuordnungList), Sprachtools.Translate("Materialplanung") + protokoll.Replace(">", "      "))); }
