@@ -287,7 +287,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 				var spätestesEnde = FlsAuftrag.WunschEnde ?? FlsAuftrag.Parent.Liefertermin; //wunscheinzulastung bei unterauftrag!
 				if(spätestesEnde == null) {
 					FlsPlantafel.Meldungen.Add(new Meldung(MeldungPriorität.Kritisch, (int)MeldungTyp.Planungsfehler, FlsAuftrag.Parent, FlsAuftrag.Parent, FlsAuftrag.FlsFapAgList.Values.SelectMany(s => s.FlsBelegungList).SelectMany(s => s.FlsZuordnungList), Sprachtools.Translate("Wunsch-Ende für die Terminierung nicht angegeben")));
-					foreach(var FlsZuordnung in FlsAuftrag.FlsFapAgList.Values.SelectMany(s => s.FlsBelegungList).Where(w => !w.Deleted && w.PlanungTyp == PlanungTyp.Dynamisch)) { FlsZuordnung.ClearBruttoZeit(); }
+					foreach(var FlsBelegung in FlsAuftrag.FlsFapAgList.Values.SelectMany(s => s.FlsBelegungList).Where(w => !w.Deleted && w.PlanungTyp == PlanungTyp.Dynamisch)) { FlsBelegung.ClearBruttoZeit(); }
 					return;
 				}
 				var Einplaner = new Einplaner(FlsPlantafel.Parent);
@@ -690,12 +690,12 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 		}
 		private void MatBGausBestellungen(FlsFapAg FlsArbeitsgang, FertigungsauftragPosition fapMatOderBg, ref decimal nochBenötigtVKE, ref DateTime möglStartOrEnd, MaterialZuordnung.MatZuordnungBase matZuordnung, LagerBereich lagerbereich, LagerInfo lagerInfo, bool vorwärts, ref string Protokoll) {
 			Variante av;
-			string zerteilenVerbose = "";
+			string typBezeichnung = "";
 			MaterialZuordnung.BaugruppenPosition bgmz = matZuordnung as MaterialZuordnung.BaugruppenPosition;
 			MaterialZuordnung.MaterialPosition mat = matZuordnung as MaterialZuordnung.MaterialPosition;
-			if(mat != null) { av = mat.Artikel; zerteilenVerbose = "Material"; }
-			else if(bgmz != null) { av = bgmz.Technologie.BasisArtikel.DefaultVariante; zerteilenVerbose = "Position"; }
-			else { throw new ZephirException(Sprachtools.Translate("Position ist nicht vom Typ {0}.", zerteilenVerbose)); }
+			if(mat != null) { av = mat.Artikel; typBezeichnung = "Material"; }
+			else if(bgmz != null) { av = bgmz.Technologie.BasisArtikel.DefaultVariante; typBezeichnung = "Position"; }
+			else { throw new ZephirException(Sprachtools.Translate("Position ist nicht vom Typ {0}.", typBezeichnung)); }
 
 			List<BestellungenInfo> infos;
 			if(lagerInfo != null && lagerInfo.Tag != null) {
@@ -783,7 +783,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 
 		public static decimal MengeBestimmen(int techPosID, Fertigungsauftrag fa) {
 			try {
-				foreach(FertigungsauftragPosition AgMenge in fa.HauptPosition.UnterPositionen) { if(AgMenge.TechPosID == techPosID) { return AgMenge.SollAgDurchläufe; } }
+				foreach(FertigungsauftragPosition AgPosition in fa.HauptPosition.UnterPositionen) { if(AgPosition.TechPosID == techPosID) { return AgPosition.SollAgDurchläufe; } }
 			} catch { }
 			throw new ApplicationException(Sprachtools.Translate("Der Fertigungsauftrag ist inkonsistent! Es wird empfohlen den Fertigungsauftrag zu löschen und anschliessend neu anzulegen!"));
 		}
