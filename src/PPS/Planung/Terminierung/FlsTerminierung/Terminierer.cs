@@ -456,7 +456,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 					}
 
 					if(nochBenötigtVKE > 0) {
-						string nochBenötigtVKEurMeldung = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + mp.Artikel.BasisArtikel.VKEinheit;
+						string nochBenötigtText = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + mp.Artikel.BasisArtikel.VKEinheit;
 						int minutenAufschlag = this.FlsPlantafel.Parent.KalkTerminierung.GetMatBgDauerInMin(agGrundlagenID: aggrundlagenid, matZuordnungPosition: mp, matZuordnungMenge: nochBenötigtVKE);
 
 						DateTime pufferAbPurch;
@@ -473,7 +473,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 
 						if(pufferAbPurch > möglicherStart) { möglicherStart = pufferAbPurch; }
 						//Hinweis das Material nicht vorhanden ist
-						FlsTools.ProtokollAddMeldung(ref Protokoll, FlsFapAg.Parent.Parent, bedarfMat.PositionsNummer, string.Format((mp.IsKundenbeistellung ? string_vlzKBSverwenden(FlsFapAg.Parent) : string_vlzVerwenden(FlsFapAg.Parent)), nochBenötigtVKEurMeldung, möglicherStart.ToString(), WertEinheit.MinimierteZeitEinheit(minutenAufschlag * 60)));
+						FlsTools.ProtokollAddMeldung(ref Protokoll, FlsFapAg.Parent.Parent, bedarfMat.PositionsNummer, string.Format((mp.IsKundenbeistellung ? string_vlzKBSverwenden(FlsFapAg.Parent) : string_vlzVerwenden(FlsFapAg.Parent)), nochBenötigtText, möglicherStart.ToString(), WertEinheit.MinimierteZeitEinheit(minutenAufschlag * 60)));
 
 					}
 				}
@@ -516,7 +516,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 
 						if(nochBenötigtVKE > 0) {
 
-							string nochBenötigtVKEurMeldung = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + bp.Technologie.BasisArtikel.VKEinheit;
+							string nochBenötigtText = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + bp.Technologie.BasisArtikel.VKEinheit;
 							int minutenAufschlag = this.FlsPlantafel.Parent.KalkTerminierung.GetMatBgDauerInMin(agGrundlagenID: aggrundlagenid, matZuordnungPosition: bp, matZuordnungMenge: nochBenötigtVKE);
 							DateTime pufferAbPurch;
 							if(minutenAufschlag > 0 && minutenAufschlag % 1440 == 0) //wenn es sich um einen Tageswert handelt, dann wirklich als Kalendertag nutzen
@@ -532,7 +532,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 
 							if(pufferAbPurch > möglicherStart) { möglicherStart = pufferAbPurch; }
 							//Hinweis das Material nicht vorhanden ist
-							FlsTools.ProtokollAddMeldung(ref Protokoll, FlsFapAg.Parent.Parent, bedarfBugr.PositionsNummer, string.Format(string_vlzVerwenden(FlsFapAg.Parent), nochBenötigtVKEurMeldung, möglicherStart.ToString(), WertEinheit.MinimierteZeitEinheit(minutenAufschlag * 60)));
+							FlsTools.ProtokollAddMeldung(ref Protokoll, FlsFapAg.Parent.Parent, bedarfBugr.PositionsNummer, string.Format(string_vlzVerwenden(FlsFapAg.Parent), nochBenötigtText, möglicherStart.ToString(), WertEinheit.MinimierteZeitEinheit(minutenAufschlag * 60)));
 
 						}
 					}
@@ -601,10 +601,10 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 
 					// Keine Bestellung oder KB gefunden? Dann kommt das fehlende Material frei hinzu
 					if(nochBenötigtVKE > 0) {
-						string noetigPPS = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + mp.Artikel.BasisArtikel.VKEinheit;
-						int pufferAbPurch = FlsPlantafel.Parent.KalkTerminierung.GetMatBgDauerInMin(agGrundlagenID: aggrundlagenid, matZuordnungPosition: mp, matZuordnungMenge: nochBenötigtVKE);
+						string nochBenötigtText = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + mp.Artikel.BasisArtikel.VKEinheit;
+						int minutenAufschlag = FlsPlantafel.Parent.KalkTerminierung.GetMatBgDauerInMin(agGrundlagenID: aggrundlagenid, matZuordnungPosition: mp, matZuordnungMenge: nochBenötigtVKE);
 
-						FlsTools.ProtokollAddMeldung(ref Protokoll, FlsArbeitsgang.Parent.Parent, bedarfMat.PositionsNummer, string.Format(mp.IsKundenbeistellung ? string_vlzKBSverwenden(FlsArbeitsgang.Parent) : string_vlzVerwenden(FlsArbeitsgang.Parent), noetigPPS, benötigtBis.ToString(), WertEinheit.MinimierteZeitEinheit(pufferAbPurch * 60)));
+						FlsTools.ProtokollAddMeldung(ref Protokoll, FlsArbeitsgang.Parent.Parent, bedarfMat.PositionsNummer, string.Format(mp.IsKundenbeistellung ? string_vlzKBSverwenden(FlsArbeitsgang.Parent) : string_vlzVerwenden(FlsArbeitsgang.Parent), nochBenötigtText, benötigtBis.ToString(), WertEinheit.MinimierteZeitEinheit(minutenAufschlag * 60)));
 					}
 				}
 			}
@@ -648,10 +648,10 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 						// Keine Bestellung gefunden? Dann kommt das fehlende Material frei hinzu
 						if(nochBenötigtVKE > 0) {
 
-							string noetigPPS = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + bp.Technologie.BasisArtikel.VKEinheit;
-							int pufferAbPurch = FlsPlantafel.Parent.KalkTerminierung.GetMatBgDauerInMin(agGrundlagenID: aggrundlagenid, matZuordnungPosition: bp, matZuordnungMenge: nochBenötigtVKE);
+							string nochBenötigtText = nochBenötigtVKE.ToString("n" + ZephirEinrichtung.GetEinrichtung().MengenangabenNKS) + ' ' + bp.Technologie.BasisArtikel.VKEinheit;
+							int minutenAufschlag = FlsPlantafel.Parent.KalkTerminierung.GetMatBgDauerInMin(agGrundlagenID: aggrundlagenid, matZuordnungPosition: bp, matZuordnungMenge: nochBenötigtVKE);
 
-							FlsTools.ProtokollAddMeldung(ref Protokoll, FlsArbeitsgang.Parent.Parent, bedarfBugr.PositionsNummer, string.Format(string_vlzVerwenden(FlsArbeitsgang.Parent), noetigPPS, benötigtBis.ToString(), WertEinheit.MinimierteZeitEinheit(pufferAbPurch * 60)));
+							FlsTools.ProtokollAddMeldung(ref Protokoll, FlsArbeitsgang.Parent.Parent, bedarfBugr.PositionsNummer, string.Format(string_vlzVerwenden(FlsArbeitsgang.Parent), nochBenötigtText, benötigtBis.ToString(), WertEinheit.MinimierteZeitEinheit(minutenAufschlag * 60)));
 						}
 					}
 				}
