@@ -188,7 +188,7 @@ namespace PPS.Planung.Terminierung.Einplanung
 		/// <returns>Err</returns>
 		public Exception Rückwärts(Ressourcen Ressourcen, ref DateTime Ende, int NettoMinuten, out DateTime Start, out bool FremdKollidiert, bool StopWennFremdKollision = false)
 		{
-			var startInput = Ende;
+			var endeInput = Ende;
 			FremdKollidiert = false;
 
 			try
@@ -228,11 +228,11 @@ namespace PPS.Planung.Terminierung.Einplanung
 						}
 						else if (currAbschnitt.AbschnittID < 0)
 						{
-							Start = startInput;
+							Start = endeInput;
 
 							return new ApplicationException(String.Format(rückwärtsFehlermeldung,
 								String.Join(", ", Ressourcen.FlsRessourcen.Select(s => $"'{s.WrappedElement?.Bezeichnung}'")),
-								startInput.ToString("dd.MM.yy HH:mm"),
+								endeInput.ToString("dd.MM.yy HH:mm"),
 								(NettoMinuten * 60m).Time2String(maxZeitEinheit)));
 						}
 
@@ -309,7 +309,7 @@ namespace PPS.Planung.Terminierung.Einplanung
 			}
 			catch (Exception Ex)
 			{
-				Start = startInput;
+				Start = endeInput;
 				return Ex;
 			}
 		}
