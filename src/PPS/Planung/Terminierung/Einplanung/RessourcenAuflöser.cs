@@ -61,10 +61,10 @@ namespace PPS.Planung.Terminierung.Einplanung {
                     }
 
                     foreach (var gruppe in ressourcenGruppe.GroupBy(g => g.Parent)) {
-                        int jz = 0;
+                        int memberIndex = 0;
                         foreach (var zuordnung in gruppe) {
                             try {
-                                zuordnung.RessourceReserviert = memberPriorisiert[jz++];
+                                zuordnung.RessourceReserviert = memberPriorisiert[memberIndex++];
                                 verteilteRessourcen.Add(zuordnung.RessourceReserviert);
                             } catch {
                                 zuordnung.RessourceReserviert = null;
