@@ -90,11 +90,11 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
             //Untertermninierung(Rekursiv)
             //---------------------------
             if (MitUas)
-                foreach (var unterAuftragFaID in FlsAuftrag.FlsFapAgList.Values.SelectMany(s => s.FlsBelegungList)
+                foreach (var unterauftragBelegung in FlsAuftrag.FlsFapAgList.Values.SelectMany(s => s.FlsBelegungList)
                     .Where(w => !w.Deleted && w.Arbeitsschritt == Arbeitsschritt.Unterauftrag && w.UnterauftragFaID>0))
                     try
                     {
-                        TerminiertAufträge.AddRange(EinstellungenAnwenden(unterAuftragFaID.UnterauftragFaID.Value, ref Protokoll));
+                        TerminiertAufträge.AddRange(EinstellungenAnwenden(unterauftragBelegung.UnterauftragFaID.Value, ref Protokoll));
                     }
                     catch (Exception e)
                     {
