@@ -71,7 +71,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                         .Where(w => !w.Deleted)
                         .Where(w => w.BelegungQuelle == BelegungQuelle.Planung))
                     {
-                        FlsBelegung.SetPlanungTyp(PlanungTyp.Dynamisch,0);
+                        FlsBelegung.SetPlanungTyp(PlanungTyp.Dynamisch,RessourcenSyncModus.Keine);
                     }
                 if (!RessourcenFixierungBeibehalten)
                     foreach (var flsZuordnung in FlsAuftrag.FlsFapAgList.Values
@@ -81,7 +81,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                          .Where(w => !w.Deleted)
                          .Where(w => w.Parent.BelegungQuelle == BelegungQuelle.Planung))
                     {
-                        flsZuordnung.SetPlanungTyp(PlanungTyp.Dynamisch, 0);
+                        flsZuordnung.SetPlanungTyp(PlanungTyp.Dynamisch, RessourcenSyncModus.Keine);
                     }
                 FlsAuftrag.Materialplanungstyp = Materialplanungstyp;
                 FlsAuftrag.MaterialplanungstypBerücksichtigen = true;
@@ -119,7 +119,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                    .Where(w => !w.Deleted)
                    .Where(w => w.BelegungQuelle == BelegungQuelle.Planung))
                     {
-                        FlsBelegung.SetPlanungTyp(PlanungTyp.Fix, 0);
+                        FlsBelegung.SetPlanungTyp(PlanungTyp.Fix, RessourcenSyncModus.Keine);
                     }
                     continue;
                 }
@@ -132,7 +132,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                          .Where(w => !w.Deleted)
                          .Where(w => w.Parent.BelegungQuelle == BelegungQuelle.Planung))
                     {
-                        flsZuordnung.SetPlanungTyp(PlanungTyp.Fix, 0);
+                        flsZuordnung.SetPlanungTyp(PlanungTyp.Fix, RessourcenSyncModus.Keine);
                     }
                 }
             }
