@@ -5,7 +5,7 @@ using WindowsControlLibrary.Globalization;
 namespace PPS.Planung.Terminierung
 {
     /// <summary>
-    /// Spezialisierung der FaTerminierung für Fertigungsaufträge ohne Termementinformationen.
+    /// Spezialisierung der FaTerminierung für Fertigungsaufträge ohne Terminierungsinformationen.
     /// </summary>
     public class KeineTerminierung : FaTerminierung
     {
