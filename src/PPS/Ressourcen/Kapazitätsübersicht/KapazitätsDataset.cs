@@ -116,7 +116,7 @@ namespace PPS.Ressourcen.Kapazitätsübersicht
                         innerRowTagesliste["KWdesTag"] = mobileKw;
                         innerRowTagesliste["TagID"] = aktDatumTag.Day;
                         innerRowTagesliste["TagDatum"] = aktDatumTag.Date;
-                        innerRowTagesliste["TagTypID"] = (string)tmpDatum.Wochentag().Bezeichnung;
+                        innerRowTagesliste["TagTypID"] = tmpDatum.Wochentag().Bezeichnung;
                         innerRowTagesliste["SollTagesKapa"] = aktKapa.SollTagesKapa + aktKapa.SollExtraKapa;
                         innerRowTagesliste["IstTagesKapa"] = aktKapa.IstGesamtKapa;
                         innerRowTagesliste["GenutzteTagesKapa"] = GenutzteTagesKapa(kapazitäten, tmpDatum);
