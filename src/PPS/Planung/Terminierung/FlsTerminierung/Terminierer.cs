@@ -1,6 +1,7 @@
 using DatabaseLibrary;
 using DatabaseLibrary.Tools;
 using Daten;
+using PPS.Bestellungen;
 using PPS.Fertigungsaufträge;
 using PPS.Planung.Technologien;
 using PPS.Planung.Technologien.PositionenUndCollections;
@@ -662,7 +663,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			string sql = "SELECT bap.fpmenge - bap.fpabgerufenemenge AS fpmenge, bap.datelieferfrist"
 				+ " FROM einkaufbeleg e"
 				+ " JOIN bestellungartikelpositionen bap ON e.BelegID=bap.BestellungID"
-				+ " WHERE e.belegtyp = " + (-2147483646) + " AND bap.epositionstyp = " + 70 + " AND bap.Artikelid  = " + mp.Artikel.VariantenID
+				+ " WHERE e.belegtyp = " + (int)EinkaufBelegTyp.Kundenbeistellung + " AND bap.epositionstyp = " + 70 + " AND bap.Artikelid  = " + mp.Artikel.VariantenID
 				+ " AND bap.fpmenge <> bap.fpabgerufenemenge AND e.Geschaeftspartnerid = " + auftrag.BelegZuordnungCollection[0].Beleg.Geschäftspartner.ID
 				+ " ORDER BY bap.datelieferfrist ASC ";
 
