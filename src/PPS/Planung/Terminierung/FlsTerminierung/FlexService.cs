@@ -234,9 +234,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 													b.NettoMinuten = 0;
 
 												var pl = new Einplaner(fls);
-												pl.RückwärtsSetzen(b, ende, out var _, out var ok5, false, false);
+												pl.RückwärtsSetzen(b, ende, out var _, out var fehler, false, false);
 
-												if( ok5 )
+												if( fehler )
 												{
 													b.NettoMinuten = b.NettoMinuten.GetValueOrDefault();
 													b.BruttoStart = ende.AddMinutes(-b.NettoMinuten.Value);
