@@ -254,7 +254,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 
 												int sollMinuten = (int)((b.NettoWert / ag.FapAg.SollGesamtmenge)!.Wert * (b.Arbeitsschritt == Arbeitsschritt.Rüsten
 													? ag.FapAg.SollzeitTS
-													: (ag.FapAg.SollzeitTWP > ag.FapAg.SollzeitTMP) ? ag.FapAg.SollzeitTWP : ag.FapAg.SollzeitTMP)!).Convert(EinheitenTabelle.GetEinheitByID(12)).Wert;
+													: (ag.FapAg.SollzeitTWP > ag.FapAg.SollzeitTMP) ? ag.FapAg.SollzeitTWP : ag.FapAg.SollzeitTMP)!).Convert(EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)).Wert;
 
 												var pl = new Einplaner(fls);
 
