@@ -7,7 +7,6 @@ using PPS.Planung.Terminierung.Einplanung;
 using PPS.Planung.Terminierung.FlsTerminierung.Datenklassen;
 using System;
 using System.Linq;
-using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Benutzerverwaltung;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
@@ -78,7 +77,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 
 							dbConn.nonquery($@"
 								UPDATE flsplantafel ptHistorie SET
-								ptHistorie.ePlantafelTyp = {((EnumWrapper)PlantafelTyp.Historie).ID},
+								ptHistorie.ePlantafelTyp = {PlantafelTyp.Historie.ID},
 								ptHistorie.ErstellerUserID = {User.Current.ID},
 								ptHistorie.BearbeiterUserID = {User.Current.ID},
 								ptHistorie.dtErstellung = {DbTools.DateTimeToDBValueApostr(now)},
@@ -87,7 +86,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 
 							dbConn.nonquery($@"
 								INSERT INTO flsauftrag (FlsPlantafelID, FaID, ePlanungModus)
-								SELECT DISTINCT {historiePtID}, AuftragID, {((EnumWrapper)PlanungModus.None).ID}
+								SELECT DISTINCT {historiePtID}, AuftragID, {PlanungModus.None.ID}
 								FROM
 								(" + // alle Fertigungsaufträge, die zum Produktiv-FLS gehören
 								$@"
@@ -121,23 +120,23 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								INSERT INTO flsbelegung (FlsAuftragID, OriginID, FapAgID, TechPosID, eArbeitsschritt, eBelegungQuelle, dtBruttoStart, dtBruttoEnde, fpNettoWert, fpNettoWertWE)" + // INSERT INTO flsbelegung
 								// LfdZeiterfassungen, die agLinks belegen
 								$@"
-								SELECT atHistorie.FlsAuftragID, zef.LaufendeZeiterfassungID, fap.PositionID, fap.TechPosID, CASE WHEN zef.eArbeitsschritt = {((EnumWrapper)Arbeitsschritt.Rüsten).ID} THEN {((EnumWrapper)Arbeitsschritt.Rüsten).ID} ELSE {((EnumWrapper)Arbeitsschritt.Durchlauf).ID} END, {((EnumWrapper)BelegungQuelle.LfdZeiterfassung).ID}, zef.dtStart, IFNULL(zef.dtEnde, {DbTools.DateTimeToDBValueApostr(now)}), NULL, NULL
+								SELECT atHistorie.FlsAuftragID, zef.LaufendeZeiterfassungID, fap.PositionID, fap.TechPosID, CASE WHEN zef.eArbeitsschritt = {Arbeitsschritt.Rüsten.ID} THEN {Arbeitsschritt.Rüsten.ID} ELSE {Arbeitsschritt.Durchlauf.ID} END, {BelegungQuelle.LfdZeiterfassung.ID}, zef.dtStart, IFNULL(zef.dtEnde, {DbTools.DateTimeToDBValueApostr(now)}), NULL, NULL
 								FROM laufendezeiterfassung zef
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = zef.FapAgID
 								JOIN flsauftrag atHistorie ON atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
 								UNION" +
 								// ArbeitsgangStati, die agLinks belegen
 								$@"
-								SELECT atHistorie.FlsAuftragID, agst.ArbeitsgangstatusID, fap.PositionID, fap.TechPosID, CASE WHEN agst.eStatus = {((EnumWrapper)BdeHistorieArt.ZeiterfassungTS).ID} THEN {((EnumWrapper)Arbeitsschritt.Rüsten).ID} ELSE {((EnumWrapper)Arbeitsschritt.Durchlauf).ID} END, CASE agst.eStatus WHEN {((EnumWrapper)BdeHistorieArt.ZeiterfassungTS).ID} THEN {((EnumWrapper)BelegungQuelle.BdeZeit).ID} WHEN {((EnumWrapper)BdeHistorieArt.ZeiterfassungTP).ID} THEN {((EnumWrapper)BelegungQuelle.BdeZeit).ID} ELSE {((EnumWrapper)BelegungQuelle.BdeMenge).ID} END, NULL, agst.dateEintrag, agst.Positionen, agst.PositionenWE
+								SELECT atHistorie.FlsAuftragID, agst.ArbeitsgangstatusID, fap.PositionID, fap.TechPosID, CASE WHEN agst.eStatus = {BdeHistorieArt.ZeiterfassungTS.ID} THEN {Arbeitsschritt.Rüsten.ID} ELSE {Arbeitsschritt.Durchlauf.ID} END, CASE agst.eStatus WHEN {BdeHistorieArt.ZeiterfassungTS.ID} THEN {BelegungQuelle.BdeZeit.ID} WHEN {BdeHistorieArt.ZeiterfassungTP.ID} THEN {BelegungQuelle.BdeZeit.ID} ELSE {BelegungQuelle.BdeMenge.ID} END, NULL, agst.dateEintrag, agst.Positionen, agst.PositionenWE
 								FROM arbeitsgangstatus agst
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = agst.PositionID
 								JOIN flsauftrag atHistorie ON atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
-								WHERE agst.eStatus IN ({((EnumWrapper)BdeHistorieArt.ZeiterfassungTS).ID}, {((EnumWrapper)BdeHistorieArt.Mengenerfassung).ID}, {((EnumWrapper)BdeHistorieArt.ZeiterfassungTP).ID}, {((EnumWrapper)BdeHistorieArt.Mehrarbeit).ID})
+								WHERE agst.eStatus IN ({BdeHistorieArt.ZeiterfassungTS.ID}, {BdeHistorieArt.Mengenerfassung.ID}, {BdeHistorieArt.ZeiterfassungTP.ID}, {BdeHistorieArt.Mehrarbeit.ID})
 								UNION" +
 
 								// Fremdleistung, die eine Position im FLS belegt
 								$@"
-								SELECT atHistorie.FlsAuftragID, NULL, fap.PositionID, fap.TechPosID, {((EnumWrapper)Arbeitsschritt.Fremdleistung).ID}, {((EnumWrapper)BelegungQuelle.Einkauf).ID}, b.dateErstellung, IFNULL(bap.dateFaellig2, bap.dateLieferfrist), NULL, NULL
+								SELECT atHistorie.FlsAuftragID, NULL, fap.PositionID, fap.TechPosID, {Arbeitsschritt.Fremdleistung.ID}, {BelegungQuelle.Einkauf.ID}, b.dateErstellung, IFNULL(bap.dateFaellig2, bap.dateLieferfrist), NULL, NULL
 								FROM fremdleistung fl
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = fl.FapID
 								JOIN flsauftrag atHistorie ON atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
@@ -156,9 +155,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = zef.FapAgID
 								JOIN maschine ms ON ms.MaschinenID = zef.MaschineID
 
-								JOIN flsbelegung blHistorie ON blHistorie.OriginID = zef.LaufendeZeiterfassungID AND blHistorie.eBelegungQuelle = {((EnumWrapper)BelegungQuelle.LfdZeiterfassung).ID}
+								JOIN flsbelegung blHistorie ON blHistorie.OriginID = zef.LaufendeZeiterfassungID AND blHistorie.eBelegungQuelle = {BelegungQuelle.LfdZeiterfassung.ID}
 								JOIN flsauftrag atHistorie ON atHistorie.FlsAuftragID = blHistorie.FlsAuftragID AND atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
-								WHERE ms.RessourcenHeaderID IS NOT NULL AND (zef.eArbeitsschritt = {((EnumWrapper)Arbeitsschritt.Rüsten).ID} OR zef.eArbeitsschritt = {((EnumWrapper)Arbeitsschritt.DurchlaufMaschine).ID})
+								WHERE ms.RessourcenHeaderID IS NOT NULL AND (zef.eArbeitsschritt = {Arbeitsschritt.Rüsten.ID} OR zef.eArbeitsschritt = {Arbeitsschritt.DurchlaufMaschine.ID})
 								UNION" +
 								$@"
 								SELECT blHistorie.FlsBelegungID, ak.RessourcenHeaderID
@@ -166,9 +165,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = zef.FapAgID
 								JOIN arbeitskraft ak ON ak.ArbeitskraftID = zef.ArbeitskraftID
 
-								JOIN flsbelegung blHistorie ON blHistorie.OriginID = zef.LaufendeZeiterfassungID AND blHistorie.eBelegungQuelle = {((EnumWrapper)BelegungQuelle.LfdZeiterfassung).ID}
+								JOIN flsbelegung blHistorie ON blHistorie.OriginID = zef.LaufendeZeiterfassungID AND blHistorie.eBelegungQuelle = {BelegungQuelle.LfdZeiterfassung.ID}
 								JOIN flsauftrag atHistorie ON atHistorie.FlsAuftragID = blHistorie.FlsAuftragID AND atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
-								WHERE ak.RessourcenHeaderID IS NOT NULL AND (zef.eArbeitsschritt = {((EnumWrapper)Arbeitsschritt.Rüsten).ID} OR zef.eArbeitsschritt = {((EnumWrapper)Arbeitsschritt.DurchlaufArbeitskraft).ID})
+								WHERE ak.RessourcenHeaderID IS NOT NULL AND (zef.eArbeitsschritt = {Arbeitsschritt.Rüsten.ID} OR zef.eArbeitsschritt = {Arbeitsschritt.DurchlaufArbeitskraft.ID})
 								UNION" +
 
 								// ArbeitsgangStati, die in agLinks und agRechts Ressourcen reservieren lassen
@@ -178,9 +177,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = agst.PositionID
 								JOIN maschine ms ON ms.MaschinenID = agst.MaschinenID
 
-								JOIN flsbelegung blHistorie ON blHistorie.OriginID = agst.ArbeitsgangstatusID AND blHistorie.eBelegungQuelle IN ({((EnumWrapper)BelegungQuelle.BdeMenge).ID}, {((EnumWrapper)BelegungQuelle.BdeZeit).ID})
+								JOIN flsbelegung blHistorie ON blHistorie.OriginID = agst.ArbeitsgangstatusID AND blHistorie.eBelegungQuelle IN ({BelegungQuelle.BdeMenge.ID}, {BelegungQuelle.BdeZeit.ID})
 								JOIN flsauftrag atHistorie ON atHistorie.FlsAuftragID = blHistorie.FlsAuftragID AND atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
-								WHERE ms.RessourcenHeaderID IS NOT NULL AND agst.eStatus IN ({((EnumWrapper)BdeHistorieArt.ZeiterfassungTS).ID}, {((EnumWrapper)BdeHistorieArt.Mengenerfassung).ID}, {((EnumWrapper)BdeHistorieArt.ZeiterfassungTP).ID}, {((EnumWrapper)BdeHistorieArt.Mehrarbeit).ID})
+								WHERE ms.RessourcenHeaderID IS NOT NULL AND agst.eStatus IN ({BdeHistorieArt.ZeiterfassungTS.ID}, {BdeHistorieArt.Mengenerfassung.ID}, {BdeHistorieArt.ZeiterfassungTP.ID}, {BdeHistorieArt.Mehrarbeit.ID})
 								UNION" +
 								$@"
 								SELECT blHistorie.FlsBelegungID, ak.RessourcenHeaderID
@@ -188,9 +187,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								JOIN fertigungsauftragsposition fap ON fap.PositionID = agst.PositionID
 								JOIN arbeitskraft ak ON ak.ArbeitskraftID = agst.ArbeitskraftID
 
-								JOIN flsbelegung blHistorie ON blHistorie.OriginID = agst.ArbeitsgangstatusID AND blHistorie.eBelegungQuelle IN ({((EnumWrapper)BelegungQuelle.BdeMenge).ID}, {((EnumWrapper)BelegungQuelle.BdeZeit).ID})
+								JOIN flsbelegung blHistorie ON blHistorie.OriginID = agst.ArbeitsgangstatusID AND blHistorie.eBelegungQuelle IN ({BelegungQuelle.BdeMenge.ID}, {BelegungQuelle.BdeZeit.ID})
 								JOIN flsauftrag atHistorie ON atHistorie.FlsAuftragID = blHistorie.FlsAuftragID AND atHistorie.FaID = fap.AuftragID AND atHistorie.FlsPlantafelID = {historiePtID}
-								WHERE ak.RessourcenHeaderID IS NOT NULL AND agst.eStatus IN ({((EnumWrapper)BdeHistorieArt.ZeiterfassungTS).ID}, {((EnumWrapper)BdeHistorieArt.Mengenerfassung).ID}, {((EnumWrapper)BdeHistorieArt.ZeiterfassungTP).ID}, {((EnumWrapper)BdeHistorieArt.Mehrarbeit).ID})"
+								WHERE ak.RessourcenHeaderID IS NOT NULL AND agst.eStatus IN ({BdeHistorieArt.ZeiterfassungTS.ID}, {BdeHistorieArt.Mengenerfassung.ID}, {BdeHistorieArt.ZeiterfassungTP.ID}, {BdeHistorieArt.Mehrarbeit.ID})"
 							);
 
 							dbConn.nonquery(
@@ -199,7 +198,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 								FROM flsbelegung
 								JOIN flsauftrag at ON at.FlsAuftragID = flsbelegung.FlsAuftragID
 								LEFT JOIN flszuordnung zo ON zo.FlsBelegungID = flsbelegung.FlsBelegungID
-								WHERE flsbelegung.eBelegungQuelle != {((EnumWrapper)BelegungQuelle.Einkauf).ID} AND zo.FlsZuordnungID IS NULL AND at.FlsPlantafelID = {historiePtID}");
+								WHERE flsbelegung.eBelegungQuelle != {BelegungQuelle.Einkauf.ID} AND zo.FlsZuordnungID IS NULL AND at.FlsPlantafelID = {historiePtID}");
 
 							fls.Init(false);
 
@@ -462,7 +461,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 				dbConn.nonquery($@" UPDATE fertigungsauftrag fa SET dateFaStart = NULL, dateFaEnde = NULL
 					WHERE fa.AuftragID NOT IN 
 					( 
-						SELECT FaID FROM flsauftrag at JOIN flsplantafel pt ON pt.FlsPlantafelID = at.FlsPlantafelID WHERE ePlantafelTyp = {((EnumWrapper)PlantafelTyp.PlanungProduktiv).ID} 
+						SELECT FaID FROM flsauftrag at JOIN flsplantafel pt ON pt.FlsPlantafelID = at.FlsPlantafelID WHERE ePlantafelTyp = {PlantafelTyp.PlanungProduktiv.ID} 
 						UNION 
 						SELECT auftragID FROM grobterminierungposition 
 						UNION 
