@@ -32,12 +32,12 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
 		{
 			using( Measure.UsingSpan("FlexService.Run") )
 			{
-				var status = FlsEinstellungen.Get(User.Current, true);
+				var flsEinstellungen = FlsEinstellungen.Get(User.Current, true);
 
-				if( status.CacheAktualisieren )
+				if( flsEinstellungen.CacheAktualisieren )
 				{
-					status.CacheAktualisieren = false;
-					status.Save();
+					flsEinstellungen.CacheAktualisieren = false;
+					flsEinstellungen.Save();
 				}
 
 				RefreshHistorie();
