@@ -7,7 +7,6 @@ using PPS.Ressourcen.Mitarbeiter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Globalization;
 using WindowsControlLibrary.Interfaces;
 using WindowsControlLibrary.SpecialControls.Einheiten;
@@ -19,7 +18,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
         public static bool SyncPlantafelMitBenutzerabfrage(IProgressDialog ProgressManager, int FlsPlantafelID, bool OkCancelStattYesNo)
         {
             if (FlsPlantafelID == Datenklassen.FlsPlantafel.GetPlantafelID(PlantafelTyp.Historie))
-                throw new InvalidOperationException(Sprachtools.Translate("Eine Plantafel vom Typ '{0}' kann nicht synchronisiert werden.", ((EnumWrapper)PlantafelTyp.Historie).Bezeichnung));
+                throw new InvalidOperationException(Sprachtools.Translate("Eine Plantafel vom Typ '{0}' kann nicht synchronisiert werden.", PlantafelTyp.Historie.Bezeichnung));
 
             if (VerweisManager.SendMessage(Sprachtools.Translate("Soll die Plantafel mit den Fertigungsaufträgen synchronisiert werden?\r\n\r\n" +
                     "Dies ist i. d. R. nicht nötig, da die Synchronisation automatisch sichergestellt wird.", null),
@@ -64,7 +63,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
             using IProgressIndefinite progressDialog = ProgressManager.UseIndefinit(Sprachtools.Translate("Synchronisation", null));
             using var m = Measure.UsingSpan("SyncHelper.SyncPlantafel", () => $"FlsPlantafelID {FlsPlantafel.ID}");
             if (FlsPlantafel.PlantafelTyp == PlantafelTyp.Historie) // Es ist vorher schon eine Exception geworfen worden. Erneuter Test, falls sich jemand mal daran vorbeidrücken sollte.
-                throw new InvalidOperationException(Sprachtools.Translate("Eine Plantafel vom Typ '{0}' kann nicht synchronisiert werden.", ((EnumWrapper)FlsPlantafel.PlantafelTyp).Bezeichnung));
+                throw new InvalidOperationException(Sprachtools.Translate("Eine Plantafel vom Typ '{0}' kann nicht synchronisiert werden.", FlsPlantafel.PlantafelTyp.Bezeichnung));
             using var trans = Transaction.Wrap(DbConnection.Current);
             try
             {
