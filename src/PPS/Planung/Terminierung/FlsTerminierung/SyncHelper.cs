@@ -307,12 +307,12 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                         if (ag.Key == Arbeitsschritt.Rüsten || ag.Key == Arbeitsschritt.Durchlauf)
                         {
                             var sollDauer = ag.Sum(s => s.NettoMinuten!.Value);
-                            var canReAgg = ag.First();
+                            var vorlageBelegung = ag.First();
 
                             if (sollDauer > 0 && refBelegungen.Count == 0)
                             {
                                 var belegung = new Datenklassen.FlsBelegung(FlsAuftrag, fapAg.FapAgID, fapAg.TechPosID, fapAg.FlsArbeitsgang.AgNummer);
-                                belegung.SetVonVorlage(canReAgg, false, true);
+                                belegung.SetVonVorlage(vorlageBelegung, false, true);
                                 belegung.BruttoStart = null;
                                 belegung.BruttoEnde = null;
                                 belegung.NettoMinuten = sollDauer;
@@ -341,7 +341,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                                         FlsTools.ProtokollAddMeldung(ref Protokoll, FlsAuftrag.Parent, Sprachtools.Translate("Nettodauer von '{0}' aktualisiert", soll.GetBezeichnung(true))
                                                                                                         + " (" + WertEinheit.Time2String((decimal)sollBakM * 60, PPSEinrichtung.GetEinrichtung().MaxZeitEinheit)
                                                                                                         + " -> " + WertEinheit.Time2String(soll.NettoWert, PPSEinrichtung.GetEinrichtung().MaxZeitEinheit) + ")");
-                                    foreach (var sollZuordnung in canReAgg.FlsZuordnungList)
+                                    foreach (var sollZuordnung in vorlageBelegung.FlsZuordnungList)
                                     {
                                         var ist2 = soll.FlsZuordnungList.Where(w => !w.Deleted
                                                                                      && w.FapRessourceID == sollZuordnung.FapRessourceID
