@@ -298,7 +298,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			}
 		}
 		static Timer timer;
-		private static int timerIntervallMinuten;
+		private static int timerIntervallMillisekunden;
 		private static SemaphoreSlim semaphoreInitInstanz = new SemaphoreSlim(1, 1);
 
 		/// <summary>
@@ -317,7 +317,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 							FlsEinstellungen flsEinstellungen = FlsEinstellungen.Get(User.Current);
 							if (flsEinstellungen != null && flsEinstellungen.CacheAktualisieren) {
 								if (timer == null) {
-									timerIntervallMinuten = flsEinstellungen.CacheAktualisierenMinuten * 60000;
+									timerIntervallMillisekunden = flsEinstellungen.CacheAktualisierenMinuten * 60000;
 									timer = new Timer((state) => {
 										if (Thread.CurrentThread.Name == null) Thread.CurrentThread.Name = "Timer FlexCache";
 										using (Measure.UsingSpan("FlexCache.RefreshTimer Tick")) {
@@ -345,10 +345,10 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 												}
 											});
 										}
-									}, null, dueTime: DueTime ?? 0, period: timerIntervallMinuten);
-								} else if (DueTime != null || timerIntervallMinuten != flsEinstellungen.CacheAktualisierenMinuten * 60000) {
-									timerIntervallMinuten = flsEinstellungen.CacheAktualisierenMinuten * 60000;
-									timer.Change(dueTime: DueTime ?? timerIntervallMinuten, period: timerIntervallMinuten);
+									}, null, dueTime: DueTime ?? 0, period: timerIntervallMillisekunden);
+								} else if (DueTime != null || timerIntervallMillisekunden != flsEinstellungen.CacheAktualisierenMinuten * 60000) {
+									timerIntervallMillisekunden = flsEinstellungen.CacheAktualisierenMinuten * 60000;
+									timer.Change(dueTime: DueTime ?? timerIntervallMillisekunden, period: timerIntervallMillisekunden);
 								}
 							} else {
 								timer?.Dispose();
