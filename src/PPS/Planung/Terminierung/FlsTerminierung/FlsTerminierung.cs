@@ -258,12 +258,12 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
         {
             try
             {
-                var _flsAuftrag = this.FlsAuftrag;
+                var flsAuftrag = this.FlsAuftrag;
 
-                if (_flsAuftrag != null)
+                if (flsAuftrag != null)
                 {
                     this.agTerminierungen =
-                        _flsAuftrag
+                        flsAuftrag
                         .FlsFapAgList.Values
                         .Select(s => new AgTerminierung(this, s.FapAgID, s.TechPosID) { AgStart = s.AgStart, AgEnde = s.AgEnde })
                         .ToDictionary(k => k.TechPosID, v => v);
