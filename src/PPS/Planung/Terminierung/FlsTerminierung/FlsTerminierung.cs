@@ -285,8 +285,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
             FlsFapAg fla;
             if (this.FlsAuftrag != null && this.FlsAuftrag.FlsFapAgList.TryGetValue(FapAg.ID, out fla))
             {
-                var start = fla.AgBegonnen ? fla.Historie?.FlsBelegungList : fla.FlsBelegungList; // Am AG wurde keine Rückmeldung durchgeführt
-                var pgs = start
+                var belegungen = fla.AgBegonnen ? fla.Historie?.FlsBelegungList : fla.FlsBelegungList; // Am AG wurde keine Rückmeldung durchgeführt
+                var pgs = belegungen
                             ?.Where(w => w.Arbeitsschritt == Arbeitsschritt
                                                  && w.Deleted == false
                                                  && w.IsOffen == false
