@@ -71,7 +71,7 @@ namespace Pps.Tests
             Db.nonquery($"UPDATE technologie SET TechnologieNummer = 'T-{nummer}', Bezeichnung = 'Welle fertigen' WHERE TechnologieID = {fa.TechnologieID}");
             Db.nonquery($"UPDATE arbeitsgang SET ArbeitsgangNummer = {nummer}, Bezeichnung = 'Drehen' WHERE ArbeitsgangID = {fa.GetDirekteAGPositionen().Single().KomponentenID}");
             var variante = new FlsPlantafel(new FlsHistorie()) { Nummer = "Test" };
-            SyncHelper.CreateAufrag(variante, fa.ID, PlanungModus.Vorwärts);
+            SyncHelper.CreateAuftrag(variante, fa.ID, PlanungModus.Vorwärts);
             variante.Save();
 
             var kontext = Laden(User.Current, variante.ID);

@@ -116,7 +116,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                                                     ? FlexCache.FlsPlantafelProduktiv.FlsFaDimension.GetDimensionElement(flsFa.FaID, null, true)?.FlsAuftrag
                                                     : null;
                                     var vorlage = original ?? FlsPlantafel.Parent.FlsPlantafelVorlage.FlsFaDimension.GetDimensionElement(flsFa.FaID, null, true)?.FlsAuftrag
-                                                              ?? CreateAufrag(FlsPlantafel.Parent.FlsPlantafelVorlage, flsFa.FaID, PlanungModus.None);
+                                                              ?? CreateAuftrag(FlsPlantafel.Parent.FlsPlantafelVorlage, flsFa.FaID, PlanungModus.None);
 
                                     // Es kommt viel zu oft vor, dass der Zeitstempel im Datensatz geringfügig (maximal wenige Millisekunden) größer ist, als der lokale Zeiststempel,
                                     // Das bremst die Synchronisation sehr aus, da in dem Fall immer ein aktualisieren erfolgt. (Es wird nach Zeitdelta abgefragt, das in dem Fall minimal negativ ist)
@@ -176,9 +176,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
         /// <summary>
         /// Erstellt einen neuen Datensatz und setzt die Auftragsstruktur anhand der Fertigungsaufträge.
         /// </summary>
-        public static Datenklassen.FlsAuftrag CreateAufrag(Datenklassen.FlsPlantafel FlsPlantafel, int FaID, PlanungModus PlanungModus)
+        public static Datenklassen.FlsAuftrag CreateAuftrag(Datenklassen.FlsPlantafel FlsPlantafel, int FaID, PlanungModus PlanungModus)
         {
-            using var m = Measure.UsingSpan("SyncHelper.CreateAufrag", () => "FaID " + FaID.ToString());
+            using var m = Measure.UsingSpan("SyncHelper.CreateAuftrag", () => "FaID " + FaID.ToString());
             // Auftrag:
             var flsAuftrag = new Datenklassen.FlsAuftrag(FlsPlantafel, FaID);
             flsAuftrag.SetVonFa(flsAuftrag.Parent.WrappedElement, PlanungModus, DbConnection.Current.GetDateTime(false));

@@ -45,7 +45,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
             var FlFa = FlsPlantafel.FlsFaDimension.GetDimensionElement(FaID);
             var FlsAuftrag = FlFa.FlsAuftrag;
             if (FlsAuftrag is null)
-                FlsAuftrag = SyncHelper.CreateAufrag(FlsPlantafel, FlFa.FaID, PlanungModus);
+                FlsAuftrag = SyncHelper.CreateAuftrag(FlsPlantafel, FlFa.FaID, PlanungModus);
             //---------------------------
             //Terminierungsinformationen
             //---------------------------
