@@ -346,7 +346,7 @@ namespace PPS.Planung.Terminierung.Einplanung
 					}
 				}
 				this.StartDatum = FlsHistorie.GetAbschnittStartDatum(this.AbschnittID);
-				this.EndeZeitpunkt = this.StartDatum.AddDays(5);
+				this.EndeZeitpunkt = this.StartDatum.AddDays(FlsHistorie.AbschnittTage);
 			}
 
 			/// <summary>

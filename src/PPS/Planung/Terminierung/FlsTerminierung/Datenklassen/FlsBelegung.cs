@@ -52,7 +52,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
         /// <summary>Offen ist eine Belegung ohne Bruttozeit.</summary>
         public bool? IsOffen => BruttoStart == null || BruttoEnde == null;
 
-        public void SetPlanungTyp(PlanungTyp PlanungTyp, RessourcenSyncModus RessourcenSyncModus = 0)
+        public void SetPlanungTyp(PlanungTyp PlanungTyp, RessourcenSyncModus RessourcenSyncModus = RessourcenSyncModus.Keine)
         {
             SetModified();
             this.PlanungTyp = PlanungTyp;

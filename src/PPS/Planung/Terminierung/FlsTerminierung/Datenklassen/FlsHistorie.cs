@@ -16,7 +16,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung.Datenklassen
     /// </summary>
     public class FlsHistorie
     {
-        private const int AbschnittTage = 5;
+        internal const int AbschnittTage = 5;
         private const int PlanungshorizontTage = 365;
 
         /// <param name="Laden">Die Historie gleich laden; ihre Belegungen reservieren dann die Ressourcen.</param>
