@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using FormularModul;
 using static FormularModul.Formularmasken;
-using WindowsControlLibrary.Base;
 using WindowsControlLibrary.Interfaces;
 using PPS.Ressourcen.Mitarbeiter;
 

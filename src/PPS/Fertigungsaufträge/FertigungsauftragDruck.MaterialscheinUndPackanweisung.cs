@@ -61,7 +61,7 @@ namespace PPS.Fertigungsaufträge
             DataColumn dcLOEVorhanden = new DataColumn("LoeVorhanden", typeof(int));
             DataColumn dcMatArbeitsgangID = new DataColumn(MatArbeitsgangID, typeof(int));
             DataColumn dcMatArbeitsgang = new DataColumn(MatArbeitsgangBezeichnung, typeof(string));
-            DataColumn dcMatAbeitsgangBemerkung = new DataColumn(MatAGBemerkung, typeof(string));
+            DataColumn dcMatArbeitsgangBemerkung = new DataColumn(MatAGBemerkung, typeof(string));
             DataColumn dcMatTS = new DataColumn(MatTS, typeof(decimal));
             DataColumn dcMatTSWE = new DataColumn(MatTSWE, typeof(string));
             DataColumn dcMatTWP = new DataColumn(MatTWP, typeof(decimal));
@@ -116,7 +116,7 @@ namespace PPS.Fertigungsaufträge
             tbl.Columns.Add(dcLOEVorhanden); //27
             tbl.Columns.Add(dcMatArbeitsgangID); //28
             tbl.Columns.Add(dcMatArbeitsgang); //29
-            tbl.Columns.Add(dcMatAbeitsgangBemerkung); //30
+            tbl.Columns.Add(dcMatArbeitsgangBemerkung); //30
             tbl.Columns.Add(dcMatTS); //31
             tbl.Columns.Add(dcMatTSWE); //32
             tbl.Columns.Add(dcMatTWP); //33
@@ -169,7 +169,7 @@ namespace PPS.Fertigungsaufträge
                         dcMatIstKBeistellung);
 
 
-                    neueMat["MA_AGBemerkung"] = (position.Typ == FapTyp.Arbeitsgang) && (position.TechPosition != null) &&
+                    neueMat[dcMatArbeitsgangBemerkung] = (position.Typ == FapTyp.Arbeitsgang) && (position.TechPosition != null) &&
                                                 (position.TechPosition.BeschreibungRTF != null)
                         ? Sprachtools.Translate("Bemerkung: ") +
                           RichTextConverter.ConvertToTextIfNot(position.TechPosition?.BeschreibungRTF)
