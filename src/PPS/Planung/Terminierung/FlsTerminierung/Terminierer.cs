@@ -178,8 +178,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 				var Einplaner = new Einplaner(FlsPlantafel.Parent);
 
 				foreach(var flsFapAg in FlsAuftrag.FlsFapAgList.Values) {
-					var FlsZoI = flsFapAg.FlsBelegungList.Where(w => !w.Deleted).FirstOrDefault();
-					if(FlsZoI != null) {
+					var FlsBelegungErste = flsFapAg.FlsBelegungList.Where(w => !w.Deleted).FirstOrDefault();
+					if(FlsBelegungErste != null) {
 						try {
 							var möglicherStart = Util.Max(new DateTime?(startFrühestens), FlsFapAgLetzterSpalte?.AgEnde?.AddMinutes((int)FlsFapAgLetzterSpalte.TT)).Value;
 							//zusätzlich die Bedingung des Arbeitsganges prüfen
@@ -190,7 +190,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 								}
 							}
 
-							if(FlsZoI.Arbeitsschritt.IsEigenleistung) {
+							if(FlsBelegungErste.Arbeitsschritt.IsEigenleistung) {
 								//materialplanungsanteil einmalig max zu Beginn aufschlagen
 								if(!flsFapAg.AgBegonnen && flsFapAg.TQ > 0) { möglicherStart = möglicherStart.AddMinutes((int)flsFapAg.TQ); }
 
@@ -257,16 +257,16 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 								if(flsFapAg.TT > 0) { möglicherStart = möglicherStart.AddMinutes((int)flsFapAg.TT); }
 
 
-							} else if(FlsZoI.Arbeitsschritt.IsFremdleistung && !flsFapAg.AgBegonnen) {
-								if(FlsZoI.PlanungTyp == PlanungTyp.Dynamisch) {
+							} else if(FlsBelegungErste.Arbeitsschritt.IsFremdleistung && !flsFapAg.AgBegonnen) {
+								if(FlsBelegungErste.PlanungTyp == PlanungTyp.Dynamisch) {
 
 									if(SetFlDauer) {
-										FlsZoI.SetModified();
-										FlsZoI.NettoWert = FlsPlantafel.Parent.KalkTerminierung.GetFlDauer(FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(flsFapAg.Parent.Parent.TechnologieID, flsFapAg.TechPosID), () => flsFapAg.FapAg);
+										FlsBelegungErste.SetModified();
+										FlsBelegungErste.NettoWert = FlsPlantafel.Parent.KalkTerminierung.GetFlDauer(FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(flsFapAg.Parent.Parent.TechnologieID, flsFapAg.TechPosID), () => flsFapAg.FapAg);
 									}
-									Einplaner.VorwärtsSetzen(FlsZoI, möglicherStart, out _, out _);
+									Einplaner.VorwärtsSetzen(FlsBelegungErste, möglicherStart, out _, out _);
 								}
-								if(FlsZoI.IsOffen == false) { möglicherStart = Util.Max(new DateTime?(möglicherStart), FlsZoI.BruttoEnde).Value; }
+								if(FlsBelegungErste.IsOffen == false) { möglicherStart = Util.Max(new DateTime?(möglicherStart), FlsBelegungErste.BruttoEnde).Value; }
 
 							}
 						} catch(Exception ex) {
@@ -294,20 +294,20 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 				var Einplaner = new Einplaner(FlsPlantafel.Parent);
 
 				foreach(var flsFapAg in FlsAuftrag.FlsFapAgList.Values.Reverse()) {
-					var FlsZoI = flsFapAg.FlsBelegungList.Where(w => !w.Deleted).FirstOrDefault();
-					if(FlsZoI != null) {
+					var FlsBelegungErste = flsFapAg.FlsBelegungList.Where(w => !w.Deleted).FirstOrDefault();
+					if(FlsBelegungErste != null) {
 						try {
-							var möglicherStart = Util.Min(new DateTime?(spätestesEnde.Value), FlsFapAgErsteSpalte?.TpStart?.AddMinutes(-(int)FlsFapAgErsteSpalte.TQ)).Value;
+							var möglichesEnde = Util.Min(new DateTime?(spätestesEnde.Value), FlsFapAgErsteSpalte?.TpStart?.AddMinutes(-(int)FlsFapAgErsteSpalte.TQ)).Value;
 
-							if(FlsZoI.Arbeitsschritt.IsEigenleistung) {
-								if(flsFapAg.TT > 0) { möglicherStart = möglicherStart.AddMinutes(-(int)flsFapAg.TT); }
+							if(FlsBelegungErste.Arbeitsschritt.IsEigenleistung) {
+								if(flsFapAg.TT > 0) { möglichesEnde = möglichesEnde.AddMinutes(-(int)flsFapAg.TT); }
 
 								//verfügbarkeitsprüfung wird nicht ausgeführt wenn der arbeitsgang bereits begonnen hat...
 								if(!flsFapAg.AgBegonnen) {
-									new RessourcenAuflöser(flsFapAg, Planungsrichtung.Rückwärts, möglicherStart).RessourcenZuordnen();
+									new RessourcenAuflöser(flsFapAg, Planungsrichtung.Rückwärts, möglichesEnde).RessourcenZuordnen();
 
 									int? neustartIndex = null;
-									var durchlaufStart = möglicherStart;
+									var durchlaufStart = möglichesEnde;
 									var FlsBelegungenDurchlauf = flsFapAg.FlsBelegungList.Where(w => (w.Arbeitsschritt == Arbeitsschritt.Rüsten || w.Arbeitsschritt == Arbeitsschritt.Durchlauf) && !w.Deleted && (w.PlanungTyp == PlanungTyp.Dynamisch || (w.PlanungTyp == PlanungTyp.Fix && w.IsOffen == false))).OrderBy(o => o.Arbeitsschritt != Arbeitsschritt.Durchlauf).ThenByDescending(o => o.BruttoStart).ToList();
 									for(var i = 0; i < FlsBelegungenDurchlauf.Count; ++i) {
 										var FlsBelegungDurchlauf = FlsBelegungenDurchlauf[i];
@@ -315,13 +315,13 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 											if(FlsBelegungDurchlauf.Arbeitsschritt == Arbeitsschritt.Durchlauf) {
 												Einplaner.CommitNeubelegungen(FlsPlantafel);
 												if(FlsBelegungDurchlauf.PlanungTyp == PlanungTyp.Dynamisch) {
-													Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out _, out var fehler);
+													Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglichesEnde, out _, out var fehler);
 													neustartIndex = fehler ? (int?)null : i;
 												} else { neustartIndex = null; }
 											} else if(FlsBelegungDurchlauf.PlanungTyp == PlanungTyp.Dynamisch) {
-												Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglicherStart, out var fremdKollidiert, out _);
+												Einplaner.RückwärtsSetzen(FlsBelegungDurchlauf, möglichesEnde, out var fremdKollidiert, out _);
 												if(neustartIndex != null && fremdKollidiert) {
-													möglicherStart = FlsBelegungDurchlauf.BruttoEnde.Value;
+													möglichesEnde = FlsBelegungDurchlauf.BruttoEnde.Value;
 													i = neustartIndex.Value - 1;
 													Einplaner.ResetNeubelegungen();
 													continue;
@@ -330,10 +330,10 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 											} else { neustartIndex = null; }
 
 											if(FlsBelegungDurchlauf.IsOffen == false) { // andere Dimensionen die fix belegt sind, aber nicht in derselben Zeit berücksichtigen.
-												möglicherStart = Util.Min(new DateTime?(möglicherStart), FlsBelegungDurchlauf.BruttoStart).Value;
+												möglichesEnde = Util.Min(new DateTime?(möglichesEnde), FlsBelegungDurchlauf.BruttoStart).Value;
 											}
 
-											if(FlsBelegungDurchlauf.Arbeitsschritt == Arbeitsschritt.Durchlauf) { durchlaufStart = möglicherStart; }
+											if(FlsBelegungDurchlauf.Arbeitsschritt == Arbeitsschritt.Durchlauf) { durchlaufStart = möglichesEnde; }
 										} catch(Exception ex) {
 											FlsPlantafel.Meldungen.Add(GetFehlerMeldung(ex, FlsBelegungDurchlauf, MeldungPriorität.Kritisch));
 											FlsBelegungDurchlauf.ClearBruttoZeit();
@@ -343,23 +343,23 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 									Einplaner.CommitNeubelegungen(FlsPlantafel);
 
 									//startzeit wird absolut übernommen d.h. kein weiterer aufschlag um unterauftäge einzuplanen.
-									möglicherStart = durchlaufStart;
+									möglichesEnde = durchlaufStart;
 								}
 
 								foreach(var FlsBelegungUa in flsFapAg.FlsBelegungList.Where(w => w.Arbeitsschritt == Arbeitsschritt.Unterauftrag && !w.Deleted)) {
-									UnterauftragEinplanen(FlsBelegungUa, new DateTime?(möglicherStart));
+									UnterauftragEinplanen(FlsBelegungUa, new DateTime?(möglichesEnde));
 								}
 								//materialplanungsanteil einmalig max zu Beginn abziehen
-								if(!flsFapAg.AgBegonnen && flsFapAg.TQ > 0) { möglicherStart = möglicherStart.AddMinutes(-(int)flsFapAg.TQ); }
-							} else if(FlsZoI.Arbeitsschritt.IsFremdleistung && !flsFapAg.AgBegonnen) {
-								if(FlsZoI.PlanungTyp == PlanungTyp.Dynamisch) {
+								if(!flsFapAg.AgBegonnen && flsFapAg.TQ > 0) { möglichesEnde = möglichesEnde.AddMinutes(-(int)flsFapAg.TQ); }
+							} else if(FlsBelegungErste.Arbeitsschritt.IsFremdleistung && !flsFapAg.AgBegonnen) {
+								if(FlsBelegungErste.PlanungTyp == PlanungTyp.Dynamisch) {
 									if(SetFlDauer) {
-										FlsZoI.SetModified();
-										FlsZoI.NettoWert = FlsPlantafel.Parent.KalkTerminierung.GetFlDauer(FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(flsFapAg.Parent.Parent.TechnologieID, flsFapAg.TechPosID), () => flsFapAg.FapAg);
+										FlsBelegungErste.SetModified();
+										FlsBelegungErste.NettoWert = FlsPlantafel.Parent.KalkTerminierung.GetFlDauer(FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(flsFapAg.Parent.Parent.TechnologieID, flsFapAg.TechPosID), () => flsFapAg.FapAg);
 									}
-									Einplaner.RückwärtsSetzen(FlsZoI, möglicherStart, out _, out _);
+									Einplaner.RückwärtsSetzen(FlsBelegungErste, möglichesEnde, out _, out _);
 								}
-								if(FlsZoI.IsOffen == false) { möglicherStart = Util.Min(new DateTime?(möglicherStart), FlsZoI.BruttoStart).Value; }
+								if(FlsBelegungErste.IsOffen == false) { möglichesEnde = Util.Min(new DateTime?(möglichesEnde), FlsBelegungErste.BruttoStart).Value; }
 							}
 						} catch(Exception ex) {
 							FlsPlantafel.Meldungen.Add(GetFehlerMeldung(ex, flsFapAg, MeldungPriorität.Kritisch));
@@ -401,7 +401,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			if(auftrag == null) {
 				return;
 			}
-			DateTime now = FlsFapAg.Parent.WunschStart ?? (FlsFapAg.Parent.Parent.FaStatus == FertigungsauftragStatus.Eingesteuert ? FlsPlantafel.Parent.IstZeitpunkt : Util.Max(FlsPlantafel.Parent.IstZeitpunkt, this.now));
+			DateTime startFrühestens = FlsFapAg.Parent.WunschStart ?? (FlsFapAg.Parent.Parent.FaStatus == FertigungsauftragStatus.Eingesteuert ? FlsPlantafel.Parent.IstZeitpunkt : Util.Max(FlsPlantafel.Parent.IstZeitpunkt, this.now));
 			int aggrundlagenid = this.FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(techPos.Technologie.ID, techPos.ID, true) ?? -1;
 
 			foreach(MaterialZuordnung.MaterialPosition mp in techPos.MaterialCollection) {
@@ -465,8 +465,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 						{
 							pufferAbPurch = DbConnection.Current.GetDate();
 							pufferAbPurch = pufferAbPurch.AddMinutes(minutenAufschlag);
-							pufferAbPurch = pufferAbPurch.AddMinutes(now.Minute);
-							pufferAbPurch = pufferAbPurch.AddHours(now.Hour);
+							pufferAbPurch = pufferAbPurch.AddMinutes(startFrühestens.Minute);
+							pufferAbPurch = pufferAbPurch.AddHours(startFrühestens.Hour);
 						} else {
 							pufferAbPurch = DbConnection.Current.GetDateTime();
 							pufferAbPurch = pufferAbPurch.AddMinutes(minutenAufschlag);
@@ -524,8 +524,8 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 							{
 								pufferAbPurch = DbConnection.Current.GetDate();
 								pufferAbPurch = pufferAbPurch.AddMinutes(minutenAufschlag);
-								pufferAbPurch = pufferAbPurch.AddMinutes(now.Minute);
-								pufferAbPurch = pufferAbPurch.AddHours(now.Hour);
+								pufferAbPurch = pufferAbPurch.AddMinutes(startFrühestens.Minute);
+								pufferAbPurch = pufferAbPurch.AddHours(startFrühestens.Hour);
 							} else {
 								pufferAbPurch = DbConnection.Current.GetDateTime();
 								pufferAbPurch = pufferAbPurch.AddMinutes(minutenAufschlag);
