@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
@@ -118,8 +117,6 @@ namespace PPS.Ressourcen.Kapazitätsübersicht
                         });
                 }
             }
-
-            Calendar myCal = CultureInfo.CurrentCulture.Calendar;
 
             if (Kapazitätswerte.Count != 0)  //Check, ob überhaupt Werte hier enthalten sind. Es kann sein, dass hier nix enthalten ist.
             {

@@ -293,21 +293,21 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                 // Struktur angleichen:
                 foreach (var fapAg in StrukturVorlage.FlsFapAgList.Values) // Positionen
                 {
-                    foreach (var ag in fapAg.FlsBelegungList
+                    foreach (var schrittGruppe in fapAg.FlsBelegungList
                                             .Where(w => !w.Deleted)
                                             .GroupBy(g => g.Arbeitsschritt))
                     {
                         // Sollstruktur laden:
                         var refBelegungen = FlsAuftrag.FlsFapAgList.TryGetValue(fapAg.FapAgID, out var fap)
-                                             ? fap.FlsBelegungList.Where(w => !w.Deleted && w.Arbeitsschritt == ag.Key).OrderBy(o => o.BruttoStart).ToList()
+                                             ? fap.FlsBelegungList.Where(w => !w.Deleted && w.Arbeitsschritt == schrittGruppe.Key).OrderBy(o => o.BruttoStart).ToList()
                                              : new List<Datenklassen.FlsBelegung>();
 
                         // Rüsten und Durchlauf verhalten sich gleich, sind aber u. U. auf mehrere Dimensionseinheiten verteilt.
                         // Daher das Aktualisieren in allgemeingültigen Code auslagern:
-                        if (ag.Key == Arbeitsschritt.Rüsten || ag.Key == Arbeitsschritt.Durchlauf)
+                        if (schrittGruppe.Key == Arbeitsschritt.Rüsten || schrittGruppe.Key == Arbeitsschritt.Durchlauf)
                         {
-                            var sollDauer = ag.Sum(s => s.NettoMinuten!.Value);
-                            var vorlageBelegung = ag.First();
+                            var sollDauer = schrittGruppe.Sum(s => s.NettoMinuten!.Value);
+                            var vorlageBelegung = schrittGruppe.First();
 
                             if (sollDauer > 0 && refBelegungen.Count == 0)
                             {
@@ -372,9 +372,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                                 }
                             }
                         }
-                        else if (ag.Key == Arbeitsschritt.Unterauftrag)
+                        else if (schrittGruppe.Key == Arbeitsschritt.Unterauftrag)
                         {
-                            foreach (var soll in ag)
+                            foreach (var soll in schrittGruppe)
                             {
                                 var ist = refBelegungen.FirstOrDefault(w => w.UnterauftragFaID == soll.UnterauftragFaID);
                                 if (ist is null) // Unterauftrag neu gestellt
@@ -388,9 +388,9 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                                 ist.Tag = null;
                             }
                         }
-                        else if (ag.Key == Arbeitsschritt.Fremdleistung)
+                        else if (schrittGruppe.Key == Arbeitsschritt.Fremdleistung)
                         {
-                            foreach (var soll in ag)
+                            foreach (var soll in schrittGruppe)
                             {
                                 var ist = refBelegungen.FirstOrDefault();
                                 if (ist is null) // Fremdleistung neu gestellt
@@ -420,7 +420,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung
                             }
                         }
                         else
-                            throw new InvalidOperationException($"Invalider Arbeitsschritt {ag.Key}.");
+                            throw new InvalidOperationException($"Invalider Arbeitsschritt {schrittGruppe.Key}.");
                     }
                 }
                 // Gelöschte Informationen markieren:
