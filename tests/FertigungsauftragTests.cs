@@ -16,7 +16,7 @@ namespace Pps.Tests
         /// <summary>Ein gespeicherter Auftrag: Technologie → Arbeitsgang 10 (90 min) → Material 1 (2,5 kg), Maschine 2.</summary>
         private static Fertigungsauftrag NeuerAuftrag()
         {
-            var ag = new FertigungsauftragPosition { Typ = FapTyp.Arbeitsgang, PositionsNummer = 10, Bezeichnung = "Drehen", SollzeitTMP = new WertEinheit(90, EinheitenTabelle.GetEinheitByID(12)) };
+            var ag = new FertigungsauftragPosition { Typ = FapTyp.Arbeitsgang, PositionsNummer = 10, Bezeichnung = "Drehen", SollzeitTMP = new WertEinheit(90, EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)) };
             ag.UnterPositionen.Add(new FertigungsauftragPosition { Typ = FapTyp.Material, PositionsNummer = 1, SollGesamtmenge = new WertEinheit(2.5m, EinheitenTabelle.GetEinheitByID(22)) });
             ag.UnterPositionen.Add(new FertigungsauftragPosition { Typ = FapTyp.Maschine, PositionsNummer = 2 });
             var fa = new Fertigungsauftrag

@@ -51,7 +51,7 @@ namespace Pps.Tests
                 var techPos = Db.Insert($"INSERT INTO technologieposition (TechnologieID, PosID, ArbeitsgangID) VALUES ({technologie}, {10 * (i + 1)}, {ag})", null);
                 var fap = Db.Insert($"INSERT INTO fertigungsauftragsposition (AuftragID, OberPositionID, eTyp, PositionsNummer, KomponentenID, TechPosID) VALUES ({fa}, {haupt}, 2, {10 * (i + 1)}, {ag}, {techPos})", null);
                 var belegung = new FlsBelegung(auftrag, fap, techPos, 10 * (i + 1));
-                belegung.SetVonFapAg(null, null, Arbeitsschritt.Durchlauf, BelegungQuelle.Planung, new WertEinheit(Minuten[i], EinheitenTabelle.GetEinheitByID(12)));
+                belegung.SetVonFapAg(null, null, Arbeitsschritt.Durchlauf, BelegungQuelle.Planung, new WertEinheit(Minuten[i], EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)));
                 new FlsZuordnung(belegung).SetVonFapRessource(new FertigungsauftragPosition(), Ressource.GetByRessourcenHeaderID(RessourcenHeaderID), 1);
             }
             return auftrag;

@@ -76,7 +76,7 @@ namespace Pps.Tests
         [Fact]
         public void WertEinheit_rechnet_Zeiten_um()
         {
-            Einheit min = EinheitenTabelle.GetEinheitByID(12), h = EinheitenTabelle.GetEinheitByID(13);
+            Einheit min = EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten), h = EinheitenTabelle.GetEinheitByID(13);
             var zeit = new WertEinheit(90, min);
 
             var stunden = zeit.Convert(h);

@@ -44,7 +44,7 @@ namespace Pps.Tests
                 int fap = Db.Insert("INSERT INTO fertigungsauftragsposition (AuftragID, OberPositionID, eTyp, PositionsNummer, KomponentenID, Bezeichnung, TechPosID) " +
                                     $"VALUES ({fa}, {haupt}, 2, 10, {ag}, 'Fräsen {i}', {techPos})", null);
                 var belegung = new FlsBelegung(new FlsAuftrag(plantafel, fa) { PlanungModus = PlanungModus.Vorwärts, WunschStart = montag.AddHours(6) }, fap, techPos, 10);
-                belegung.SetVonFapAg(null, null, Arbeitsschritt.Durchlauf, BelegungQuelle.Planung, new WertEinheit(minuten[i], EinheitenTabelle.GetEinheitByID(12)));
+                belegung.SetVonFapAg(null, null, Arbeitsschritt.Durchlauf, BelegungQuelle.Planung, new WertEinheit(minuten[i], EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten)));
                 new FlsZuordnung(belegung).SetVonFapRessource(new FertigungsauftragPosition(), maschine, 1);
             }
             plantafel.Save();

@@ -19,7 +19,7 @@ namespace PPS.Planung.Terminierung.Kalkulationsterminierung.Daten
         public int? GetBgGrundlagenID(int? AgGrundlagenID, int TechnologieID) => null;
 
         public WertEinheit GetFlDauer(int? AgGrundlagenID, Func<FertigungsauftragPosition> FapAg) =>
-            WertEinheit.Max(FapAg().SollzeitTWP, FapAg().SollzeitTMP) ?? new WertEinheit(0, EinheitenTabelle.GetEinheitByID(12));
+            WertEinheit.Max(FapAg().SollzeitTWP, FapAg().SollzeitTMP) ?? new WertEinheit(0, EinheitenTabelle.GetEinheitByID(EinheitenTabelle.cZeitEinheitMinuten));
 
         public int GetMatBgDauerInMin(int agGrundlagenID, MatZuordnungBase matZuordnungPosition, decimal matZuordnungMenge) => 0;
 
