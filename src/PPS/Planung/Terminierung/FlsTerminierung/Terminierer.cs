@@ -401,7 +401,7 @@ namespace PPS.Planung.Terminierung.FlsTerminierung {
 			if(auftrag == null) {
 				return;
 			}
-			DateTime startFrühestens = FlsFapAg.Parent.WunschStart ?? (FlsFapAg.Parent.Parent.FaStatus == FertigungsauftragStatus.Eingesteuert ? FlsPlantafel.Parent.IstZeitpunkt : Util.Max(FlsPlantafel.Parent.IstZeitpunkt, this.now));
+			DateTime startFrühestens = FlsFapAg.Parent.WunschStart ?? (FlsFapAg.Parent.Parent.FaStatus == FertigungsauftragStatus.Eingesteuert ? FlsPlantafel.Parent.IstZeitpunkt : Util.Max(FlsPlantafel.Parent.IstZeitpunkt, now));
 			int aggrundlagenid = this.FlsPlantafel.Parent.KalkTerminierung.GetAgGrundlagenID(techPos.Technologie.ID, techPos.ID, true) ?? -1;
 
 			foreach(MaterialZuordnung.MaterialPosition mp in techPos.MaterialCollection) {
